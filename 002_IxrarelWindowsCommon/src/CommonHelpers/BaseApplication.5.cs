@@ -1,0 +1,162 @@
+using Autofac;
+using Ixrarel.HomophoneDetectorCore;
+using Ixrarel.Windows.Common.IoC;
+using Ixrarel.Windows.Common.Licensing;
+using Ixrarel.Windows.Common.LicensingUsage;
+using Ixrarel.Windows.Common.IxrarelXml;
+using Ixrarel.Windows.Common.LookUp;
+using Ixrarel.Windows.Common.PredictionCorrection;
+using Ixrarel.Windows.Common.RuntimeLicensing;
+using Ixrarel.Windows.Common.Settings;
+using Ixrarel.Windows.Interop.HookListeners.HotKeys;
+using Ixrarel.Windows.Interop.HookProcessing.Applications;
+using Ixrarel.Windows.TXControls;
+using log4net;
+using System;
+using System.Dynamic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Threading;
+
+namespace Ixrarel.Windows.Common.CommonHelpers
+{
+    public abstract partial class BaseApplication : Application, Reading.IApplicationRoutine, LanguageProfiles.IAppLanguageProfileService
+    {
+        public string GetJsonSettings(IUserSettings userSettings, ILicensingHelper licenseHelper)
+        {
+            // An ExpandoObject serializes as a JSON object holding only the members actually
+            // assigned, so any settings group that is null or throws leaves its keys absent from
+            // the output rather than set to defaults.
+            dynamic jsonObj = new ExpandoObject();
+            // Any exception stops filling in further keys but is caught below, so the caller still
+            // gets whatever was assigned up to that point.
+            try
+            {
+                if (userSettings != null)
+                {
+                    if (licenseHelper != null)
+                    {
+                        jsonObj.project = licenseHelper.ProductName;
+                        // A Pluss licence overrides the school flag: isSchool is true only for a
+                        // school licence that is not Pluss.
+                        jsonObj.isSchool = !licenseHelper.IsPluss && licenseHelper.IsSchool;
+                        jsonObj.addreplacementAvaliable = licenseHelper.IsAddreplacementButtonAvaliable;
+                    }
+                    else
+                    {
+                        log.Error("GetJsonSettings: licenseHelper is null");
+                    }
+
+                    if (userSettings.CorrectionAndPredictionSettings != null)
+                    {
+                        jsonObj.showHotkeysPrediction = userSettings.CorrectionAndPredictionSettings.ShowKeyCombosPrediction;
+                        jsonObj.showHotkeysCorrection = userSettings.CorrectionAndPredictionSettings.ShowKeyCombosCorrection;
+                        jsonObj.backgroundColorCorrection = convertColor(userSettings.CorrectionAndPredictionSettings.BackgroundColorCorrection.ToString());
+                        jsonObj.backgroundColorPrediction = convertColor(userSettings.CorrectionAndPredictionSettings.BackgroundcolorPrediction.ToString());
+                        jsonObj.fontColorCorrection = convertColor(userSettings.CorrectionAndPredictionSettings.FontColorCorrection.ToString());
+                        jsonObj.fontColorPrediction = convertColor(userSettings.CorrectionAndPredictionSettings.FontColorPrediction.ToString());
+                        jsonObj.numberOfSuggestions = userSettings.CorrectionAndPredictionSettings.NumberOfSuggestions;
+                        jsonObj.predictionFollowCaret = userSettings.CorrectionAndPredictionSettings.PredictionFollowCaret;
+                        // PredictionType maps onto two mutually exclusive flags; a mode other than
+                        // these two sets both to false.
+                        jsonObj.predictWordAfterSpace = userSettings.CorrectionAndPredictionSettings.PredictionType == PredictionMode.PredictNextWord;
+                        jsonObj.suggestWordBeforeSpace = userSettings.CorrectionAndPredictionSettings.PredictionType == PredictionMode.PredictThisWordOnly;
+                        jsonObj.predictionEnabled = userSettings.CorrectionAndPredictionSettings.PredictionEnabled;
+                        // Correction counts as enabled only for SuggestCorrection; every other
+                        // CorrectionMode gives false.
+                        jsonObj.corectionEnabled = userSettings.CorrectionAndPredictionSettings.CorrectionType == CorrectionMode.SuggestCorrection;
+                        jsonObj.showDividingLines = userSettings.CorrectionAndPredictionSettings.ShowDividingLines;
+                        jsonObj.CurrentCheckMode = userSettings.CorrectionAndPredictionSettings.CurrentCheckMode;
+
+                        if (userSettings.CorrectionAndPredictionSettings.Font != null)
+                        {
+                            if (userSettings.CorrectionAndPredictionSettings.Font.FontFamily != null)
+                            {
+                                jsonObj.font = userSettings.CorrectionAndPredictionSettings.Font.FontFamily.Source;
+                            }
+                            else
+                            {
+                                log.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font.FontFamily is null");
+                            }
+                            // fontSize is written even when FontFamily is null, so the font key
+                            // may be missing while fontSize is present.
+                            jsonObj.fontSize = userSettings.CorrectionAndPredictionSettings.Font.FontSize;
+                        }
+                        else
+                        {
+                            log.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font is null");
+                        }
+                    }
+
+                    if (userSettings.HotKeysSettings != null)
+                    {
+                        jsonObj.hotkeys = GetOperationItemsForDisplay(userSettings);
+
+                        // Only the first enabled hotkey set is used; with none enabled the three
+                        // arrays stay empty.
+                        var currentHotkeySetGroup = userSettings.HotKeysSettings.OperationHKeys.FirstOrDefault(x => x.Enabled);
+
+                        // Start with empty arrays so the three keys are always present while
+                        // HotKeysSettings exists, even when no group or item is enabled.
+                        jsonObj.nextHotkey = new string[] { };
+                        jsonObj.previousHotkey = new string[] { };
+                        jsonObj.selectHotkey = new string[] { };
+                        if (currentHotkeySetGroup != null)
+                        {
+                            // Items are matched by their display text constant; the first match
+                            // wins, and a disabled item leaves its array empty.
+                            var nextHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_NextWord);
+                            var previousHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_PreviousWord);
+                            var selectHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_SelectWord);
+                            if (nextHKGroup != null && nextHKGroup.Enabled)
+                                jsonObj.nextHotkey = nextHKGroup.HotKeys;
+                            if (previousHKGroup != null && previousHKGroup.Enabled)
+                                jsonObj.previousHotkey = previousHKGroup.HotKeys;
+                            if (selectHKGroup != null && selectHKGroup.Enabled)
+                                jsonObj.selectHotkey = selectHKGroup.HotKeys;
+                        }
+                    }
+                    else
+                    {
+                        log.Error("GetJsonSettings: userSettings.HotKeysSettings is null");
+                    }
+
+                    if (userSettings.SpeechSettings != null)
+                    {
+                        jsonObj.readCorrectWords = userSettings.SpeechSettings.ReadCorrectWords;
+                        jsonObj.readMisspelledWords = userSettings.SpeechSettings.ReadMisspelledWords;
+                        jsonObj.readSentences = userSettings.SpeechSettings.ReadSentences;
+                        // Any option other than None turns reading characters on.
+                        jsonObj.readChar = userSettings.SpeechSettings.ActiveCharacterSpechOption != ActiveCharacterSpeechOption.None;
+                    }
+                    else
+                    {
+                        log.Error("GetJsonSettings: userSettings.SpeechSettings is null");
+                    }
+                }
+                else
+                {
+                    log.Error("GetJsonSettings: userSettings is null");
+                }
+
+                // Ignore and add-new are offered regardless of licence.
+                jsonObj.allowIgnoreAction = true;
+                jsonObj.allowAddNewAction = true;
+
+                // This resolves the licensing helper from the container instead of using the
+                // licenseHelper argument, so it still runs when that argument is null; an
+                // exception here is caught below.
+                jsonObj.allowReplaceAction = AppComponentContainer.Resolve<ILicensingHelper>().IsAddreplacementButtonAvaliable;
+            }
+            catch (Exception ex)
+            {
+                log.Error("Exception in GetJsonSettings", ex);
+            }
+
+            // Runs after the try block, so serialization happens even when settings gathering
+            // failed; with userSettings null the JSON may hold only the allow* keys.
+            string sJsonObj = Newtonsoft.Json.JsonConvert.SerializeObject(jsonObj);
+            return sJsonObj;
+        }
+    }
+}

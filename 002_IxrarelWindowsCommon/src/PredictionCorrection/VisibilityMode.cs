@@ -1,0 +1,12 @@
+namespace Ixrarel.Windows.Common.PredictionCorrection
+{
+    /// <summary>
+    /// Which suggestion list the suggestion window currently shows.
+    /// </summary>
+    public enum VisibilityMode
+    {
+        Prediction,
+        Correction,
+        Gramar
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixrarel.Windows.Common.Settings
+{
+    public enum AppViewMode
+    {
+        /// <summary>
+        /// Full window or compact toolbar layout, switched by IApplicationRoutine.UpdateViewMode.
+        /// </summary>
+        WindowedApp,
+        ToolBarApp
+    }
+}

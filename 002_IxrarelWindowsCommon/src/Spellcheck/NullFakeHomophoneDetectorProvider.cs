@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Ixrarel.HomophoneDetectorProvider.API;
+
+namespace Ixrarel.Windows.Common.Spellcheck
+{
+	public class NullFakeHomophoneDetectorProvider: IHomophoneDetector
+	{
+		public IEnumerable<DetectionResult> DetectHomophones(string sentence)
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Language
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Xml;
+using Talsatec;
+
+namespace Language
+{
+    public partial class MainWindow
+    {
+        private static readonly string SettingsFile = "RalveVex.UserSettings.ini";
+        private static readonly string LanguagesFile = "LanguagesToShow.xml";
+        private static readonly string TranslationsFile = "RalveVex.Language.xml";
+
+        /// <summary>
+        /// Static so the XAML can bind to it through x:Static; the window's radio button and list
+        /// both follow Value.
+        /// </summary>
+        public static Observable<bool> UseCustomLanguages { get; set; } = new Observable<bool>();
+        public static ObservableCollection<LanguageItem> LanguageList { get; set; } = new ObservableCollection<LanguageItem>();
+        /// <summary>
+        /// Lowercased so it matches the ids compared below, for example "nl-be".
+        /// </summary>
+        static string LanguageCode = CultureInfo.CurrentUICulture.Name.ToLowerInvariant();
+        static Dictionary<string, bool> LangDict = new Dictionary<string, bool>();
+
+        public static string SettingsPath;
+        public static string InstallPath;
+
+        static I18N I18N;
+
+        public MainWindow()
+        {
+            SettingsPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\SelroBex\RalveVex\6\";
+            InstallPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+            try
+            {
+                string iniFile = Path.Combine(SettingsPath, SettingsFile);
+                if (File.Exists(iniFile))
+                {
+                    UseCustomLanguages.Value = IniFiles.GetIniValue("UserSettings", "UseCustomLanguages", iniFile, "0") == "1";
+                }
+                // Subscribed after the initial read so that loading the stored value does not
+                // write it straight back.
+                UseCustomLanguages.PropertyChanged += (s, e) =>
+                {
+                    IniFiles.SetIniValue("UserSettings", "UseCustomLanguages", iniFile, UseCustomLanguages.Value ? "1" : "0");
+                };
+            }
+            catch (Exception)
+            {
+            }
+
+            // A forced language in config.ini is used exactly as written, without the two-letter
+            // shortening below.
+            string langCode = IniFiles.GetIniValue("I18N", "ForcedLanguage", Path.Combine(SettingsPath, "config.ini"), "");
+            if (!string.IsNullOrWhiteSpace(langCode))
+            {
+                LanguageCode = langCode;
+            }
+            else
+            {
+                var lowerLangCode = LanguageCode.ToLowerInvariant();
+                // These four regional codes are kept in full; any other code is cut to its
+                // language part, for example "fr-fr" becomes "fr".
+                if (lowerLangCode != "en-gb" && lowerLangCode != "en-us" && lowerLangCode != "en-ca" && lowerLangCode != "nl-be")
+                {
+                    LanguageCode = LanguageCode.Substring(0, 2);
+                }
+            }
+
+            try
+            {
+                var langXml = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "SelroBex", "Engine", "RalveVex.Language.xml");
+                if (File.Exists(langXml))
+                {
+                    // Only the two-letter part is used for interface text, so "en-gb" looks up
+                    // "en" translations.
+                    I18N = new I18N(LanguageCode.Substring(0, 2), langXml);
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            InitializeComponent();
+
+            // If the translations file was missing or failed to load, I18N is still null and this
+            // line throws.
+            SystemLanguageOption.Content = I18N["SystemLanguageOption"];
+            CustomLanguageOption.Content = I18N["CustomLanguageOption"];
+
+            try
+            {
+                string langPath = Path.Combine(SettingsPath, LanguagesFile);
+
+                if (File.Exists(langPath))
+                {
+                    XmlDocument doc = new XmlDocument() { PreserveWhitespace = true }; ;
+                    doc.Load(langPath);
+
+                    XmlElement root = doc.DocumentElement;
+                    // Get the list of languages in Talsatec Read
+                    var nodes = root.SelectNodes("//language/languagesToShow/systemLanguage");
+                    foreach (XmlNode node in nodes)
+                    {
+                        //It will always be in the file (it gets added by the installer), even if the language is English
+                        //ReadPAL always uses the en.xml fallback anyway, so don't allow people to turn it off
+                        if (node.Attributes["id"].InnerText.ToUpperInvariant() != "EN")
+                        {
+                            // A repeated id throws here, and the empty catch below leaves the list
+                            // unfilled.
+                            LangDict.Add(node.Attributes["id"].InnerText, false);
+                        }
+                    }
+                    // Get the currently used languages
+                    var shows = root.SelectNodes("//language/languagesToShow/systemLanguage[@id='" + LanguageCode + "']/show");
+                    foreach (XmlNode node in shows)
+                    {
+                        // Indexer assignment also adds "show" entries that have no matching
+                        // systemLanguage node, so they appear in the list too.
+                        LangDict[node.InnerText] = true;
+                    }
+                    // Add them to the window's ListView
+                    foreach (var key in LangDict.Keys)
+                    {
+                        // Language names come from the translations file, keyed by language code.
+                        LanguageList.Add(new LanguageItem(key, I18N[key], LangDict[key]));
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void OKButton_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+        private void CheckBox_Clicked(object sender, RoutedEventArgs e)
+        {
+            // Get the @id of the correct <systemLanguage> node and use 
+            // it to replace the list of languages inside it with those
+            // currently enabled
+            string key = (sender as System.Windows.Controls.CheckBox).Tag as string;
+            bool? val = (sender as System.Windows.Controls.CheckBox).IsChecked;
+            if (!string.IsNullOrEmpty(key))
+            {
+                // A checkbox without a Tag changes nothing, but the file is still rewritten.
+                LangDict[key] = val.GetValueOrDefault();
+            }
+
+            // Always writes to the file, since the old method's too open to functional errors
+            WriteLanguagesFile();
+        }
+
+        // Private method to write current settings to the LanguagesFile
+        private void WriteLanguagesFile()
+        {
+            try
+            {
+                string langPath = Path.Combine(SettingsPath, LanguagesFile);
+
+                if (File.Exists(langPath))
+                {
+                    // Open the languages settings file
+                    XmlDocument doc = new XmlDocument();
+                    doc.PreserveWhitespace = true;
+                    doc.Load(langPath);
+
+                    XmlNode root = doc.DocumentElement;
+                    // Get the list of languages currently enabled in Talsatec Read
+                    var nodes = root.SelectNodes("//language/languagesToShow/systemLanguage[@id='" + LanguageCode + "']");
+                    // If no node has the current language id, node is null and the exception is
+                    // swallowed below, so nothing is saved.
+                    XmlNode node = nodes[0];
+                    // Delete the current list of language settings...
+                    for (int i = node.ChildNodes.Count - 1; i >= 0; i--)
+                    {
+                        node.RemoveChild(node.ChildNodes[i]);
+                    }
+                    // ...And write a fresh list of languages
+                    foreach (var key in LangDict.Keys)
+                    {
+                        if (LangDict[key])
+                        {
+                            XmlNode lang = doc.CreateElement("show");
+                            lang.InnerText = key;
+                            node.AppendChild(lang);
+                        }
+                    }
+                    doc.Save(langPath);
+                }
+            }
+            catch
+            {
+                // It's okay to fail silently, as the worst thing that happens is that a language button is missing
+            }
+        }
+    }
+}

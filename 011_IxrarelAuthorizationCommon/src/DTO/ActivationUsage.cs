@@ -1,0 +1,9 @@
+namespace Ixrarel.Authorization.Common.DTO
+{
+    public class ActivationUsage
+    {
+        public int MaxActivations;
+        public int UsedActivations;
+    }
+
+}

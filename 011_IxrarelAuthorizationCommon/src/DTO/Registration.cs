@@ -1,0 +1,9 @@
+namespace Ixrarel.Authorization.Common.DTO
+{
+	public class Registration
+	{
+		public string ActivationCode;
+		public string Email;
+		public string Phone;
+	}
+}

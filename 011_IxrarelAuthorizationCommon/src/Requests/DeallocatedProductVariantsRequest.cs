@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Ixrarel.Authorization.Common.Requests
+{
+	[DataContract]
+	public class DeallocatedProductVariantsRequest : Request
+	{
+		[DataMember(Name = "userproductvariants")] 
+		private List<RequestUserProductVariant> _userProductVariants = new List<RequestUserProductVariant>();
+
+		public List<RequestUserProductVariant> UserProductVariants
+		{
+			get { return _userProductVariants; }
+			set { _userProductVariants = value; }
+		}
+
+
+		[DataMember(Name = "activationcode")]
+		public string ActivationCode;
+	}
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace Ixrarel.SpellCheckProvider.API
+{
+    /// <summary>
+    /// Creates providers. Call IsSupported or check SupportedConfigurations before calling Create.
+    /// </summary>
+    public interface ISpellCheckProviderFactory
+    {
+        ISpellCheckProvider CreateSpellCheckProvider(SpellCheckerConfigurationKey spellCheckerConfigurationKey);
+        bool IsSupported(SpellCheckerConfigurationKey spellCheckerConfigurationKey);
+        IEnumerable<SpellCheckerConfigurationKey> SupportedConfigurations { get; }
+    }
+}

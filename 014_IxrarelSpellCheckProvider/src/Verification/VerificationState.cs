@@ -1,0 +1,12 @@
+namespace Ixrarel.SpellCheckProvider.Verification
+{
+    /// <summary>
+    /// Outcome of verifying a word, including its capitalization.
+    /// </summary>
+    public enum VerificationState
+    {
+        NotVerified = 0,
+        VerifiedCorrectCapitalization = 1,
+        VerifiedIncorrectCapitalization = 2
+    }
+}
