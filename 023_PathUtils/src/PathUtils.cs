@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Security.Permissions;
 using Microsoft.Win32.SafeHandles;
 using System.Text;
+using NativeMethods = Talsatec.IniFilesNativeMethods.NativeMethods;
 
 namespace PathUtils
 {

@@ -1,0 +1,21 @@
+using System;
+
+namespace Ixrarel.Windows.Logger
+{
+    public interface ILogger
+    {
+        void Debug(object message);
+        void Debug(object message, Exception exception);
+        void DebugFormat(string format, params object[] args);
+        void Info(object message);
+        void Info(object message, Exception exception);
+        void InfoFormat(string format, params object[] args);
+        void Warn(object message);
+        void Warn(object message, Exception exception);
+        void Error(object message);
+        void Error(object message, Exception exception);
+        void ErrorFormat(string format, params object[] args);
+        void Fatal(object message);
+        void Fatal(object message, Exception exception);
+    }
+}

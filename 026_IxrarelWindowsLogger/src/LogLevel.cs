@@ -1,0 +1,11 @@
+namespace Ixrarel.Windows.Logger
+{
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Warn,
+        Error,
+        Fatal
+    }
+}
