@@ -55,24 +55,16 @@ namespace Prilalio.Appsettings.V1Alpha2
             return AppsettingsServiceClient.Create(await CreateCallInvokerAsync(cancellationToken).ConfigureAwait(false), Settings);
         }
 
-        /// <summary>The default endpoint for the AppsettingsService service.</summary>
-        protected override string GetDefaultEndpoint() => AppsettingsServiceClient.DefaultEndpoint;
-        
-        /// <summary>The default AppsettingsService scopes.</summary>
-        protected override System.Collections.Generic.IReadOnlyList<string> GetDefaultScopes() => AppsettingsServiceClient.DefaultScopes;
-
         /// <summary>The default AppsettingsService ChannelPool.</summary>
         protected override Google.Api.Gax.Grpc.ChannelPool GetChannelPool() => AppsettingsServiceClient.ChannelPool;
 
         /// <summary>
         /// Creates a new builder with default settings.
         /// </summary>
-        public AppsettingsServiceClientBuilder()
+        public AppsettingsServiceClientBuilder() : base(AppsettingsServiceClient.ServiceMetadata)
         {
+            GrpcAdapter = Google.Api.Gax.Grpc.GrpcCoreAdapter.Instance;
         }
-
-        /// <summary>Returns the default GrpcAdapter.</summary>
-        protected override Google.Api.Gax.Grpc.GrpcAdapter DefaultGrpcAdapter => Google.Api.Gax.Grpc.GrpcCore.GrpcCoreAdapter.Instance;
     }
     
     /// <summary>AppsettingsService client wrapper, for convenient use.</summary>
@@ -217,12 +209,15 @@ namespace Prilalio.Appsettings.V1Alpha2
         public static System.Collections.Generic.IReadOnlyList<string> DefaultScopes { get; } = new System.Collections.ObjectModel.ReadOnlyCollection<string>(new string[]{
         });
 
+        /// <summary>The service description (endpoint, scopes, transports) the builder and channel pool use.</summary>
+        internal static Google.Api.Gax.Grpc.ServiceMetadata ServiceMetadata { get; } = new Google.Api.Gax.Grpc.ServiceMetadata(AppsettingsService.Descriptor, DefaultEndpoint, DefaultScopes, false, Google.Api.Gax.ApiTransports.Grpc, new Google.Api.Gax.Grpc.ApiMetadata("Prilalio.Appsettings.V1Alpha2", new[] { AppsettingsServiceReflection.Descriptor }));
+
         /// <summary>
         /// One pool is shared by every client built through the default path; the channels it
         /// creates live until ShutdownDefaultChannelsAsync is called, and channels supplied by
         /// callers are never added to it.
         /// </summary>
-        internal static Google.Api.Gax.Grpc.ChannelPool ChannelPool { get; } = new Google.Api.Gax.Grpc.ChannelPool(DefaultScopes);
+        internal static Google.Api.Gax.Grpc.ChannelPool ChannelPool { get; } = new Google.Api.Gax.Grpc.ChannelPool(ServiceMetadata);
 
         // For testing purposes we need to be able to create a mock client
         protected AppsettingsServiceClient() {
@@ -268,17 +263,17 @@ namespace Prilalio.Appsettings.V1Alpha2
             AppsettingsServiceSettings effectiveSettings = settings ?? AppsettingsServiceSettings.GetDefault();
             // One helper is shared by all three calls, so client-wide settings such as the call
             // timing apply the same way to each of them.
-            Google.Api.Gax.Grpc.ClientHelper clientHelper = new Google.Api.Gax.Grpc.ClientHelper(effectiveSettings);
+            Google.Api.Gax.Grpc.ClientHelper clientHelper = new Google.Api.Gax.Grpc.ClientHelper(new Google.Api.Gax.Grpc.ClientHelper.Options { Settings = effectiveSettings });
             // Create the methods that are called by this client, applying any method-level
             // retry or timeout behavior from the client settings, or a default value.
-            _callGetSettings = clientHelper.BuildApiCall<GetSettingsRequest, Settings>(grpcClient.GetSettingsAsync, grpcClient.GetSettings, effectiveSettings.GetSettingsSettings).WithGoogleRequestParam("name", request => request.Name);
+            _callGetSettings = clientHelper.BuildApiCall<GetSettingsRequest, Settings>("GetSettings", grpcClient.GetSettingsAsync, grpcClient.GetSettings, effectiveSettings.GetSettingsSettings).WithGoogleRequestParam("name", request => request.Name);
             // The routing header reads the name from inside the nested settings message, so
             // "settings.name" must match the request's field path; the null-conditional sends no
             // name instead of throwing when the request carries no settings.
-            _callUpdateSettings = clientHelper.BuildApiCall<UpdateSettingsRequest, Settings>(grpcClient.UpdateSettingsAsync, grpcClient.UpdateSettings, effectiveSettings.UpdateSettingsSettings).WithGoogleRequestParam("settings.name", request => request.Settings?.Name);
+            _callUpdateSettings = clientHelper.BuildApiCall<UpdateSettingsRequest, Settings>("UpdateSettings", grpcClient.UpdateSettingsAsync, grpcClient.UpdateSettings, effectiveSettings.UpdateSettingsSettings).WithGoogleRequestParam("settings.name", request => request.Settings?.Name);
             // Delete is routed by the request's own name field, the same as GetSettings, because
             // the request carries no settings message.
-            _callDeleteSettings = clientHelper.BuildApiCall<DeleteSettingsRequest, Google.Protobuf.WellKnownTypes.Empty>(grpcClient.DeleteSettingsAsync, grpcClient.DeleteSettings, effectiveSettings.DeleteSettingsSettings).WithGoogleRequestParam("name", request => request.Name);
+            _callDeleteSettings = clientHelper.BuildApiCall<DeleteSettingsRequest, Google.Protobuf.WellKnownTypes.Empty>("DeleteSettings", grpcClient.DeleteSettingsAsync, grpcClient.DeleteSettings, effectiveSettings.DeleteSettingsSettings).WithGoogleRequestParam("name", request => request.Name);
         }
 
         /// <summary>The underlying gRPC AppsettingsService client</summary>
