@@ -89,9 +89,16 @@ namespace Ixrarel.Authorization.Client
 		{
 			// The encoded request is passed as the client id and AppId as the scope; .Result
 			// blocks until the server replies.
-			return new TokenClient($"{baseAddress}/connect/token", RequestEncoder.Encode(request), clientSecret)
-				.RequestClientCredentialsAsync(request.AppId)
-				.Result;
+			using (var client = new HttpClient())
+			{
+				return client.RequestClientCredentialsTokenAsync(new ClientCredentialsTokenRequest
+				{
+					Address = $"{baseAddress}/connect/token",
+					ClientId = RequestEncoder.Encode(request),
+					ClientSecret = clientSecret,
+					Scope = request.AppId
+				}).Result;
+			}
 		}
 
 		protected virtual string GetAppId()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Ixrarel.Dictionaries.API
@@ -10,7 +11,7 @@ namespace Ixrarel.Dictionaries.API
         string Content { get; }
     }
 
-    public interface IArticleProvider
+    public interface IArticleProvider : IDisposable
     {
         IEnumerable<IArticle> FindArticlesFor(string phrase);
         /// <summary>
