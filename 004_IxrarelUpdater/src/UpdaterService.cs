@@ -311,7 +311,7 @@ namespace Ixrarel.Updater
 
                 Logger.Debug($"TryRunMsiFromBatAsCurrentUser: command: { allCommand}");
 
-                ProcessExtensions.StartProcessAsCurrentUserAndWait(Environment.SystemDirectory + "\\cmd.exe", allCommand, workingDirectory: null, isSilent: true);
+                ProcessExtensions.StartProcessAsCurrentUserAndWait(Environment.SystemDirectory + "\\cmd.exe", allCommand, workDir: null, visible: false);
             }
             catch (Exception ex)
             {
