@@ -55,9 +55,8 @@ namespace Ixrarel.PhoneVoices
 		private static void AddVoiceToResourceDict(Regex regex, string resourceName, PhoneVoiceResourceCollection result)
 		{
 			var match = regex.Match(resourceName);
-			// A failed match still reports four groups, so resources that do not fit the pattern
-			// are recorded under empty voice and sound names and then fail the integrity check.
-			if (match.Groups.Count == 4)
+			// Resources that do not fit the pattern are not voice sounds and are skipped.
+			if (match.Success)
 			{
 				Group voiceName = match.Groups["voice_name"];
 				Group sound = match.Groups["sound_file_name"];
