@@ -27,7 +27,8 @@ namespace Ixrarel.Windows.Interop.EditDocHandler.WinAPI
         /// </summary>
         public void GetGUIThreadInfo(int idThread, out GuiThreadInfo lpgui)
         {
-            NativeMethods.GetGUIThreadInfo(idThread, out lpgui);
+            lpgui = new GuiThreadInfo { cbSize = System.Runtime.InteropServices.Marshal.SizeOf<GuiThreadInfo>() };
+            NativeMethods.GetGUIThreadInfo(idThread, ref lpgui);
         }
 
         public bool IsWindow(IntPtr hWnd)
@@ -35,7 +36,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler.WinAPI
             return NativeMethods.IsWindow(hWnd);
         }
 
-        public IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
+        public IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
             return NativeMethods.SendMessage(hWnd, msg, wParam, lParam);
         }
@@ -43,7 +44,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler.WinAPI
         /// <summary>
         /// lParam is passed by ref so the control can write coordinates back into the POINT.
         /// </summary>
-        public int SendMessage(IntPtr hWnd, int msg, int wParam, ref POINT lParam)
+        public int SendMessage(IntPtr hWnd, uint msg, int wParam, ref POINT lParam)
         {
             return NativeMethods.SendMessage(hWnd, msg, wParam, ref lParam);
         }
@@ -66,17 +67,17 @@ namespace Ixrarel.Windows.Interop.EditDocHandler.WinAPI
         /// wMsg is supplied by the caller, so this only sends a select-range request when the
         /// caller passes the matching message.
         /// </summary>
-        public void EditControl_SetSel(IntPtr hwnd, int wMsg, int wparam, int lparam)
+        public void EditControl_SetSel(IntPtr hwnd, uint wMsg, int wparam, int lparam)
         {
             NativeMethods.EditControl_SetSel(hwnd, wMsg, wparam, lparam);
         }
 
-        public void EditControl_ReplaceSel(IntPtr hwnd, int wMsg, bool wparam, string lparam)
+        public void EditControl_ReplaceSel(IntPtr hwnd, uint wMsg, bool wparam, string lparam)
         {
             NativeMethods.EditControl_ReplaceSel(hwnd, wMsg, wparam, lparam);
         }
 
-        public int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam)
+        public int SendMessage(IntPtr hWnd, uint msg, int wParam, int lParam)
         {
             return NativeMethods.SendMessage(hWnd, msg, wParam, lParam);
         }
@@ -85,7 +86,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler.WinAPI
         /// Both arguments are by ref so the control can write two integers back, such as selection
         /// start and end.
         /// </summary>
-        public IntPtr SendMessage(IntPtr hWnd, int msg, ref int wParam, ref int lParam)
+        public IntPtr SendMessage(IntPtr hWnd, uint msg, ref int wParam, ref int lParam)
         {
             return NativeMethods.SendMessage(hWnd, msg, ref wParam, ref lParam);
         }
@@ -94,7 +95,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler.WinAPI
         /// The buffer must already have enough capacity for what the message writes; the return
         /// value is whatever the control reports.
         /// </summary>
-        public int SendMessage(IntPtr hWnd, int msg, int wParam, StringBuilder lParam)
+        public int SendMessage(IntPtr hWnd, uint msg, int wParam, StringBuilder lParam)
         {
             return NativeMethods.SendMessage(hWnd, msg, wParam, lParam);
         }

@@ -13,19 +13,19 @@ namespace Ixrarel.Windows.Interop.EditDocHandler.WinAPI
         uint GetWindowThreadProcessId(IntPtr hWnd, out int lpdwProcessId);
         void GetGUIThreadInfo(int idThread, out GuiThreadInfo lpgui);
         bool IsWindow(IntPtr hWnd);
-        IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
-        int SendMessage(IntPtr hWnd, int msg, int wParam, ref POINT lParam);
+        IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+        int SendMessage(IntPtr hWnd, uint msg, int wParam, ref POINT lParam);
         void ClientToScreen(IntPtr hWnd, ref POINT pt);
         void SetCursorPos(int x, int y);
-        void EditControl_SetSel(IntPtr hwnd, int wMsg, int wparam, int lparam);
-        void EditControl_ReplaceSel(IntPtr hwnd, int wMsg, bool wparam, string lparam);
-        int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+        void EditControl_SetSel(IntPtr hwnd, uint wMsg, int wparam, int lparam);
+        void EditControl_ReplaceSel(IntPtr hwnd, uint wMsg, bool wparam, string lparam);
+        int SendMessage(IntPtr hWnd, uint msg, int wParam, int lParam);
         /// <summary>
         /// Callers must pass initialised ints; the target window may overwrite both.
         /// </summary>
-        IntPtr SendMessage(IntPtr hWnd, int msg, ref int wParam, ref int lParam);
+        IntPtr SendMessage(IntPtr hWnd, uint msg, ref int wParam, ref int lParam);
 
-        int SendMessage(IntPtr hWnd, int msg, int wParam, StringBuilder lParam );
+        int SendMessage(IntPtr hWnd, uint msg, int wParam, StringBuilder lParam );
 
         void GetClassName(IntPtr hWnd, StringBuilder className, int nMaxCount);
 
