@@ -12,6 +12,8 @@ using Microsoft.Win32;
 
 using Nuance.OmniPage.CSDK.IproPlus;
 
+using Talsatec.Scanning.Access2Text.CustomUI;
+
 namespace Talsatec.Scanning.Access2Text
 {
     public partial class ScanningHostForm : Form, IDisposable
@@ -414,7 +416,8 @@ namespace Talsatec.Scanning.Access2Text
 				pages.GetItem(0, out Page page);
 				page.Characters(null, null, out Characters chars);
 
-                var mouseLoc = new Point(1720, 490);
+                // The grab is centred on the cursor, so the cursor sits at the centre of the scaled image.
+                var mouseLoc = new Point(MOUSE_CAPTURE_RECT_WIDTH * NativeMethods.SCALE_FACTOR / 2, MOUSE_CAPTURE_RECT_HEIGHT * NativeMethods.SCALE_FACTOR / 2);
                 var mouseRect = new Rectangle(mouseLoc.X - 500, mouseLoc.Y - 500, 1000, 1000);
 
                 int closestIndex = -1;
@@ -610,7 +613,7 @@ namespace Talsatec.Scanning.Access2Text
 
             // Each screen job gets a unique temp file name, so a leftover file from another job is
             // never picked up here.
-            string resultFile = Path.GetTempPath() + @"\" + Guid.NewGuid().ToString() + ".bmp";
+            string resultFile = Path.GetTempPath() + Guid.NewGuid().ToString() + ".bmp";
 
 			// The selection form needs its own STA thread with a message loop. Application.Run
 			// blocks until the user closes it.

@@ -1,0 +1,10 @@
+namespace Talsatec.Scanning.Access2Text
+{
+    /// <summary>
+    /// Event IDs written with logged errors.
+    /// </summary>
+    public enum Errors
+    {
+        InitializeError1002 = 1002
+    }
+}
