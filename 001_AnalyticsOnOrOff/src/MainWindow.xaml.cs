@@ -23,16 +23,16 @@ namespace AnalyticsOnOrOff
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            var state = Texthelp.Components.GoogleAnalytics4.State.GetStateFromIniFile("RalveVex");
+            var state = Jalnetro.Components.GoogleAnalytics4.State.GetStateFromIniFile("RalveVex");
             switch (state)
             {
-                case Texthelp.Components.GoogleAnalytics4.State.AnalyticsState.Disabled:
+                case Jalnetro.Components.GoogleAnalytics4.State.AnalyticsState.Disabled:
                     CheckEnabled.IsChecked = false;
                     break;
-                case Texthelp.Components.GoogleAnalytics4.State.AnalyticsState.Enabled:
+                case Jalnetro.Components.GoogleAnalytics4.State.AnalyticsState.Enabled:
                     CheckEnabled.IsChecked = true;
                     break;
-                case Texthelp.Components.GoogleAnalytics4.State.AnalyticsState.NotLicensee:
+                case Jalnetro.Components.GoogleAnalytics4.State.AnalyticsState.NotLicensee:
                     CheckEnabled.IsChecked = false;
                     CheckEnabled.IsEnabled = false;
                     LabelAnalytics.IsEnabled = false;
@@ -41,7 +41,7 @@ namespace AnalyticsOnOrOff
                     break;
                 // With no stored state, the install may change the setting only when harriet.ini
                 // exists in one of these folders; analytics then start checked.
-                case Texthelp.Components.GoogleAnalytics4.State.AnalyticsState.Undefined:
+                case Jalnetro.Components.GoogleAnalytics4.State.AnalyticsState.Undefined:
                     var retrictedBuild = false;
                     if (System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"\harriet.ini"))
                     {
@@ -79,7 +79,7 @@ namespace AnalyticsOnOrOff
             {
                 bool isEnabled = CheckEnabled.IsChecked ?? true;
                 // Written on every OK, even when the value is unchanged.
-                Texthelp.Components.GoogleAnalytics4.State.SetStateInIniFile("RalveVex", isEnabled ? Texthelp.Components.GoogleAnalytics4.State.AnalyticsState.Enabled : Texthelp.Components.GoogleAnalytics4.State.AnalyticsState.Disabled);
+                Jalnetro.Components.GoogleAnalytics4.State.SetStateInIniFile("RalveVex", isEnabled ? Jalnetro.Components.GoogleAnalytics4.State.AnalyticsState.Enabled : Jalnetro.Components.GoogleAnalytics4.State.AnalyticsState.Disabled);
  
                 if (_WasEnabled != isEnabled)
                 {

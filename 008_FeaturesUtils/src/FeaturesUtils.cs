@@ -6,7 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using static System.Net.Mime.MediaTypeNames;
 
-namespace FeaturesUtils
+namespace Talsatec
 {
     /// <summary>
     /// Enum representing different configurations of RalveVex builds.
@@ -30,7 +30,28 @@ namespace FeaturesUtils
         StavaEN = 1005,
         StavaSV = 1006,
         RalveVex = 8000,
-        RalveVexDSA = 8002
+        RalveVexDSA = 8002,
+
+        // The names the RalveVex toolbar (018) uses for the builds above.
+        RalveVexSE = SE,
+        TalsatecStavaFree = StavaEN,
+        TalsatecStavaPaid = StavaSV,
+        RalveVexPaid = RalveVex,
+        RalveVexOrange = RalveVexDSA,
+
+        // Builds the toolbar tells apart that no Program Type above selects.
+        CLDS = 9000,
+        CLSNO,
+        CLSSE,
+        CLSSV,
+        ExamToolbar,
+        P4EHomophonesBeta,
+        P4EHomophonesCustomer,
+        StavaBeta,
+        StavaCustomer,
+        SayItWithSymbolsBrazilian,
+        ListenForSwitchingSwedish,
+        Windows7
     }
 
 
@@ -120,24 +141,24 @@ namespace FeaturesUtils
             // guarded by a lock, so concurrent first callers may both run the probes.
             mInitialised = true; //Setting true here means that if there is an exception in the code, we won't reinitialise. 
 
-            if (File.Exists(PathUtils.PathUtils.Scan2TextExePath))
+            if (File.Exists(PathUtils.Scan2TextExePath))
                 mScanningFeatureInstalled = true;
 
-            if (File.Exists(PathUtils.PathUtils.Access2TextOmnipagePath))
+            if (File.Exists(PathUtils.Access2TextOmnipagePath))
                 mScanFromScreenInstalled = true;
 
             // Either spelling database is enough to enable Stava; the checks set the flag but
             // never clear it.
-            if (File.Exists(PathUtils.PathUtils.StavaSpellingDBPathENAppData))
+            if (File.Exists(PathUtils.StavaSpellingDBPathENAppData))
                 mHasStava = true;
 
-            if (File.Exists(PathUtils.PathUtils.StavaSpellingDBPathSVProgramFiles))
+            if (File.Exists(PathUtils.StavaSpellingDBPathSVProgramFiles))
                 mHasStava = true;
 
             // The ini Type value is compared case-insensitively; a missing key falls back to
             // "ralvevex", which, like any unrecognised value, selects the standard RalveVex
             // build.
-            switch (PathUtils.PathUtils.ReadProgramIni("Program", "Type", "ralvevex").ToUpperInvariant())
+            switch (PathUtils.ReadProgramIni("Program", "Type", "ralvevex").ToUpperInvariant())
             {
                 case "RALVEVEXSE":
                     mRalveVexBuild = RalveVexBuildEnum.SE;
@@ -157,12 +178,79 @@ namespace FeaturesUtils
             }
         }
 
-        public static bool HasStava()
+        public static bool HasStava
         {
-            if (!mInitialised) 
-                Initialise();
+            get
+            {
+                if (!mInitialised)
+                    Initialise();
 
-            return mHasStava;
+                return mHasStava;
+            }
+        }
+
+        /// <summary>
+        /// Product name of the installed build, as shown in titles and the About box.
+        /// </summary>
+        public static string BuildName
+        {
+            get
+            {
+                if (IsStava)
+                    return "TalsatecStava";
+                if (RalveVexBuild == RalveVexBuildEnum.SE)
+                    return "RalveVex SE";
+                return "RalveVex";
+            }
+        }
+
+        /// <summary>
+        /// The splash screen needs to know the build type. It shouldn't rely on the user settings as it doesn't have
+        /// write permissions: only Program.ini is read, unknown or missing types give the standard build.
+        /// </summary>
+        public static RalveVexBuildEnum BuildForSplashScreen
+        {
+            get
+            {
+                switch (PathUtils.ReadProgramIni("Program", "Type", "").ToUpperInvariant())
+                {
+                    case "RALVEVEXSE":
+                        return RalveVexBuildEnum.RalveVexSE;
+                    case "CLAROSTAVA-EN":
+                    case "CLAROSTAVA-SV":
+                        return RalveVexBuildEnum.TalsatecStavaPaid;
+                    default:
+                        return RalveVexBuildEnum.RalveVexPaid;
+                }
+            }
+        }
+
+        public static bool IsExamBuild
+        {
+            get { return RalveVexBuild == RalveVexBuildEnum.ExamToolbar; }
+        }
+
+        /// <summary>
+        /// The standalone Stava builds have no word prediction.
+        /// </summary>
+        public static bool HasPrediction
+        {
+            get { return !IsStava; }
+        }
+
+        /// <summary>
+        /// A version is licensed when the licence file holds a licence type for RalveVex.
+        /// </summary>
+        public static bool IsLicensedVersion
+        {
+            get { return IniFilesUtils.GetIniValue("RalveVex", "single_licence_type", PathUtils.LicensingIniFilePath, "") != ""; }
+        }
+
+        public enum OnlineVoiceAvailabilityEnum
+        {
+            EnabledForUser,
+            FeatureNotLicensed,
+            WindowsMediaPlayerNotAvailable
         }
 
 
@@ -170,22 +258,22 @@ namespace FeaturesUtils
         /// checks from the settings ini file if online voices are licensed by a DSA or not
         /// </summary>
         /// <returns></returns>
-        public static bool OnlineVoicesAreLicensedAndShouldBeMadeAvailableToTheUser()
+        public static OnlineVoiceAvailabilityEnum OnlineVoicesAreLicensedAndShouldBeMadeAvailableToTheUser()
         {
-            var DSAIni = PathUtils.IniFilesUtils.GetIniValue("RalveVex", "single_licence_type", PathUtils.PathUtils.LicensingIniFilePath, "");
+            var DSAIni = IniFilesUtils.GetIniValue("RalveVex", "single_licence_type", PathUtils.LicensingIniFilePath, "");
             if (DSAIni.ToUpperInvariant() != "DSA")
             {
-                return false;
+                return OnlineVoiceAvailabilityEnum.FeatureNotLicensed;
             }
             else
             {
                 // The date is expected to start "yyyy?mm" with any separator at index 4; a value
                 // shorter than 7 characters, including the "0000" default, counts as unlicensed,
                 // while non-numeric year or month characters make int.Parse throw.
-                string dateStr = PathUtils.IniFilesUtils.GetIniValue("RalveVex", "date_created", PathUtils.PathUtils.LicensingIniFilePath, "0000");
+                string dateStr = IniFilesUtils.GetIniValue("RalveVex", "date_created", PathUtils.LicensingIniFilePath, "0000");
                 if (dateStr == null || dateStr.Length < 7)
                 {
-                    return false;
+                    return OnlineVoiceAvailabilityEnum.FeatureNotLicensed;
                 }
                 int Year = int.Parse(dateStr.Substring(0, 4));
                 int Month = int.Parse(dateStr.Substring(5, 2));
@@ -193,21 +281,21 @@ namespace FeaturesUtils
                 // "2024-02-15" returns true and "2024-01-31" returns false.
                 if (Year > 2024)
                 {
-                    return true;
+                    return OnlineVoiceAvailabilityEnum.EnabledForUser;
                 }
                 else if (Year < 2024)
                 {
-                    return false;
+                    return OnlineVoiceAvailabilityEnum.FeatureNotLicensed;
                 }
                 else
                 {
                     if (Month < 2)
                     {
-                        return false;
+                        return OnlineVoiceAvailabilityEnum.FeatureNotLicensed;
                     }
                     else
                     {
-                        return true;
+                        return OnlineVoiceAvailabilityEnum.EnabledForUser;
                     }
                 }
             }

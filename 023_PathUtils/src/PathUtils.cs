@@ -7,6 +7,7 @@ using System.Security.Permissions;
 using Microsoft.Win32.SafeHandles;
 using System.Text;
 using NativeMethods = Talsatec.IniFilesNativeMethods.NativeMethods;
+using PathUtils;
 
 namespace PathUtils
 {
@@ -103,8 +104,10 @@ namespace PathUtils
 		}
 
 	}
+}
 
-	
+namespace Talsatec
+{
 	public static class PathUtils
 	{
 		private static string mAccess2TextOmnipagePath = "";
@@ -269,7 +272,7 @@ namespace PathUtils
 			}
 		}
 
-		private static string ProgramFolder
+		public static string ProgramFolder
 		{
 			get
 			{
@@ -474,6 +477,30 @@ namespace PathUtils
 
 				return mStavaSpellingDBPathSVAppData;
 			}
+		}
+
+		/// <summary>
+		/// Extras list a user or admin puts into the machine settings folder (ProgramData).
+		/// </summary>
+		public static string UserDefinedExtrasFilename
+		{
+			get { return Path.Combine(GetMachineSettingsPath(), "xtras.xml"); }
+		}
+
+		/// <summary>
+		/// Icons of user-defined extras sit beside their xtras.xml.
+		/// </summary>
+		public static string UserExtrasIconsFolderPath
+		{
+			get { return GetMachineSettingsPath(); }
+		}
+
+		/// <summary>
+		/// The ini holding the forced UI language ([I18N] ForcedLanguage) that the Language program writes.
+		/// </summary>
+		public static string LanguageOverrideIniFilename
+		{
+			get { return Path.Combine(SettingsPath, "config.ini"); }
 		}
 
 		public static string LicensingIniFilePath

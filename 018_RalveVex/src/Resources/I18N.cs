@@ -107,7 +107,7 @@ namespace RalveVex.Resources
 
             mLanguageXMLDoc = new XmlDocument();
             // Languages.xml is loaded first because the native-language check below queries it.
-            mLanguageXMLDoc.Load($@"{PathUtils.ProgramFolderPath}\Languages.xml");
+            mLanguageXMLDoc.Load($@"{Talsatec.PathUtils.ProgramFolder}\Languages.xml");
 
             // A per-user LanguagesToShow.xml in the roaming settings folder is used only when
             // UseCustomLanguages is exactly "1".
@@ -116,7 +116,7 @@ namespace RalveVex.Resources
                 try
                 {
                     mLanguagesToShowDoc = new XmlDocument();
-                    mLanguagesToShowDoc.Load($@"{PathUtils.SettingsRoamingFolderPath}\LanguagesToShow.xml");
+                    mLanguagesToShowDoc.Load($@"{Talsatec.PathUtils.SettingsPath}\LanguagesToShow.xml");
                 }
                 catch (System.Exception ex)
                 {
@@ -132,7 +132,7 @@ namespace RalveVex.Resources
             if (mLanguagesToShowDoc == null)
             {
                 mLanguagesToShowDoc = new XmlDocument();
-                mLanguagesToShowDoc.Load($@"{PathUtils.ProgramFolderPath}\LanguagesToShow.xml");
+                mLanguagesToShowDoc.Load($@"{Talsatec.PathUtils.ProgramFolder}\LanguagesToShow.xml");
             }
 
             // This list is replaced again inside PopulateLanguagesList, which creates its own
@@ -142,7 +142,7 @@ namespace RalveVex.Resources
             Language nativeLanguage;
             // In the standalone build the native language is fixed to "sv". The system culture and
             // Languages.xml are not consulted, and no system language is logged.
-            if (FeaturesUtils.IsStandaloneStava)
+            if (FeaturesUtils.IsStava)
             {
                 nativeLanguage = new Language("sv");
                 mLanguages.Add(nativeLanguage);
@@ -172,9 +172,9 @@ namespace RalveVex.Resources
 
             // The standalone build never writes Language or Language1. It still writes Language2
             // below.
-            if (!FeaturesUtils.IsStandaloneStava) IniFiles.SaveRalveVexSetting("I18N", "Language", languageToWriteToConfigIni);
+            if (!FeaturesUtils.IsStava) IniFiles.SaveRalveVexSetting("I18N", "Language", languageToWriteToConfigIni);
 
-            if (!FeaturesUtils.IsStandaloneStava)
+            if (!FeaturesUtils.IsStava)
             {
                 IniFiles.SaveRalveVexSetting("I18N", "Language1", languageToWriteToConfigIni);
             }

@@ -238,7 +238,7 @@ namespace RalveVex.Resources
                     // Any other add-on must supply its own icon file named "xtra_" plus its Icon
                     // value plus ".ico". For example, Icon "Foo" gives "...\xtra_Foo.ico" in the
                     // user extras icon folder.
-                    var path = $@"{PathUtils.UserExtrasIconsFolderPath}\xtra_{extra.Icon}.ico";
+                    var path = $@"{Talsatec.PathUtils.UserExtrasIconsFolderPath}\xtra_{extra.Icon}.ico";
 
                     if (File.Exists(path))
                     {

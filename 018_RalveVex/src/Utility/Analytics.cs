@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Talsatec;
-using Texthelp.Components.WindowsAPI;
+using ClsInterface = Talsatec.ClsInterface;
+using Jalnetro.Components.WindowsAPI;
 
 namespace RalveVex.Utility
 {
@@ -13,7 +14,7 @@ namespace RalveVex.Utility
 	internal class Analytics
 	{
 		// Used by different events
-		public static void AddSpeechSettings(ref Texthelp.Components.GoogleAnalytics4.Event Event)
+		public static void AddSpeechSettings(ref Jalnetro.Components.GoogleAnalytics4.Event Event)
 		{
 			foreach (KeyValuePair<string, string> KVP in SpeechSettings)
 			{
@@ -83,7 +84,7 @@ namespace RalveVex.Utility
 		}
 
 		// Used by different events
-		public static void AddScreen(ref Texthelp.Components.GoogleAnalytics4.Event Event)
+		public static void AddScreen(ref Jalnetro.Components.GoogleAnalytics4.Event Event)
 		{
 			// Params.Add throws if "screen" is already present, so call this at most once per
 			// event.

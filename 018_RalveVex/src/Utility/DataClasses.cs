@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Texthelp.Components.WindowsAPI;
+using Jalnetro.Components.WindowsAPI;
 
 namespace RalveVex.Utility
 {

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using Talsatec;
-using Texthelp.Components.WindowsAPI;
+using Jalnetro.Components.WindowsAPI;
 
 namespace RalveVex.Utility
 {

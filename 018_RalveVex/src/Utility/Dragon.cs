@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Talsatec;
-using Texthelp.Components.WindowsAPI;
+using Jalnetro.Components.WindowsAPI;
 
 
 namespace RalveVex.Utility
@@ -40,7 +40,7 @@ namespace RalveVex.Utility
 					{
 						// The default is "dragon", so with Dragon installed and no setting
 						// present, Dragon is used. The comparison ignores case.
-						if (Talsatec.IniFiles.GetRalveVexSetting("Speech", "DictationType", "dragon").ToLowerInvariant()== "dragon")
+						if (RalveVex.Utility.IniFiles.GetRalveVexSetting("Speech", "DictationType", "dragon").ToLowerInvariant()== "dragon")
 						{
 							_SpeechRecognitionPreference = SpeechRecognitionPreferenceEnum.Dragon;
 							ErrorHandlerCommon.LogInfo("DRAGON: Dragon is installed and RalveVex will try to use it.");
@@ -205,8 +205,8 @@ namespace RalveVex.Utility
 			{
 				try
 				{
-					IntPtr hWndDragon = Texthelp.Components.WindowsAPI.NativeMethods.FindWindow(null, "Dragon");
-					IntPtr hWndDragonBar = Texthelp.Components.WindowsAPI.NativeMethods.FindWindow(null, "DragonBar");
+					IntPtr hWndDragon = Jalnetro.Components.WindowsAPI.NativeMethods.FindWindow(null, "Dragon");
+					IntPtr hWndDragonBar = Jalnetro.Components.WindowsAPI.NativeMethods.FindWindow(null, "DragonBar");
 					// Either window title counts as Dragon running. FindWindow matches the exact
 					// title only.
 					if (hWndDragon != IntPtr.Zero || hWndDragonBar != IntPtr.Zero)

@@ -80,7 +80,7 @@ namespace RalveVex.Utility
 					}
 
 					Process.Start(psi);
-					Texthelp.Components.GoogleAnalytics4.Event Event = new Texthelp.Components.GoogleAnalytics4.Event("ExtraLaunched", "Feature", "Extra");
+					Jalnetro.Components.GoogleAnalytics4.Event Event = new Jalnetro.Components.GoogleAnalytics4.Event("ExtraLaunched", "Feature", "Extra");
 					Event.AddProperty("app_opened", OriginalName);
 					// The event is posted only after Process.Start succeeds; a failed start is
 					// logged and sends no analytics.
@@ -111,7 +111,7 @@ namespace RalveVex.Utility
 				Extras = new List<ExtraApplication>();
 				string xtrasFname;
 				// Files stored near settings in Documents folder are preferred
-				string settingsFolder = System.IO.Path.Combine(PathUtils.CommonSettingsFolderPath, "xtras.xml");
+				string settingsFolder = System.IO.Path.Combine(Talsatec.PathUtils.CommonSettingsPath, "xtras.xml");
 				if (File.Exists(settingsFolder))
 				{
 					xtrasFname = settingsFolder;
@@ -119,13 +119,13 @@ namespace RalveVex.Utility
 				else
 				{
 					// Check if user has put something into ProgramData
-					if (File.Exists(PathUtils.UserDefinedExtrasFilename))
+					if (File.Exists(Talsatec.PathUtils.UserDefinedExtrasFilename))
 					{
-						xtrasFname = PathUtils.UserDefinedExtrasFilename;
+						xtrasFname = Talsatec.PathUtils.UserDefinedExtrasFilename;
 					}
 					else
 					{
-						xtrasFname = PathUtils.InstalledExtrasFilename;
+						xtrasFname = Talsatec.PathUtils.ExtrasFilePath;
 					}
 				}
 
@@ -237,7 +237,7 @@ namespace RalveVex.Utility
 				{
 					if (folder == "app.path")
 					{
-						fullFolderPath = PathUtils.ProgramFolderPath;
+						fullFolderPath = Talsatec.PathUtils.ProgramFolder;
 					}
 					else
 					{

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using Texthelp.Components.WindowsAPI;
+using Jalnetro.Components.WindowsAPI;
 using Talsatec;
 
 namespace RalveVex.Utility

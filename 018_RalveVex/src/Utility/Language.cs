@@ -1,7 +1,7 @@
 using System.IO;
 using System;
 using System.Windows.Media;
-using RalveVex.Resources.I18N;
+using static RalveVex.Resources.I18N;
 using Talsatec;
 
 namespace RalveVex.Utility
@@ -126,12 +126,12 @@ namespace RalveVex.Utility
 
         public string PicturesPath
         {
-            get { return PathUtils.ProgramFolderPath +@"\Resources\pictures_" + TwoLetterLanguageCode + ".xml"; }
+            get { return Talsatec.PathUtils.ProgramFolder +@"\Resources\pictures_" + TwoLetterLanguageCode + ".xml"; }
         }
 
         public string RulesPath
         {
-            get { return PathUtils.ProgramFolderPath +@"\Resources\Dictionaries\rules_" + TwoLetterLanguageCode + ".xml"; }
+            get { return Talsatec.PathUtils.ProgramFolder +@"\Resources\Dictionaries\rules_" + TwoLetterLanguageCode + ".xml"; }
         }
 
         // ReSharper disable once InconsistentNaming
@@ -139,7 +139,7 @@ namespace RalveVex.Utility
         {
             get
             {
-                return PathUtils.ProgramFolderPath +
+                return Talsatec.PathUtils.ProgramFolder +
                     @"\Resources\Dictionaries\Translations_" + TwoLetterLanguageCode + "_" +
                     NativeLanguage.TwoLetterLanguageCode + @".xml";
             }
@@ -154,20 +154,20 @@ namespace RalveVex.Utility
 				switch (LanguageCode)
 				{
 					case "en-us":
-						return PathUtils.ProgramFolderPath + @"\Resources\LetterSounds\" + "en-us";
+						return Talsatec.PathUtils.ProgramFolder + @"\Resources\LetterSounds\" + "en-us";
 					case "nl-be":
-						return PathUtils.ProgramFolderPath + @"\Resources\LetterSounds\" + "nl-be";
+						return Talsatec.PathUtils.ProgramFolder + @"\Resources\LetterSounds\" + "nl-be";
 				}
 				switch (TwoLetterLanguageCode)
 				{
 					case "de":
-						return PathUtils.ProgramFolderPath + @"\Resources\LetterSounds\" + "de";
+						return Talsatec.PathUtils.ProgramFolder + @"\Resources\LetterSounds\" + "de";
 					case "no":
-						return PathUtils.ProgramFolderPath + @"\Resources\LetterSounds\" + "no";
+						return Talsatec.PathUtils.ProgramFolder + @"\Resources\LetterSounds\" + "no";
 					case "sv":
-						return PathUtils.ProgramFolderPath + @"\Resources\LetterSounds\" + "sv";
+						return Talsatec.PathUtils.ProgramFolder + @"\Resources\LetterSounds\" + "sv";
 					case "en":
-						return PathUtils.ProgramFolderPath + @"\Resources\LetterSounds\" + "en";
+						return Talsatec.PathUtils.ProgramFolder + @"\Resources\LetterSounds\" + "en";
 					default:
 						return "";
 				}
@@ -183,7 +183,7 @@ namespace RalveVex.Utility
 					return true;
 				}
 
-				if (FeaturesUtils.IsStandaloneStava)
+				if (FeaturesUtils.IsStava)
 				{
 					return true;
 				}

@@ -1,5 +1,5 @@
 using Talsatec;
-using Texthelp.Components.WindowsAPI;
+using Jalnetro.Components.WindowsAPI;
 
 namespace RalveVex.Utility
 {
@@ -18,7 +18,7 @@ namespace RalveVex.Utility
 				{
 					// This one is read from the user settings INI directly, and any value that
 					// bool.Parse rejects reads as false.
-					return bool.Parse(Texthelp.Components.WindowsAPI.IniFiles.GetIniValue("Speech", "EchoDragon", PathUtils.RalveVexUserSettingsIniFilename, "false"));
+					return bool.Parse(Jalnetro.Components.WindowsAPI.IniFiles.GetIniValue("Speech", "EchoDragon", Talsatec.PathUtils.RalveVexUserSettingsIniPath, "false"));
 				}
 				catch
 				{
@@ -27,7 +27,7 @@ namespace RalveVex.Utility
 			}
 			set
 			{
-				Texthelp.Components.WindowsAPI.IniFiles.SetIniValue("Speech", "EchoDragon", PathUtils.RalveVexUserSettingsIniFilename, value.ToString());
+				Jalnetro.Components.WindowsAPI.IniFiles.SetIniValue("Speech", "EchoDragon", Talsatec.PathUtils.RalveVexUserSettingsIniPath, value.ToString());
 			}
 		}
 
@@ -39,7 +39,7 @@ namespace RalveVex.Utility
 			{
 				try
 				{
-					return Texthelp.Components.WindowsAPI.IniFiles.IniValueToBool(Talsatec.IniFiles.GetRalveVexSetting("Toolbar", "ShowASR", "false"));
+					return Jalnetro.Components.WindowsAPI.IniFiles.IniValueToBool(RalveVex.Utility.IniFiles.GetRalveVexSetting("Toolbar", "ShowASR", "false"));
 				}
 				catch
 				{
@@ -48,7 +48,7 @@ namespace RalveVex.Utility
 			}
 			set
 			{
-				Talsatec.IniFiles.SaveRalveVexSetting("Toolbar", "ShowASR", value.ToString());
+				RalveVex.Utility.IniFiles.SaveRalveVexSetting("Toolbar", "ShowASR", value.ToString());
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace RalveVex.Utility
 				// the cache and the file.
 				if (mToolbarDockSetting == ToolbarStatusEnum.not_defined_yet)
 				{
-					string txtFloatToolbar = Talsatec.IniFiles.GetRalveVexSetting("Toolbar", "FloatToolbar", ToolbarStatusEnum.toolbar_normal_window_with_title_bar.ToString());
+					string txtFloatToolbar = RalveVex.Utility.IniFiles.GetRalveVexSetting("Toolbar", "FloatToolbar", ToolbarStatusEnum.toolbar_normal_window_with_title_bar.ToString());
 					//This if/else group because toolbar setting had values 0,1 and 2.
 
 					switch (txtFloatToolbar)
@@ -112,7 +112,7 @@ namespace RalveVex.Utility
 				{
 					// Windows 7 build of RalveVex only runs as floating toolbar: ignore user settings
 					mToolbarDockSetting = value;
-					Talsatec.IniFiles.SaveRalveVexSetting("Toolbar", "FloatToolbar", value.ToString());
+					RalveVex.Utility.IniFiles.SaveRalveVexSetting("Toolbar", "FloatToolbar", value.ToString());
 				}
 			}
 		}

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Threading;
 using Talsatec;
 using Talsatec.GA4Helper;
-using Texthelp.Components.GoogleAnalytics4;
+using Jalnetro.Components.GoogleAnalytics4;
 using static Talsatec.FeaturesUtils;
 
 namespace RalveVex.Utility
@@ -22,11 +22,11 @@ namespace RalveVex.Utility
             try
             {
                 GoogleAnalytics4.GA4.PostEvent("HelpOpened", "Help", "NA");
-                var product = BuildType.Se != RalveVexBuild ? "ralvevex" : "ralvevexse";
+                var product = RalveVexBuildEnum.RalveVexSE != RalveVexBuild ? "ralvevex" : "ralvevexse";
                 var version = App.RalveVexVersionString;
                 // A ForcedLanguage override is upper-cased, but the UI culture fallback keeps its
                 // own casing, such as "en-GB".
-                var language = PathUtils.GetSettingFromAnyIniFile("I18N", "ForcedLanguage", "", PathUtils.LanguageOverrideIniFilename).ToUpperInvariant();
+                var language = Talsatec.PathUtils.GetSettingFromAnyIniFile("I18N", "ForcedLanguage", "", Talsatec.PathUtils.LanguageOverrideIniFilename).ToUpperInvariant();
                 if (language == "")
                     language = System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
                 var url = string.Format(HelpFormatLink, product, language, version);

@@ -1,18 +1,12 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Texthelp.Components.Common.Text;
-using Texthelp.Components.Common.Text.CustomSupport;
-using Texthelp.Components.ScreenReading;
 using System.Runtime.InteropServices;
-using Texthelp.Components.Common;
-using Texthelp.Components.Common.Speech;
-using Texthelp.Components.Common.KeyboardSupport;
-using Texthelp.Components.Common.Support;
-using Texthelp.Components.WindowsAPI;
-using Texthelp.Components.WindowMonitor;
+using Jalnetro.Components.Common;
+using Jalnetro.Components.WindowsAPI;
+using Jalnetro.Components.WindowMonitor;
 using System.Windows.Threading;
-using Texthelp.Components.Common.WindowTypes;
+using Jalnetro.Components.Common.WindowTypes;
 using Talsatec;
 
 namespace RalveVex.Utility

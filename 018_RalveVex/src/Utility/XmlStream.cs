@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Linq;
 using static System.Windows.SystemParameters;
-using Texthelp.Components.Common;
+using Jalnetro.Components.Common;
 using System.Windows.Shell;
 using System.Xml;
 using System.Xml.Linq;

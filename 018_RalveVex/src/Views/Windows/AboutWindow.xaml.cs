@@ -5,9 +5,9 @@ using System.Threading;
 using System.Diagnostics;
 using System.ComponentModel;
 using System.IO;
-using Texthelp.Components.GoogleAnalytics4;
+using Jalnetro.Components.GoogleAnalytics4;
 using Talsatec;
-using Talsatec.GA4Helper.GoogleAnalytics4;
+using static Talsatec.GA4Helper.GoogleAnalytics4;
 using RalveVex.Resources;
 
 namespace RalveVex.Views.Windows

@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using RalveVex.Views.Components;
-using Texthelp.Components.GoogleAnalytics4;
+using Jalnetro.Components.GoogleAnalytics4;
 using Talsatec;
-using Talsatec.GA4Helper.GoogleAnalytics4;
+using static Talsatec.GA4Helper.GoogleAnalytics4;
 using RalveVex.Utility;
 
 namespace RalveVex.Views.Windows

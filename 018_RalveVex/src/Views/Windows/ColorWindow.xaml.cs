@@ -33,7 +33,7 @@ namespace RalveVex.Views.Windows
                     // stands.
                     Close();
 
-                    var postEvent = new Texthelp.Components.GoogleAnalytics4.Event("TextFontColourChanged", "Settings", "NA");
+                    var postEvent = new Jalnetro.Components.GoogleAnalytics4.Event("TextFontColourChanged", "Settings", "NA");
                     // Every swatch Background in the XAML is a named colour, which WPF parses into
                     // a SolidColorBrush, so this cast holds for the current swatches.
                     System.Windows.Media.SolidColorBrush solidColorBrush = (System.Windows.Media.SolidColorBrush)b.Background;

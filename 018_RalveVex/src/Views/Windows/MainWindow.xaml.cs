@@ -491,7 +491,7 @@ namespace RalveVex.Views.Windows
 
             if (mTextUnderMouse == null)
             {
-                if (App.Engine.SpeakUnderMouse != MouseSpeakStateEnum.Off || FeaturesUtils.IsStandaloneStava)
+                if (App.Engine.SpeakUnderMouse != MouseSpeakStateEnum.Off || FeaturesUtils.IsStava)
                 {
                     this.mTextUnderMouse = new Jalnetro.Components.TextUnderMouse.TextUnderMouse();
                 }
@@ -1173,8 +1173,8 @@ namespace RalveVex.Views.Windows
                 // A value in the ini file that is not a number makes int.Parse throw. The outer
                 // catch then logs it, and every later step of this method is skipped, including
                 // the watchers and the hooks.
-                MinWindowHeightToDockTo = int.Parse(PathUtils.ReadProgramIni("Display", "MinWindowHeight", "300"));
-                MinWindowWidthDifferenceToDockTo = int.Parse(PathUtils.ReadProgramIni("Display", "MinWindowWidthDifference", "200"));
+                MinWindowHeightToDockTo = int.Parse(Talsatec.PathUtils.ReadProgramIni("Display", "MinWindowHeight", "300"));
+                MinWindowWidthDifferenceToDockTo = int.Parse(Talsatec.PathUtils.ReadProgramIni("Display", "MinWindowWidthDifference", "200"));
                 // The width margin is scaled by the primary monitor's scale percentage, using
                 // integer arithmetic. Example: the default 200 at 150 percent gives 200 * 150 /
                 // 100 = 300. At 125 percent it gives 250.
@@ -1692,7 +1692,7 @@ namespace RalveVex.Views.Windows
                 try
                 {
                     // With no ini entry, the default "false" hides the Dictate button.
-                    var ini = Talsatec.IniFiles.GetRalveVexSetting("Toolbar", "ShowASR", "false");
+                    var ini = RalveVex.Utility.IniFiles.GetRalveVexSetting("Toolbar", "ShowASR", "false");
                     // Only "1" or "true", in any case, shows the Dictate button. Any other value
                     // hides it, and a read failure leaves it unchanged.
                     // UpdateToolbarButtonVisibilityAndDragonMic runs afterwards in

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
@@ -44,6 +45,43 @@ namespace RalveVex.Views.Windows
             ResourceDictionary SettingsSkinRD = ResourceHelper.GetSettingsSkin(App.Toolbar.ToolbarSkin);
             btnOK_Image.Source = ((ImageSource)SettingsSkinRD["Icon_OK"]);
             btnTest_Image.Source = ((ImageSource)SettingsSkinRD["Icon_SpeechTest"]);
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Closing without OK leaves the engine with the voice it had when the window opened.
+                mVoiceTypeToSetWhenWeCloseTheWindow = App.Engine.UsingVoiceType;
+                mVoiceStringToSetWhenWeCloseTheWindow = App.Engine.SpeechVoiceOnline;
+
+                foreach (string voice in App.Engine.GetOnlineVoices().ToIEnumerableString())
+                {
+                    ListOnlineVoices.Items.Add(new ListBoxItem() { Content = voice });
+                }
+
+                App.NLM.NetworkConnectivityChanged += NLM_NetworkConnectivityChanged;
+                UpdateWindowEnabledState();
+            }
+            catch (Exception ex)
+            {
+                ErrorHandlerCommon.LogError(ex);
+            }
+        }
+
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            try
+            {
+                App.NLM.NetworkConnectivityChanged -= NLM_NetworkConnectivityChanged;
+                App.Engine.SpeechVoiceOnline = mVoiceStringToSetWhenWeCloseTheWindow;
+                App.Engine.UsingVoiceType = mVoiceTypeToSetWhenWeCloseTheWindow;
+                DialogResult = mUpdateOnlineVoice;
+            }
+            catch (Exception ex)
+            {
+                ErrorHandlerCommon.LogError(ex);
+            }
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace RalveVex.Views.Windows
         /// by every window until InitPronunciations replaces it.
         /// </summary>
         public static readonly DependencyProperty PronunciationsListProperty =
-            DependencyProperty.Register("ExceptionsList", typeof(ObservableCollection<ClassPronunciation>), typeof(PronounceWindow),
+            DependencyProperty.Register("PronunciationsList", typeof(ObservableCollection<ClassPronunciation>), typeof(PronounceWindow),
                                     new UIPropertyMetadata(new ObservableCollection<ClassPronunciation>()));
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace RalveVex.Views.Windows
         /// which the binding engine resolves to this property.
         /// </summary>
         public static readonly DependencyProperty SelectedPronunciationProperty =
-             DependencyProperty.Register("SelectedException", typeof(ClassPronunciation), typeof(PronounceWindow));
+             DependencyProperty.Register("SelectedPronunciation", typeof(ClassPronunciation), typeof(PronounceWindow));
 
         public ClassPronunciation SelectedPronunciation
         {

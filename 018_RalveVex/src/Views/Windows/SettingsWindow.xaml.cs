@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using Talsatec;
 using Talsatec.Engine;
 using Talsatec.GA4Helper;
-using RalveVex.Properties;
 using RalveVex.Resources;
 using RalveVex.Utility;
 using RalveVex.Views.Pages.Settings;

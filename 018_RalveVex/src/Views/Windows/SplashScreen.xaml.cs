@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Talsatec;
-using Talsatec.PathUtils;
+using static Talsatec.PathUtils;
 using RalveVex.Resources;
 using Microsoft.Win32;
 

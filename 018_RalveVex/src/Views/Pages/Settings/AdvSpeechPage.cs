@@ -1,10 +1,10 @@
-using RalveVex.Resources.I18N.Settings;
+using static RalveVex.Resources.I18N.Settings;
 using RalveVex.Utility;
 using RalveVex.Views.Components;
 using RalveVex.Views.Windows;
 using Talsatec;
 using Talsatec.ClsInterface;
-using Texthelp.Components.GoogleAnalytics4;
+using Jalnetro.Components.GoogleAnalytics4;
 using GA4 = Talsatec.GA4Helper.GoogleAnalytics4;
 using System;
 using System.Windows;
@@ -452,7 +452,7 @@ public partial class AdvSpeechPage : Page
 			// is set.
 			if (App.Toolbar.mTextUnderMouse == null)
 			{
-				App.Toolbar.mTextUnderMouse = new Texthelp.Components.TextUnderMouse.TextUnderMouse();
+				App.Toolbar.mTextUnderMouse = new Jalnetro.Components.TextUnderMouse.TextUnderMouse();
 			}
 
 			if (SpeakAllUnderMouse)

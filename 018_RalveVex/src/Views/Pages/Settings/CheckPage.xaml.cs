@@ -3,11 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using RalveVex.Resources.I18N.Settings;
+using static RalveVex.Resources.I18N.Settings;
 using RalveVex.Views.Windows;
 
 using GA4 = Talsatec.GA4Helper.GoogleAnalytics4;
-using Event = Texthelp.Components.GoogleAnalytics4.Event;
+using Event = Jalnetro.Components.GoogleAnalytics4.Event;
 
 
 

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using RalveVex.Resources.I18N.Settings;
+using static RalveVex.Resources.I18N.Settings;
 using RalveVex.Utility;
 using static RalveVex.Utility.SpellingDb;
 using RalveVex.Views.Components;

@@ -7,7 +7,7 @@ namespace RalveVex.Views.Pages.Settings
 
     using Talsatec;
 
-    using RalveVex.Resources.I18N.Settings;
+    using static RalveVex.Resources.I18N.Settings;
     using RalveVex.Views.Windows;
 
     /// <summary>

@@ -9,8 +9,9 @@ using System.Windows.Media;
 using NETWORKLIST;
 using RalveVex.Resources;
 using Talsatec;
+using ClsInterface = Talsatec.ClsInterface;
 using RalveVex.Views.Windows;
-using Texthelp.Components.GoogleAnalytics4;
+using Jalnetro.Components.GoogleAnalytics4;
 using Talsatec.GA4Helper;
 
 namespace RalveVex.Views.Pages.Settings
@@ -101,6 +102,37 @@ namespace RalveVex.Views.Pages.Settings
 
 		#region Event Handlers
 
+		public SpeechPage(SettingsWindow owner)
+		{
+			try
+			{
+				// Raised while the controls are built and filled, so their change handlers write nothing back to the engine.
+				IsLoading = true;
+				InitializeComponent();
+				Owner = owner;
+				DoI18n();
+				LoadSettings();
+				Loaded += Page_Loaded;
+				IsLoading = false;
+			}
+			catch (Exception ex)
+			{
+				ErrorHandlerCommon.LogError(ex);
+			}
+		}
+
+		private void Page_Loaded(object sender, RoutedEventArgs e)
+		{
+			App.NLM.NetworkConnectivityChanged += NLM_NetworkConnectivityChanged;
+			SetTestButtonEnabledState();
+		}
+
+		private void Page_Unloaded(object sender, RoutedEventArgs e)
+		{
+			App.NLM.NetworkConnectivityChanged -= NLM_NetworkConnectivityChanged;
+		}
+
+
 		private void NLM_NetworkConnectivityChanged(Guid networkId, NLM_CONNECTIVITY newConnectivity)
 		{
 			// Network List Manager raises this callback off the UI thread, and btnTest can only be
@@ -176,7 +208,7 @@ namespace RalveVex.Views.Pages.Settings
 
             try
             {
-                if (FeaturesUtils.IsLicensedVersion && File.Exists(PathUtils.TalsatecVoiceSetupExeFilename))
+                if (FeaturesUtils.IsLicensedVersion && File.Exists(RalveVex.Utility.Paths.TalsatecVoiceSetupExe))
                 {
                     ShowGetMoreVoicesButton = Visibility.Visible;
                     VoiceDropdownContents.Add(I18N.Settings.Speech.GetMoreVoices);
@@ -376,7 +408,7 @@ namespace RalveVex.Views.Pages.Settings
 		private void GetMoreVoices()
 		{
 			// The app closes straight after starting the installer.
-			Process.Start(Talsatec.PathUtils.TalsatecVoiceSetupExeFilename);
+			Process.Start(RalveVex.Utility.Paths.TalsatecVoiceSetupExe);
 			App.Close();
 		}
 

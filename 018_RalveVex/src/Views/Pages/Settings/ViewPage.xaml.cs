@@ -1,4 +1,6 @@
 using Talsatec;
+using RalveVex.Utility;
+using GA4Helper = Talsatec.GA4Helper;
 using Talsatec.ClsInterface;
 using Settings_res = RalveVex.Resources.I18N.Settings;
 using RalveVex.Views.Windows;
@@ -437,7 +439,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowPlayButton = ShowPlayButton;
                     App.Engine.ShowPlayButton = ShowPlayButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Play");
                     if (ShowPlayButton)
                     {
@@ -464,7 +466,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowCheckButton = ShowCheckButton;
                     App.Engine.ShowCheckButton = ShowCheckButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Check");
                     if (ShowCheckButton)
                     {
@@ -491,7 +493,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowHelpButton = ShowHelpButton;
                     App.Engine.ShowHelpButton = ShowHelpButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Help");
                     if (ShowHelpButton)
                     {
@@ -518,7 +520,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowFontButton = ShowFontButton;
                     App.Engine.ShowFontButton = ShowFontButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Font");
                     if (ShowFontButton)
                     {
@@ -545,7 +547,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowSaveButton = ShowSaveButton;
                     App.Engine.ShowSaveButton = ShowSaveButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Save");
                     if (ShowSaveButton)
                     {
@@ -572,7 +574,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowExtrasButton = ShowExtrasButton;
                     App.Engine.ShowExtrasButton = ShowExtrasButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Extras");
                     if (ShowExtrasButton)
                     {
@@ -599,7 +601,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowHomophonesButton = ShowHomophonesButton;
                     App.Engine.ShowHomophonesButton = ShowHomophonesButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Homophones");
                     if (ShowHomophonesButton)
                     {
@@ -633,7 +635,7 @@ namespace RalveVex.Views.Pages.Settings
                     ShowDictateButtonSetting = ShowDictateButton;
                     App.Toolbar.ShowDictateButton = ShowDictateButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Dictate");
                     if (ShowDictateButton)
                     {
@@ -660,7 +662,7 @@ namespace RalveVex.Views.Pages.Settings
                     App.Toolbar.ShowPredictionButton = ShowPredictionButton;
                     App.Engine.ShowPredictionButton = ShowPredictionButton;
 
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Prediction");
                     if (ShowPredictionButton)
                     {
@@ -686,7 +688,7 @@ namespace RalveVex.Views.Pages.Settings
                 {
                     App.Toolbar.ShowScanButton = ShowScanButton;
                     App.Engine.ShowScanButton = ShowScanButton;
-                    var GA4Event = new Texthelp.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
+                    var GA4Event = new Jalnetro.Components.GoogleAnalytics4.Event("OptionVisibilityChanged", "Settings", "NA");
                     GA4Event.AddProperty("button_selected", "Scan");
                     if (ShowScanButton)
                     {
