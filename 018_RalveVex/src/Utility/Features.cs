@@ -18,7 +18,7 @@ namespace RalveVex.Utility
             {
                 // Only Program.ini is read here, and unknown or missing types fall back to the
                 // standard build.
-                string type = Talsatec.PathUtils.PathUtils.ReadProgramIni("Program", "Type", "").ToUpperInvariant();
+                string type = PathUtils.PathUtils.ReadProgramIni("Program", "Type", "").ToUpperInvariant();
 
                 switch (type)
                 {
