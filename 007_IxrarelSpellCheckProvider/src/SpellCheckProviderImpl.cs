@@ -18,7 +18,7 @@ namespace Ixrarel.SpellCheckProvider
     /// Holds user words, rules and ignored words in managed memory and pushes the full word and
     /// rule sets to the core after each change.
     /// </summary>
-    public class SpellCheckProviderImpl : ISpellCheckProvider, IUserRuleHandler, IUserWordHandler, IDisposable, IUserLanguageModelHandler
+    public partial class SpellCheckProviderImpl : ISpellCheckProvider, IUserRuleHandler, IUserWordHandler, IDisposable, IUserLanguageModelHandler
     {
         private readonly ISpellerCore coreSpellChecker;
         private readonly StringCaseInsensitiveComparer stringCaseInsensitiveComparer = new StringCaseInsensitiveComparer();
@@ -339,9 +339,9 @@ namespace Ixrarel.SpellCheckProvider
         /// </summary>
         public IEnumerable<Suggestion> GetSuggestions(string word, string leftContext = null, string rightContext = null)
         {
-            return coreSpellChecker.SpellCheck(word 
+            return SortByActivation(coreSpellChecker.SpellCheck(word 
                                                ,leftContext ?? ""
-                                               ,rightContext ?? "");
+                                               ,rightContext ?? ""), leftContext);
         }
 
         public Suggestions GetLanguageModelPredictions(IList<LMToken> history, LMPrefixToken prefix)

@@ -4,13 +4,14 @@ namespace Ixrarel.SpellCheckProvider.API
     /// Selects a speller. The native-language default of "no" matches the default in the
     /// configuration element.
     /// </summary>
-    public class SpellCheckerConfigurationKey
+    public class SpellCheckerConfigurationKey : WordListConfigurationKey
     {
         /// <summary>
         /// This key does not override Equals, so two keys built from equal values are different
         /// objects for equality.
         /// </summary>
         public SpellCheckerConfigurationKey(string cultureId, SpellerType spellerType, string userNativeLanguage = "no")
+            : base(cultureId, spellerType, userNativeLanguage)
         {
             CultureId = cultureId;
             SpellerType = spellerType;
@@ -24,9 +25,9 @@ namespace Ixrarel.SpellCheckProvider.API
     
     /// <summary>
     /// Marked obsolete and should not be used anymore. Its existence is too confusing, considering its
-    /// equal to SpellCheckerConfigurationKey.
+    /// equal to SpellCheckerConfigurationKey, which derives from it so that older callers still build.
     /// </summary>
-    [System.Obsolete("Use SpellCheckerConfigurationKey instead", true)]
+    [System.Obsolete("Use SpellCheckerConfigurationKey instead")]
     public class WordListConfigurationKey
     {
         public WordListConfigurationKey(string cultureId, SpellerType spellerType, string userNativeLanguage = "no")

@@ -9,6 +9,7 @@ namespace Ixrarel.SpellCheckProvider.API
         GetSuggestions = 1,
         Replace = 2,
         Delete = 3,
-        GetSuggestionsForWrongCapitalization = 4
+        GetSuggestionsForWrongCapitalization = 4,
+        Remove = Delete
     }
 }

@@ -9,7 +9,7 @@ namespace Ixrarel.SpellCheckProvider.API
     /// The main provider interface. It also manages user rules, user words and the user language
     /// model, and it must be disposed.
     /// </summary>
-    public interface ISpellCheckProvider : IUserRuleHandler, IUserWordHandler, IDisposable, IUserLanguageModelHandler
+    public interface ISpellCheckProvider : IUserRuleHandler, IUserWordHandler, IDisposable, IUserLanguageModelHandler, ISortingDynamicsHandler
     {
         /// <summary>
         /// Raised with an event type that names which kind of user data changed.

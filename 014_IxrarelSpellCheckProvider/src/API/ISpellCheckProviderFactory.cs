@@ -8,6 +8,7 @@ namespace Ixrarel.SpellCheckProvider.API
     public interface ISpellCheckProviderFactory
     {
         ISpellCheckProvider CreateSpellCheckProvider(SpellCheckerConfigurationKey spellCheckerConfigurationKey);
+        ISpellCheckProvider CreateSpellCheckProviderWithSortingDynamics(WordListConfigurationKey wordListConfigurationKey);
         bool IsSupported(SpellCheckerConfigurationKey spellCheckerConfigurationKey);
         IEnumerable<SpellCheckerConfigurationKey> SupportedConfigurations { get; }
     }

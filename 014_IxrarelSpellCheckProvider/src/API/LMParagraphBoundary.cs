@@ -14,6 +14,8 @@ namespace Ixrarel.SpellCheckProvider.API
         /// </summary>
         Unknown = 0,
         Yes = 1,
-        No = 2
+        No = 2,
+        None = Unknown,
+        Before = Yes
     }
 }

@@ -6,6 +6,7 @@ namespace Ixrarel.SpellCheckProvider.API
     public enum SpellerType
     {
         Normal = 0,
-        Extended = 1
+        Extended = 1,
+        Core = Normal
     }
 }

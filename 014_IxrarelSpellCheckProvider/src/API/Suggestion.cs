@@ -5,7 +5,12 @@ namespace Ixrarel.SpellCheckProvider.API
     public enum LookupType
     {
         SingleWord,
-        DoubleWord
+        DoubleWord,
+        Lexicon = SingleWord,
+        BigWord = 2,
+        Exact = 3,
+        COMBINE = 4,
+        SpellingCompoundReversed = 5
     }
 
     public enum PredictionType

@@ -7,6 +7,8 @@ namespace Ixrarel.SpellCheckProvider.Verification
     {
         NotVerified = 0,
         VerifiedCorrectCapitalization = 1,
-        VerifiedIncorrectCapitalization = 2
+        VerifiedIncorrectCapitalization = 2,
+        NotFound = NotVerified,
+        ForbiddenSpelling = 3
     }
 }
