@@ -46,17 +46,18 @@ namespace Parts.Tests.AuthorizationClient
             var assemblyPath = new Uri(typeof(TokenKit).Assembly.CodeBase).LocalPath;
             var baseConfig = assemblyPath + ".config";
             var doc = File.Exists(baseConfig) ? XDocument.Load(baseConfig) : new XDocument(new XElement("configuration"));
-            doc.Root.AddFirst(
-                new XElement("configSections", new XElement("section",
-                    new XAttribute("name", "TokenValidationParameters"),
-                    new XAttribute("type", "System.Configuration.NameValueSectionHandler, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"))),
-                new XElement("TokenValidationParameters",
-                    new XElement("add", new XAttribute("key", "ValidAudience"), new XAttribute("value", "other;" + Audience)),
-                    new XElement("add", new XAttribute("key", "ValidIssuer"), new XAttribute("value", Issuer))));
-            foreach (var element in doc.Root.Elements().Where(e => e.Name.LocalName == "configSections").Skip(1).ToList())
+            var sections = doc.Root.Element("configSections");
+            if (sections == null)
             {
-                element.Remove();
+                sections = new XElement("configSections");
+                doc.Root.AddFirst(sections);
             }
+            sections.Add(new XElement("section",
+                new XAttribute("name", "TokenValidationParameters"),
+                new XAttribute("type", "System.Configuration.NameValueSectionHandler, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")));
+            sections.AddAfterSelf(new XElement("TokenValidationParameters",
+                new XElement("add", new XAttribute("key", "ValidAudience"), new XAttribute("value", "other;" + Audience)),
+                new XElement("add", new XAttribute("key", "ValidIssuer"), new XAttribute("value", Issuer))));
             var configFile = Path.Combine(Path.GetTempPath(), "tokenkit-" + Guid.NewGuid() + ".config");
             doc.Save(configFile);
 
