@@ -6,13 +6,10 @@ using Ixrarel.SpellCheckProvider.API;
 using Ixrarel.Voices.Base;
 using Ixrarel.WindowsAPI;
 using Ixrarel.Windows.Common.BrowserSupport;
-using Ixrarel.Windows.Common.Configuration;
-using Ixrarel.Windows.Common.CustomAddins;
 using Ixrarel.Windows.Common.Dialogs;
 using Ixrarel.Windows.Common.Dictionary.UI;
 using Ixrarel.Windows.Common.Helpers;
 using Ixrarel.Windows.Common.Licensing;
-using Ixrarel.Windows.Common.Ixrarel_mobileApi;
 using Ixrarel.Windows.Common.LanguageProfiles;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.PredictionCorrection;
@@ -22,7 +19,6 @@ using Ixrarel.Windows.Common.Spellcheck;
 using Ixrarel.Windows.Common.SpellerServer;
 using Ixrarel.Windows.Common.UI.Toolbar;
 using Ixrarel.Windows.Common.Wordlists;
-using Ixrarel.Windows.HomophoneDetectorProvider.WordListService;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Interop.Documents.BehaviourRules;
 using Ixrarel.Windows.Interop.HookListeners.Events;
@@ -101,7 +97,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
 
             NativeMethods.GetWindowThreadProcessId(e.Hwnd, out int processId);
-            afh.Debug($"AccessibleFocusEvent e.Hwnd = {e.Hwnd}  processId = {processId} OwnProcessId = {OwnProcessId}");
+            logger.Debug($"AccessibleFocusEvent e.Hwnd = {e.Hwnd}  processId = {processId} OwnProcessId = {OwnProcessId}");
             // Process id 0 means the handle could not be resolved to a process, so the event is
             // dropped and LastActiveProcessId stays as it was.
             if (processId == 0) return;
@@ -208,7 +204,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                                     // check.
                                     if (System.Diagnostics.Process.GetProcessById(processId).ProcessName == "devenv")
                                         return;
-                                    afh.Debug("SpellCheckDocumentFinished: AccessibleFocusEvent");
+                                    logger.Debug("SpellCheckDocumentFinished: AccessibleFocusEvent");
                                     SpellCheckDocumentFinished(true, false);
                                 }
 
@@ -217,7 +213,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         }
                         else
                         {
-                            afh.Debug("SpellCheckDocumentFinished: AccessibleFocusEvent");
+                            logger.Debug("SpellCheckDocumentFinished: AccessibleFocusEvent");
                             SpellCheckDocumentFinished(true, false);
                         }
                     }
@@ -307,7 +303,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 Action<object, WordInfoEventArgs> runFunc = UpdateCorrection;
                 // Queued instead of called directly, and returning true stops the caller from also
                 // raising a prediction.
-                afm.Add(new EventData(runFunc, new WordinfoEventArgsEx(wordInfo, suggestions) { PreviousText = previousText }));
+                queueProcessor.Add(new EventData(runFunc, new WordinfoEventArgsEx(wordInfo, suggestions) { PreviousText = previousText }));
                 return true;
             }
 
@@ -351,11 +347,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 if (value == null) return;
                 if (AppComponentContainer.Resolve<SuggestionsViewModel>().IsCheckDocumentMode)
                 {
-                    afh.Debug("SpellCheckDocumentFinished: ActiveLanguageProfile changed");
+                    logger.Debug("SpellCheckDocumentFinished: ActiveLanguageProfile changed");
                     SpellCheckDocumentFinished(true, false);
                 }
 
-                afw.Reset();
+                doneEvent.Reset();
                 var documentManager = InteropComponentContainer.Resolve<DocumentsManager>();
                 if (documentManager != null && documentManager.ActiveDocumentHandler != null &&
                     (documentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.WordPerfect ||
@@ -376,21 +372,21 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 // no UI language update and no form hiding happen.
                 if (value.MainCulture.Equals(UserSettings.LanguageProfiles.FirstOrDefault(i => i.Active)?.MainCulture))
                     return;
-                afh.Debug("Setting active language profile: " + value.MainCulture.TwoLetterISOLanguageName);
+                logger.Debug("Setting active language profile: " + value.MainCulture.TwoLetterISOLanguageName);
                 foreach (var profile in UserSettings.LanguageProfiles)
                 {
                     profile.Active = false;
                 }
-                afh.Debug("Before language profile activation.");
+                logger.Debug("Before language profile activation.");
                 // First throws when no profile has this culture. By then every profile has been
                 // set inactive.
                 UserSettings.LanguageProfiles.First(lp => lp.MainCulture == value.MainCulture).Active = true;
-                afh.Debug("After language profile activation.");
+                logger.Debug("After language profile activation.");
                 if (LanguageProfileChangedEvent != null)
                 {
-                    afh.Debug("Triggering  LanguageProfileChangedEvent.");
+                    logger.Debug("Triggering  LanguageProfileChangedEvent.");
                     LanguageProfileChangedEvent(null, null);
-                    afh.Debug("LanguageProfileChangedEvent finished.");
+                    logger.Debug("LanguageProfileChangedEvent finished.");
                 }
 
                 Task.Factory.StartNew(() => UpdateAppLanguageBasedOnProfile(value.MainCulture));
@@ -430,20 +426,20 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         /// </summary>
         public static void InitializeSpellerServer()
         {
-            afx = new SpellerCommunicationWindow();
-            afx.Show();
+            spellerCommunicationWindowInstance = new SpellerCommunicationWindow();
+            spellerCommunicationWindowInstance.Show();
         }
 
         public static void CloseSpellerService()
         {
             // FromVisual is called before the null check on the window, so the null check cannot
             // guard it.
-            var source = PresentationSource.FromVisual(afx);
+            var source = PresentationSource.FromVisual(spellerCommunicationWindowInstance);
             if (source != null)
             {
-                if (afx != null && !source.IsDisposed)
+                if (spellerCommunicationWindowInstance != null && !source.IsDisposed)
                 {
-                    afx.Close();
+                    spellerCommunicationWindowInstance.Close();
                 }
             }
         }
@@ -473,8 +469,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                             "rctrl_renwnd32"
                         }.Contains(InteropComponentContainer.Resolve<DocumentsManager>().ClassName)))
                 {//dont send command if type mail message in outlook
-                    afh.DebugFormat("OnDocumentChanged: ActiveLanguageProfile changed {0} {1}", InteropComponentContainer.Resolve<DocumentsManager>().ProcessName, InteropComponentContainer.Resolve<DocumentsManager>().ClassName);
-                    afh.Debug(string.Format("broadcast {0}", BroadcasterCommandType.SpellCheckStop));
+                    logger.DebugFormat("OnDocumentChanged: ActiveLanguageProfile changed {0} {1}", InteropComponentContainer.Resolve<DocumentsManager>().ProcessName, InteropComponentContainer.Resolve<DocumentsManager>().ClassName);
+                    logger.Debug(string.Format("broadcast {0}", BroadcasterCommandType.SpellCheckStop));
                     AppComponentContainer.Resolve<IMessageBroadcaster>().Broadcast($@"{{command:'{BroadcasterCommandType.SpellCheckStop.ToString()}', data:'{null}'}}", BroadcasterMessegeType.Command, "ixrarelBroadcast");
                     SpellCheckDocumentFinished(true, false);
                 }
@@ -486,7 +482,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 return;
 
             var hwnd = InteropComponentContainer.Resolve<DocumentsManager>().ActiveDocumentHandler?.Hwnd ?? IntPtr.Zero;
-            afh.Debug($"OnDocumentChanged: {hwnd}; {e.ProcessName}. Mode: {e.Mode}. Class: {e.ClassName}");
+            logger.Debug($"OnDocumentChanged: {hwnd}; {e.ProcessName}. Mode: {e.Mode}. Class: {e.ClassName}");
             if (e.Mode != Interop.Documents.BehaviourRules.DocumentSupportMode.Disable)
             {
                 if (InteropComponentContainer.Resolve<DocumentsManager>().ActiveDocumentHandler?.DocumentType == DocumentHandlerType.OpenOfficeBase ||
@@ -494,9 +490,9 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 {
                     // Queued, so ActiveLanguageProfile is read when the queued action runs, not
                     // when the document changed.
-                    afr.Add(new EventData(new Action<object, EventArgs>((obj, arg) =>
+                    queueProcessor.Add(new EventData(new Action<object, EventArgs>((obj, arg) =>
                     {
-                        afh.Debug($"OnDocumentChanged ChangeDocumentLanguage to {ActiveLanguageProfile.MainCulture} {ActiveLanguageProfile.MainCulture.LCID}");
+                        logger.Debug($"OnDocumentChanged ChangeDocumentLanguage to {ActiveLanguageProfile.MainCulture} {ActiveLanguageProfile.MainCulture.LCID}");
                         InteropComponentContainer.Resolve<DocumentsManager>().ActiveDocumentHandler.ChangeDocumentLanguage(ActiveLanguageProfile.MainCulture.LCID);
                     }), null));
                 }
@@ -525,12 +521,12 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     // Names the profiles whose LCID is no longer in the array, which are the ones
                     // set to 0 above.
                     var langs = string.Join(", ", UserSettings.LanguageProfiles.Where(i => !langsId.Contains(i.MainCulture.LCID)).Select(i => i.MainCulture.NativeName));
-                    MessageDialogWithCheckbox.Show(string.Format(TranslationSource.Instance["LanguagesAreMissingMsg"], langs), afo, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
+                    MessageDialogWithCheckbox.Show(string.Format(TranslationSource.Instance["LanguagesAreMissingMsg"], langs), config, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
                 }
             }
             catch (Exception)
             {
-                afh.Error("Check proofing failed");
+                logger.Error("Check proofing failed");
             }
         }
 
@@ -549,7 +545,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 }
             }catch(Exception ex)
             {
-                afh.Error("failed to export settings",ex);
+                logger.Error("failed to export settings",ex);
             }
         }
 
@@ -571,7 +567,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         public async Task<bool> GoogleDocPerformReading()
         {
             string selectedText = string.Empty;
-            afh.Debug("GoogleDocPerformReading");
+            logger.Debug("GoogleDocPerformReading");
             var readingGoogleStartedEvent = new AutoResetEvent(false);
             // Clears every existing listener, not just this handler, so no other subscriber gets
             // the text reply while a read is in progress.

@@ -33,7 +33,6 @@ using Ixrarel.Windows.Common.UI.Controls.Dialogs;
 using Ixrarel.Windows.Common.UI.Helpers;
 using Ixrarel.Windows.Common.UI.Toolbar;
 using Ixrarel.Windows.Common.Wordlists;
-using Ixrarel.Windows.Dictionaries.Api;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Interop.Documents.BehaviourRules;
 using Ixrarel.Windows.Interop.HookListeners.API;
@@ -48,7 +47,6 @@ using Localization = Ixrarel.Windows.Common.Localization;
 
 using DocumentHandlerType = Ixrarel.Windows.Interop.Documents.DocumentHandlerType;
 using KeyEventArgs = Ixrarel.Windows.Interop.HookListeners.Events.KeyEventArgs;
-using Common.Tools;
 
 
 namespace Ixrarel.Windows.Common.CommonHelpers
@@ -111,7 +109,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             if (!UserSettings.CorrectionAndPredictionSettings.PredictionEnabled)
             {
 
-                afh.Debug("HideSuggestionForm UpdatePrediction !PredictionEnabled");
+                logger.Debug("HideSuggestionForm UpdatePrediction !PredictionEnabled");
 
                 // With prediction off, a window that is showing corrections stays open when this
                 // event turned prediction on. Any other window is hidden.
@@ -157,7 +155,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 // Text.Last() throws on an empty word text.
                 e.Key = wordAtCursor.NextChar == 0 || wordAtCursor.NextChar == '\r' ? wordAtCursor.Text.Last() : wordAtCursor.NextChar;
             }
-            afh.Debug($"wordAtCursor {wordAtCursor?.Text} NextChar ={wordAtCursor?.NextChar} e.Key = {e.Key} IsCursorOnWord {wordAtCursor?.IsCursorOnWord}");
+            logger.Debug($"wordAtCursor {wordAtCursor?.Text} NextChar ={wordAtCursor?.NextChar} e.Key = {e.Key} IsCursorOnWord {wordAtCursor?.IsCursorOnWord}");
 
             var prefix = string.Empty;
             leftContext = leftContext ?? string.Empty;
@@ -191,7 +189,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                             if (UserSettings.CorrectionAndPredictionSettings.PredictionType == PredictionMode.PredictThisWordOnly)
                             {
                                 // current mode is predict only curent word
-                                afh.Debug("HideSuggestionForm UpdatePrediction PredictionMode.PredictThisWordOnly");
+                                logger.Debug("HideSuggestionForm UpdatePrediction PredictionMode.PredictThisWordOnly");
                                 HideSuggestionForm();
                                 return;
                             }
@@ -207,7 +205,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     }
                     catch (Exception ex)
                     {
-                        afh.Error("GetTextAtCursor", ex);
+                        logger.Error("GetTextAtCursor", ex);
                     }
                 }
 
@@ -260,7 +258,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
 
 
-            afh.Debug($"predictions for prefix: '{prefix}' leftContext = '{leftContext}'");
+            logger.Debug($"predictions for prefix: '{prefix}' leftContext = '{leftContext}'");
 
 
             var predictions = AppComponentContainer.Resolve<IAppSpellerService>().ActiveSpellCheckProvider
@@ -268,7 +266,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             AppSpellerService.FixSuggestionsUppercase(prefix, ref predictions);
 
-            afh.Debug($"predictions for prefix: '{prefix}' are = '{predictions.Count}'");
+            logger.Debug($"predictions for prefix: '{prefix}' are = '{predictions.Count}'");
 
             // With follow-caret on, an empty result hides the window unless the cursor is inside a
             // word, so it does not drift along with the caret showing nothing.
@@ -286,7 +284,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         }
         public void UpdatePredictionAfterInsertWord(string word, char charAfterWord = '\0')
         {
-            afh.Debug($"UpdatePredictionAfterInsertWord for word {word}");
+            logger.Debug($"UpdatePredictionAfterInsertWord for word {word}");
             if (UserSettings.CorrectionAndPredictionSettings.PredictionType == PredictionMode.PredictThisWordOnly)
             {
                 HideSuggestionForm();
@@ -356,11 +354,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         /// </summary>
         protected virtual bool IsUseActiveDocument(string[] text, IntPtr hwnd)
         {
-            afh.Debug($"IsUseActiveDocument {BaseApplication.DocumentManager.ActiveDocumentHandler}");
+            logger.Debug($"IsUseActiveDocument {BaseApplication.DocumentManager.ActiveDocumentHandler}");
 
             if (BaseApplication.DocumentManager.ActiveDocumentHandler != null)
             {
-                afh.Debug($"IsUseActiveDocument {BaseApplication.DocumentManager.ActiveDocumentHandler.Hwnd} hwnd {hwnd}");
+                logger.Debug($"IsUseActiveDocument {BaseApplication.DocumentManager.ActiveDocumentHandler.Hwnd} hwnd {hwnd}");
                 if (BaseApplication.DocumentManager.ActiveDocumentHandler.Hwnd == hwnd)
                 {
 
@@ -426,7 +424,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     NativeMethods.GetCursorPos(ref point);
 
                     var textToRead = DocumentManager.GetTextWithMetadataUnderPoint(point, true);
-                    afh.DebugFormat("OnKeyUp ReadSelectedText: {0} {1}", textToRead, point.x);
+                    logger.DebugFormat("OnKeyUp ReadSelectedText: {0} {1}", textToRead, point.x);
 
                     // Google Docs can give no text at the point. The screen-reader slots are
                     // joined when one of them marks text.
@@ -499,7 +497,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             var wordInfo = DocumentManager.GetWordAtCursor(charPressed, out string textAfterCursor, out string allText);
 
-            afh.Debug($"charPressed '{charPressed}' virtualCharPressed '{virtualCharPressed}' keyCode '{keyCode}' ");
+            logger.Debug($"charPressed '{charPressed}' virtualCharPressed '{virtualCharPressed}' keyCode '{keyCode}' ");
 
             if (Utilities.IsAllowProcessWordinfo(charPressed, virtualKey))
             {
@@ -535,7 +533,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
                 // Processing goes through a queue, not a direct call, so the hook callback returns
                 // at once.
-                afm.Add(
+                queueProcessor.Add(
                         new EventData(
                             eventFunc,
                             new PredictionCorrectionEventArgs(wordInfo, charPressed, textAfterCursor, allText, virtualKey)
@@ -571,7 +569,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         {
             // The grammar flag is set before the check starts, so later handlers see the current
             // mode.
-            afy = mode == SpellCheckMode.CheckGrammar;
+            gramarCheckProcess = mode == SpellCheckMode.CheckGrammar;
             AppComponentContainer.Resolve<SuggestionsViewModel>().SpellCheckDocument(mode);
             // Outlook mail is checked through the suggestions view model alone. The method then
             // returns false and does not run the document spell-check service.
@@ -681,7 +679,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
             catch (Exception ex)
             {
-                afh.Warn("Exception when positioning window", ex);
+                logger.Warn("Exception when positioning window", ex);
             }
 
             _dictionaryWindow.Show();
@@ -699,7 +697,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
         private void DictionaryWindowOnOnInsertWord(object sender, InsertWordEventArgs eventArgs)
         {
-            afh.Debug($"DictionaryWindowOnOnInsertWord {eventArgs.Mode}, '{eventArgs.Text}'");
+            logger.Debug($"DictionaryWindowOnOnInsertWord {eventArgs.Mode}, '{eventArgs.Text}'");
 
             if (DocumentManager.ActiveDocumentHandler != null &&
                 DocumentManager.GetActiveDocumentSupportMode() == DocumentSupportMode.TextInsert)
@@ -778,7 +776,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             else
             {
                 ((IApplicationRoutine)this).Invoke(() =>
-                    MessageDialogWithCheckbox.Show(TranslationSource.Instance["MsgBox_ScannerError1"], afo, MessageBoxButton.OK, MessageBoxImage.Asterisk));
+                    MessageDialogWithCheckbox.Show(TranslationSource.Instance["MsgBox_ScannerError1"], config, MessageBoxButton.OK, MessageBoxImage.Asterisk));
             }
 
             return text;
@@ -843,7 +841,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             // When OCR is not licensed for the main culture, the user gets a message and the
             // method returns false.
-            MessageDialogWithCheckbox.Show(TranslationSource.Instance["MsgBox_OcrDisabledForCulture"], afo, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            MessageDialogWithCheckbox.Show(TranslationSource.Instance["MsgBox_OcrDisabledForCulture"], config, MessageBoxButton.OK, MessageBoxImage.Asterisk);
             Ixrarel.Windows.Common.UI.Helpers.SplashScreenHelper.Instance.ShowSplashScreen(typeof(SpinnerIndicatorWindow), default(Rect));
             return false;
         }

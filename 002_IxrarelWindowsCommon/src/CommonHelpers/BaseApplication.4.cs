@@ -1,13 +1,10 @@
 using Autofac;
 using Ixrarel.Authorization.Client.Interfaces;
-using Ixrarel.Windows.Common.AppContext;
-using Ixrarel.Windows.Common.Authorization;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.Settings;
 using Ixrarel.Windows.Common.Spellcheck;
 using Ixrarel.Windows.Common.UI.Helpers.ValueConverters;
 using Ixrarel.Windows.Common.Wordlists;
-using Ixrarel.Windows.Interop.Speaker;
 using Ixrarel.Windows.Logger;
 using System.IO;
 using System.Windows;
@@ -17,7 +14,6 @@ using Ixrarel.Windows.Common.Licensing;
 using System.Threading.Tasks;
 using Ixrarel.Authorization.Common.Models;
 using Ixrarel.Windows.Interop.Documents;
-using Ixrarel.Windows.Common.HomophoneAutoDetection;
 using System;
 using Ixrarel.Voices;
 using Ixrarel.Windows.Common.BrowserSupport;
@@ -27,12 +23,10 @@ using Ixrarel.SpellCheckProvider.API;
 using Ixrarel.SpellerCore;
 using System.Globalization;
 using System.Diagnostics;
-using Ixrarel.Windows.Common.Base;
 using System.Threading;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Controls;
-using Ixrarel.Windows.TXControls;
 using System.Reflection;
 using System.Linq;
 
@@ -62,7 +56,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             appSettings.SettingsStore.SaveNow();
             
-            afp.UserSettings = appSettings;
+            _cloudSettingsHelper.UserSettings = appSettings;
 
             // The async lambda is wrapped by StartNew, which returns a Task of Task; Wait only
             // blocks until the lambda reaches its first await, not until the cloud update
@@ -70,7 +64,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // against it.
             Task.Factory.StartNew(async () =>
             {
-                await afp.UpdateCloudSettingsWithLocalUserSettingsAsync();
+                await _cloudSettingsHelper.UpdateCloudSettingsWithLocalUserSettingsAsync();
             }).Wait();
 
             appSettings.SettingsStore.Dispose();
@@ -97,11 +91,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         /// </summary>
         public virtual void SpellCheckDocumentFinished(bool isInterrupted, bool hideMessage = false)
         {
-            afh.Info($"SpellCheckDocumentFinished");
+            logger.Info($"SpellCheckDocumentFinished");
 
             if (DocumentManager.ActiveDocumentHandler.DocumentType == DocumentHandlerType.BrowserEdit)
             {
-                afh.Debug($"broadcast {BroadcasterCommandType.SpellCheckStop}");
+                logger.Debug($"broadcast {BroadcasterCommandType.SpellCheckStop}");
                 AppComponentContainer.Resolve<IMessageBroadcaster>().Broadcast(
                     "{command:'" + BroadcasterCommandType.SpellCheckStop.ToString() + "', data:'" +
                     "'}",
@@ -109,7 +103,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
 
             // Cleared before notifying the spell check service that checking has finished.
-            afy = false;
+            gramarCheckProcess = false;
 
             SpellCheckService.SpellcheckMode mode = AppComponentContainer.Resolve<ISpellCheckService>().SpellcheckMode;
             AppComponentContainer.Resolve<ISpellCheckService>().SpellCheckFinished();
@@ -125,7 +119,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // gramar wordInfo.Top may change in LibreOffice
             if (DocumentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.OpenOffice)
             {
-                afh.Debug($"GramarCheck wordInfo {wordInfo.Text} {wordInfo.Top}");
+                logger.Debug($"GramarCheck wordInfo {wordInfo.Text} {wordInfo.Top}");
 
                 string beforeChar;
                 string afterChar;
@@ -171,7 +165,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         UpdateLayout();
                     }
 
-                    afh.Debug($"ChangeCursorPosition wordInfo.Top "+ wordInfo.Top + "; wordInfo.Height " + wordInfo.Height);
+                    logger.Debug($"ChangeCursorPosition wordInfo.Top "+ wordInfo.Top + "; wordInfo.Height " + wordInfo.Height);
 
                     if (DocumentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.Notepad)
                     {
@@ -181,13 +175,13 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         pos = edit.GetElementScreenPosition((int)pos.X, (int)pos.Y);
 
 
-                        afh.Debug($"doc pos left:" + pos.X + "; top:" + pos.Y);
+                        logger.Debug($"doc pos left:" + pos.X + "; top:" + pos.Y);
 
                         wordInfo.Top = pos.Y;
                         pos = WpfCoordinateConverter.PositionToPoint(position + wordInfo.Text.Length);
                         pos = edit.GetElementScreenPosition((int)pos.X, (int)pos.Y);
 
-                        afh.Debug($"doc posnext pos left:" + pos.X + "; top:" + pos.Y);
+                        logger.Debug($"doc posnext pos left:" + pos.X + "; top:" + pos.Y);
 
                         // The height is the vertical distance between the screen points of the
                         // word's first character and the character just past it. A zero result,
@@ -197,7 +191,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                             wordInfo.Height = 20;
                     }
 
-                    afh.Debug($"ChangeCursorPosition wordInfo.Top " + wordInfo.Top + "; wordInfo.Height " + wordInfo.Height);
+                    logger.Debug($"ChangeCursorPosition wordInfo.Top " + wordInfo.Top + "; wordInfo.Height " + wordInfo.Height);
 
                     if ((DocumentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.Word) ||
                         (DocumentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.WordTrueCoordinates) ||
@@ -241,7 +235,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
         public void ActiveVoice_SpeakCompleted(object sender, ReadingEventArgs e)
         {
-            afh.Debug($"ActiveVoice_SpeakCompleted e.Status= {e.Status} ");
+            logger.Debug($"ActiveVoice_SpeakCompleted e.Status= {e.Status} ");
 
             // Stopped hides the overlay and returns early so the Started branch is never reached
             // for the same event.
@@ -253,7 +247,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
                 Current.Dispatcher.Invoke(() =>
                 {
-                    afl?.Hide();
+                    overlay?.Hide();
                 });
 
                 return;
@@ -296,7 +290,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
             catch (Exception ex)
             {
-                afh.Error("OnShowOverlay", ex);
+                logger.Error("OnShowOverlay", ex);
             }
         }
 
@@ -326,7 +320,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             double mainWidth = mainDocWindowRect.Width;
             double mainHeight = mainDocWindowRect.Height;
 
-            afh.DebugFormat(
+            logger.DebugFormat(
                 "ShowOverlay: Rect: {0},{1},{2},{3}; PrimaryScreenWidth: {4}, PrimaryScreenHeight: {5}",
                 mainLeft,
                 mainTop,
@@ -402,7 +396,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 }
             }
 
-            afh.DebugFormat(
+            logger.DebugFormat(
                     string.Format(
                         "ShowOverlay: rect: {0},{1},{2},{3}",
                         rect.X,
@@ -416,28 +410,28 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             rect.Width = Math.Abs(rect.Width);
             rect.Height = Math.Abs(rect.Height);
 
-            afl.Show();
+            overlay.Show();
 
             // True coordinates are already in WPF units, so no dpi scaling is applied and the Word
             // adjustment is skipped.
             if (trueCoordinates)
             {
-                afl.SetText(line);
-                afl.Top = rect.Y;
-                afl.Left = rect.X;
-                afl.Height = rect.Height;
-                afl.Width = rect.Width;
+                overlay.SetText(line);
+                overlay.Top = rect.Y;
+                overlay.Left = rect.X;
+                overlay.Height = rect.Height;
+                overlay.Width = rect.Width;
                 return;
             }
 
             double dpiY = PointToWpfCoordinateConverter.GetDpiY();
             double dpiX = PointToWpfCoordinateConverter.GetDpiX();
 
-            afl.SetText(line);
-            afl.Top = PointToWpfCoordinateConverter.CalculateTop(rect.Y, rect.X, rect.Bottom, rect.Height);
-            afl.Left = PointToWpfCoordinateConverter.CalculateLeft(rect.X, rect.Width);
+            overlay.SetText(line);
+            overlay.Top = PointToWpfCoordinateConverter.CalculateTop(rect.Y, rect.X, rect.Bottom, rect.Height);
+            overlay.Left = PointToWpfCoordinateConverter.CalculateLeft(rect.X, rect.Width);
 
-            afh.DebugFormat(
+            logger.DebugFormat(
                     string.Format(
                         "ShowOverlay: new rect: {0},{1},{2},{3} {4}",
                         rect.X,
@@ -450,16 +444,16 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // Converts device pixels to WPF units, which are fixed at 96 per inch. For example, a
             // 300 px high rect at dpiY 144 gives 300 / 144 * 96 = 200 units. The dpi of exactly 96
             // is passed through unchanged.
-            afl.Height = dpiY == 96 ? rect.Height : ((double)rect.Height / (double)dpiY) * 96;
-            afl.Width = Math.Abs(dpiX == 96 ? rect.Width : ((double)rect.Width / (double)dpiX) * 96);
+            overlay.Height = dpiY == 96 ? rect.Height : ((double)rect.Height / (double)dpiY) * 96;
+            overlay.Width = Math.Abs(dpiX == 96 ? rect.Width : ((double)rect.Width / (double)dpiX) * 96);
 
 
             if (DocumentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.Word)
             {
                 // Word documents get an extra inset of 8 units on the left and a 15 unit narrower
                 // width.
-                afl.Left = afl.Left + 8;
-                afl.Width = afl.Width - 15;
+                overlay.Left = overlay.Left + 8;
+                overlay.Width = overlay.Width - 15;
             }
         }
 
@@ -469,13 +463,13 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
         protected static void AddUserWord(string languageId, string word)
         {
-            afh.DebugFormat("Add word: {0} in LanguageId: {1}", word, languageId);
+            logger.DebugFormat("Add word: {0} in LanguageId: {1}", word, languageId);
             // An empty or null languageId uses the active provider; otherwise the culture
             // constructor throws on an unknown tag.
             ISpellCheckProvider spellCheckProvider = string.IsNullOrEmpty(languageId)
                 ? AppComponentContainer.Resolve<IAppSpellerService>().ActiveSpellCheckProvider
                 : AppComponentContainer.Resolve<IAppSpellerService>().GetSpellCheckProvider(new CultureInfo(languageId));
-            afh.DebugFormat("SpellCheckProvider: {0}", spellCheckProvider.LanguageTag);
+            logger.DebugFormat("SpellCheckProvider: {0}", spellCheckProvider.LanguageTag);
 
             spellCheckProvider.AddUserWord(word);
 
@@ -506,7 +500,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
         protected virtual void InitializeCultures()
         {
-            afh.Debug("Initializing cultures.");
+            logger.Debug("Initializing cultures.");
             if (!string.IsNullOrEmpty(UserSettings.Culture))
             {
                 Thread.CurrentThread.CurrentCulture = new CultureInfo(UserSettings.Culture);

@@ -1,16 +1,9 @@
 using Autofac;
 using Ixrarel.HomophoneDetectorCore;
-using Ixrarel.Windows.Common.IoC;
 using Ixrarel.Windows.Common.Licensing;
-using Ixrarel.Windows.Common.LicensingUsage;
-using Ixrarel.Windows.Common.IxrarelXml;
-using Ixrarel.Windows.Common.LookUp;
 using Ixrarel.Windows.Common.PredictionCorrection;
-using Ixrarel.Windows.Common.RuntimeLicensing;
 using Ixrarel.Windows.Common.Settings;
 using Ixrarel.Windows.Interop.HookListeners.HotKeys;
-using Ixrarel.Windows.Interop.HookProcessing.Applications;
-using Ixrarel.Windows.TXControls;
 using log4net;
 using System;
 using System.Dynamic;
@@ -44,7 +37,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     }
                     else
                     {
-                        log.Error("GetJsonSettings: licenseHelper is null");
+                        logger.Error("GetJsonSettings: licenseHelper is null");
                     }
 
                     if (userSettings.CorrectionAndPredictionSettings != null)
@@ -76,7 +69,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                             }
                             else
                             {
-                                log.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font.FontFamily is null");
+                                logger.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font.FontFamily is null");
                             }
                             // fontSize is written even when FontFamily is null, so the font key
                             // may be missing while fontSize is present.
@@ -84,7 +77,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         }
                         else
                         {
-                            log.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font is null");
+                            logger.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font is null");
                         }
                     }
 
@@ -118,7 +111,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     }
                     else
                     {
-                        log.Error("GetJsonSettings: userSettings.HotKeysSettings is null");
+                        logger.Error("GetJsonSettings: userSettings.HotKeysSettings is null");
                     }
 
                     if (userSettings.SpeechSettings != null)
@@ -131,12 +124,12 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     }
                     else
                     {
-                        log.Error("GetJsonSettings: userSettings.SpeechSettings is null");
+                        logger.Error("GetJsonSettings: userSettings.SpeechSettings is null");
                     }
                 }
                 else
                 {
-                    log.Error("GetJsonSettings: userSettings is null");
+                    logger.Error("GetJsonSettings: userSettings is null");
                 }
 
                 // Ignore and add-new are offered regardless of licence.
@@ -150,7 +143,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
             catch (Exception ex)
             {
-                log.Error("Exception in GetJsonSettings", ex);
+                logger.Error("Exception in GetJsonSettings", ex);
             }
 
             // Runs after the try block, so serialization happens even when settings gathering

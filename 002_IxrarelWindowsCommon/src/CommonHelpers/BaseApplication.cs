@@ -4,7 +4,6 @@ using Ixrarel.Authorization.Client;
 using Ixrarel.Authorization.Common;
 using Ixrarel.Authorization.Common.DTO;
 using Ixrarel.Windows.Common.BrowserSupport;
-using Ixrarel.Windows.Common.CoreInformation;
 using Ixrarel.Windows.Common.Dialogs;
 using Ixrarel.Windows.Common.GoogleAnalytics;
 using Ixrarel.Windows.Common.Helpers;
@@ -17,12 +16,8 @@ using Ixrarel.Windows.Common.SchoolServer;
 using Ixrarel.Windows.Common.Settings;
 using Ixrarel.Windows.Common.SpellerServer;
 using Ixrarel.Windows.Common.UI.Helpers;
-using Ixrarel.Windows.Common.UI.Logging;
 using Ixrarel.Windows.Common.UI.Startup;
-using Ixrarel.Windows.Common.UI.SuggestionForm;
-using Ixrarel.Windows.Common.UI.Windows;
 using Ixrarel.Windows.Common.Wordlists;
-using Ixrarel.Windows.Common.Wordlists.CloudWordlists;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Interop.HookListeners.Events;
 using System;
@@ -67,6 +62,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 		private static Ixrarel.Windows.Common.SpellerServer.SpellerCommunicationWindow spellerCommunicationWindowInstance;
 
 		private bool bEnablePredictionByCommand = false;
+
+		private bool gramarCheckProcess;
 
 		public static Autofac.IContainer InteropComponentContainer
 		{
@@ -276,7 +273,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 				System.Environment.Exit(1);
 			}
 			bool flag3 = this.IsUseDebugLicensingLogic(config);
-			BaseApplication.afh.Debug(string.Format("Deciding if wizard should be shown. tokenLoaded: {0}; isLegacyToken: {1}; isShortDemoToken: {2}; isConnectedToAccountServer: {3}", new object[]
+			BaseApplication.logger.Debug(string.Format("Deciding if wizard should be shown. tokenLoaded: {0}; isLegacyToken: {1}; isShortDemoToken: {2}; isConnectedToAccountServer: {3}", new object[]
 			{
 				flag2,
 				legacyToken,
@@ -406,7 +403,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
 		public bool IsUseDebugLicensingLogic(IIxrarelProductConfig config)
 		{
-			BaseApplication.afh.Debug("IsUseDebugLicensingLogic called");
+			BaseApplication.logger.Debug("IsUseDebugLicensingLogic called");
 			if (!config.IsDebug)
 			{
 				return false;
@@ -420,9 +417,9 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			}
 			catch (System.Exception ex)
 			{
-				BaseApplication.afh.Error("IsUseDebugLicensingLogic", ex);
+				BaseApplication.logger.Error("IsUseDebugLicensingLogic", ex);
 			}
-			BaseApplication.afh.Debug("IsUseDebugLicensingLogic return false");
+			BaseApplication.logger.Debug("IsUseDebugLicensingLogic return false");
 			return false;
 		}
 
@@ -494,7 +491,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			catch (System.Exception)
 			{
 			}
-			BaseApplication.afh.Debug(string.Format("Culture to use before settings are loaded: {0} (Installed UI culture: {1})", culture, twoLetterISOLanguageName));
+			BaseApplication.logger.Debug(string.Format("Culture to use before settings are loaded: {0} (Installed UI culture: {1})", culture, twoLetterISOLanguageName));
 			System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 			System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
 			Ixrarel.Windows.Common.Localization.TranslationSource.Instance.CurrentCulture = culture;
@@ -518,7 +515,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			}
 			catch (System.Exception value)
 			{
-				BaseApplication.afh.Warn(value);
+				BaseApplication.logger.Warn(value);
 			}
 			return !result;
 		}
@@ -527,7 +524,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 		{
 			try
 			{
-				BaseApplication.afh.Debug("Starting WCF");
+				BaseApplication.logger.Debug("Starting WCF");
 				string text = "https://localhost:8036/ixrarel/";
 				string text2 = "https://localhost:8036/lingitstatic/";
 				System.ServiceModel.WebHttpBinding webHttpBinding = new System.ServiceModel.WebHttpBinding();
@@ -556,12 +553,12 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 				this._staticServiceHost = new System.ServiceModel.ServiceHost(typeof(Ixrarel.Windows.Common.BrowserSupport.StaticWcfService), new System.Uri[0]);
 				this._staticServiceHost.AddServiceEndpoint(typeof(Ixrarel.Windows.Common.BrowserSupport.IStaticContentService), webHttpBinding, text2).Behaviors.Add(new System.ServiceModel.Description.WebHttpBehavior());
 				this._staticServiceHost.Open();
-				BaseApplication.afh.Debug("Started WCF");
+				BaseApplication.logger.Debug("Started WCF");
 				Ixrarel.Windows.Common.SpellerServer.AppJsonService.OnNotifyProductAdded += new Ixrarel.Windows.Common.SpellerServer.AppJsonService.NotifyProductAddedHandler(this.OnOnNotifyProductAdded);
 			}
 			catch (System.Exception ex)
 			{
-				BaseApplication.afh.Error("Error in StartWcfervices", ex);
+				BaseApplication.logger.Error("Error in StartWcfervices", ex);
 			}
 		}
 
@@ -571,15 +568,15 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			{
 				try
 				{
-					BaseApplication.afh.Debug("OnOnNotifyProductAdded");
+					BaseApplication.logger.Debug("OnOnNotifyProductAdded");
 					Ixrarel.Authorization.Client.ClaimsManager claimsManager = BaseApplication.AppComponentContainer.Resolve<Ixrarel.Authorization.Client.ClaimsManager>();
 					Ixrarel.Windows.Common.Licensing.LicenseManager licenseManager = new Ixrarel.Windows.Common.Licensing.LicenseManager(this.config);
 					System.Collections.Generic.List<Ixrarel.Authorization.Common.IxrarelClaim> ixrarelClaims = claimsManager.GetIxrarelClaims("ixrarel.productvariant");
-					BaseApplication.afh.Debug(string.Format("productClaimsBeforeActivation {0}", ixrarelClaims.Count));
+					BaseApplication.logger.Debug(string.Format("productClaimsBeforeActivation {0}", ixrarelClaims.Count));
 					licenseManager.LoadToken();
 					claimsManager.RefreshClaims();
 					System.Collections.Generic.List<Ixrarel.Authorization.Common.IxrarelClaim> ixrarelClaims2 = claimsManager.GetIxrarelClaims("ixrarel.productvariant");
-					BaseApplication.afh.Debug(string.Format("productClaimsAfterActivation {0}", ixrarelClaims2.Count));
+					BaseApplication.logger.Debug(string.Format("productClaimsAfterActivation {0}", ixrarelClaims2.Count));
 					List<Ixrarel.Authorization.Common.IxrarelClaim> newProductClaims = new List<Ixrarel.Authorization.Common.IxrarelClaim>();
 					foreach (Ixrarel.Authorization.Common.IxrarelClaim ixrarelClaim in ixrarelClaims2)
 					{
@@ -588,7 +585,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 							newProductClaims.Add(ixrarelClaim);
 						}
 					}
-					BaseApplication.afh.Debug(string.Format("newProductClaims count: {0}", newProductClaims.Count));
+					BaseApplication.logger.Debug(string.Format("newProductClaims count: {0}", newProductClaims.Count));
 					if (System.Linq.Enumerable.Any<Ixrarel.Authorization.Common.IxrarelClaim>(newProductClaims))
 					{
 						Ixrarel.Windows.Common.Dialogs.MessageDialogWithCheckbox.Show(string.Format(Ixrarel.Windows.Common.Localization.TranslationSource.Instance["MsgBoxNewContentBeingDownloaded"], this.config.ProductName), this.config, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
@@ -597,7 +594,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 				}
 				catch (System.Exception ex)
 				{
-					BaseApplication.afh.Debug(ex);
+					BaseApplication.logger.Debug(ex);
 				}
 			});
 		}
@@ -611,14 +608,14 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			}
 			catch (System.Exception ex)
 			{
-				BaseApplication.afh.Error("Error in StopWcfervices", ex);
+				BaseApplication.logger.Error("Error in StopWcfervices", ex);
 			}
 		}
 
 		private static void MyFatalExceptionHandler(object sender, System.UnhandledExceptionEventArgs args)
 		{
 			System.Exception ex = (System.Exception)args.ExceptionObject;
-			BaseApplication.afh.Fatal("Unhandled exception: " + ex);
+			BaseApplication.logger.Fatal("Unhandled exception: " + ex);
 			string exceptionText = ex.ToString();
 			BaseApplication.gAnalyticsHelper?.PostExceptionRequest(exceptionText.Substring(0, System.Math.Min(149, exceptionText.Length)), true, "");
 			Ixrarel.Windows.Common.UI.Helpers.SplashScreenHelper.Instance.ShowWindow(false);
@@ -670,7 +667,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 					}
 					catch (System.Exception ex)
 					{
-						BaseApplication.afh.Error("Failed to remove wordlists tmp directory", ex);
+						BaseApplication.logger.Error("Failed to remove wordlists tmp directory", ex);
 					}
 				}
 			}
@@ -680,8 +677,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 		{
 			System.Security.Cryptography.DESCryptoServiceProvider dESCryptoServiceProvider =  new System.Security.Cryptography.DESCryptoServiceProvider();
 			System.Security.Cryptography.DESCryptoServiceProvider desProvider  = new System.Security.Cryptography.DESCryptoServiceProvider();
-			desProvider.Key = System.Text.Encoding.ASCII.GetBytes(BaseApplication.afi);
-			desProvider.IV = System.Text.Encoding.ASCII.GetBytes(BaseApplication.afi);
+			desProvider.Key = System.Text.Encoding.ASCII.GetBytes(BaseApplication.clsName);
+			desProvider.IV = System.Text.Encoding.ASCII.GetBytes(BaseApplication.clsName);
 			using (System.IO.FileStream fileStream = new System.IO.FileStream(encryptedFile.FullName, System.IO.FileMode.Open))
 			{
 				using (System.Security.Cryptography.CryptoStream cryptoStream = new System.Security.Cryptography.CryptoStream(fileStream, dESCryptoServiceProvider.CreateDecryptor(desProvider.Key, desProvider.IV), System.Security.Cryptography.CryptoStreamMode.Read))
@@ -705,13 +702,13 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 								}
 								catch (System.Exception ex)
 								{
-									BaseApplication.afh.Error("While exporting " + name, ex);
+									BaseApplication.logger.Error("While exporting " + name, ex);
 								}
 							}
 						}
 						catch (System.Exception ex2)
 						{
-							BaseApplication.afh.Error("", ex2);
+							BaseApplication.logger.Error("", ex2);
 						}
 					}
 				}
@@ -722,7 +719,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			}
 			catch (System.Exception ex3)
 			{
-				BaseApplication.afh.Error("Failed to delete old wordlist File", ex3);
+				BaseApplication.logger.Error("Failed to delete old wordlist File", ex3);
 			}
 		}
 	}

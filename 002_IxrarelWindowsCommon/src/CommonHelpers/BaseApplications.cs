@@ -97,12 +97,12 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         {
             if (!AppComponentContainer.Resolve<IPredictionAndSuggestionService>().Enabled) return;
 
-            // Waits at most 100 ms on afw and then sets it in every case, so the next mouse-up
+            // Waits at most 100 ms on doneEvent and then sets it in every case, so the next mouse-up
             // never blocks for longer than that.
-            bool isNotProfileChanged = afw.WaitOne(100);
+            bool isNotProfileChanged = doneEvent.WaitOne(100);
             logger.Debug($"isNotProfileChanged {isNotProfileChanged}");
 
-            afw.Set();
+            doneEvent.Set();
 
             if (IsMouseInSuggestionWindow(mouseEventArgs)) return;
             // Char 65535 is passed on purpose, as the inline note says.
@@ -230,7 +230,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             UserSettings.SettingsStore.SaveNow();
             AppComponentContainer.Resolve<IAppWordlistService>().Save(AppComponentContainer.Resolve<IAppSpellerService>().ActiveSpellCheckProvider);
 
-            await afp.UpdateCloudSettingsWithLocalUserSettingsAsync();
+            await _cloudSettingsHelper.UpdateCloudSettingsWithLocalUserSettingsAsync();
 
             // The overlay window is closed and rebuilt on the UI thread so it picks up the new
             // settings; it is only rebuilt if one already exists.
@@ -240,11 +240,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 {
                     Current.Dispatcher.Invoke(() =>
                     {
-                        if (afl != null)
+                        if (overlay != null)
                         {
-                            afl.Close();
-                            afl = null;
-                            afl = new OverlayReadingWindow(AppComponentContainer.Resolve<ToolsViewModel>());
+                            overlay.Close();
+                            overlay = null;
+                            overlay = new OverlayReadingWindow(AppComponentContainer.Resolve<ToolsViewModel>());
                         }
                     });
                 }
@@ -271,8 +271,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 AppComponentContainer.Resolve<IMessageBroadcaster>().Broadcast("{command:'close'}", BroadcasterMessegeType.Command, "ixrarelBroadcast");
             AppComponentContainer?.Resolve<ISpellCheckService>().Dispose();
             logger.Debug("-------------------ONCLOSE");
-            afr.Stop();
-            afr.Dispose();
+            queueProcessor.Stop();
+            queueProcessor.Dispose();
 
             // The caller states whether it is off the UI thread; Close must run on the dispatcher
             // thread.

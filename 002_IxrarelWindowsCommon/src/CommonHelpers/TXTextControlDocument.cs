@@ -39,7 +39,6 @@ using Clipboard = System.Windows.Clipboard;
 using Line = TXTextControl.Line;
 using TX_Text_Control_Words;
 using Ixrarel.Windows.Interop.Documents.Processors;
-using Ixrarel.Windows.TXControls;
 
 namespace Ixrarel.Windows.Common.CommonHelpers;
 

@@ -14,17 +14,12 @@ namespace Ixrarel.Windows.Common.Settings
 	using Win32 = Microsoft.Win32;
 	using WinRegistry = Microsoft.Win32.Registry;
 	using System.Windows.Controls;
-	using Ixrarel.Windows.TXControls;
 	using TXTextControl;
 
 using Ixrarel.Voices;
 	using AccessFlags = Microsoft.Win32.RegistryKeyPermissionCheck;
 	using RegistryRights = System.Security.AccessControl.RegistryRights;
 	using Guard = System.Diagnostics.Debug;
-	using Ixrarel.Windows.Ops;
-	using Ixrarel.Windows.WordBreakers;
-	using Ixrarel.Windows.Common.Spelling;
-	using Ixrarel.Windows.InkProcessors;
 	using Ixrarel.Windows.Common.UI;
 	using Ixrarel.HomophoneDetectorCore;
 

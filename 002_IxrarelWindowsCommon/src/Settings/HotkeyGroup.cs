@@ -11,10 +11,8 @@ namespace Ixrarel.Windows.Common.Settings
 	using Ixrarel.Windows.Common.Settings;
 	using Ixrarel.Windows.Common.UI;
 	using Ixrarel.Windows.Common.UI.Helpers;
-	using Ixrarel.Windows.InkProcessors;
 	using Ixrarel.Windows.Interop.EditDocHandler;
 	using Ixrarel.Windows.Interop.HookListeners.HotKeys;
-	using Ixrarel.Windows.TXControls;
 
 	#endregion
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Windows;
-using Ixrarel.Common.Logger;
 using Ixrarel.HomophoneDetectorProvider.API;
 using Ixrarel.SpellCheckProvider.API;
 using Ixrarel.Windows.Common.LanguageProfiles;

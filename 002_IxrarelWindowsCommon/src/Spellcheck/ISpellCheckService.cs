@@ -1,12 +1,10 @@
 using System;
 using System.Windows.Controls.Primitives;
-using Interop.Documents.Interfaces;
 using Ixrarel.Windows.Common.LanguageProfiles;
 using Ixrarel.Windows.Common.Wordlists;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Interop.EditDocHandler;
-using Ixrarel.Windows.TXControls;
 using System.Threading.Tasks;
 
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Ixrarel.SpellCheckProvider.API;
 using Ixrarel.SpellerAPI;
-using Ixrarel.Windows.Common.ModernListBox;
 
 namespace Ixrarel.Windows.Common.Wordlists
 {

@@ -14,7 +14,6 @@ using Ixrarel.Windows.Common.Helpers;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.UI.Controls;
 using Ixrarel.Windows.Common.UI.Helpers;
-using Ixrarel.Windows.Common.ViewModels;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Logger;
 

@@ -11,7 +11,6 @@ namespace Ixrarel.Windows.Common.Wordlists
     using Ixrarel.Windows.Common.Dialogs;
     using Ixrarel.Windows.Common.LanguageProfiles;
     using Ixrarel.Windows.Common.Licensing;
-    using Ixrarel.Windows.Common.ProfileOnlineEncryption;
     using Ixrarel.Windows.Common.Properties;
     using Ixrarel.Windows.Logger;
     using Ixrarel.Windows.Settings;

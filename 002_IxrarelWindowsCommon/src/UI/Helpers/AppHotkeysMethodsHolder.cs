@@ -1,7 +1,6 @@
 using Autofac;
 using Ixrarel.Authorization.Client;
 using Ixrarel.Dictionaries.API;
-using Ixrarel.Windows.Common.Analytics;
 using Ixrarel.Windows.Common.BrowserSupport;
 using Ixrarel.Windows.Common.CommonHelpers;
 using Ixrarel.Windows.Common.Dialogs;

@@ -9,14 +9,11 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
-using Ixrarel.Windows.Common.Data;
 using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.Settings;
 using Ixrarel.Windows.Common.Spellcheck;
 using Ixrarel.Windows.Common.UI.Helpers;
-using Ixrarel.Windows.Common.UI.ScreenReader;
-using Ixrarel.Windows.Common.UI.SystemTray;
 using Ixrarel.Windows.Common.UI.Toolbar;
 using Ixrarel.Windows.Settings;
 

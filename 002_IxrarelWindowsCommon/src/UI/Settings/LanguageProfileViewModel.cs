@@ -20,7 +20,6 @@ using Ixrarel.Windows.Common.Dictionary;
 using Ixrarel.Windows.Common.Helpers;
 using Ixrarel.Windows.Common.LanguageProfiles;
 using Ixrarel.Windows.Common.LanguageProfiles.Dialect;
-using Ixrarel.Windows.Common.LanguageProfiles.Voices;
 using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.Login;

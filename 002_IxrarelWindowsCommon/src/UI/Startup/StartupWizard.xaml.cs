@@ -3,7 +3,6 @@ using Ixrarel.Authorization.Client;
 using Ixrarel.Windows.Common.CommonHelpers;
 using Ixrarel.Windows.Common.Dialogs;
 using Ixrarel.Windows.Common.Helpers;
-using Ixrarel.Windows.Common.Languages;
 using Ixrarel.Windows.Common.LanguageProfiles.Dialect;
 using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.Localization;

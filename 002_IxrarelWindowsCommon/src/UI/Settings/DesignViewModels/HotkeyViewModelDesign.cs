@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Autofac;
 using Ixrarel.Windows.Common.CommonHelpers;
-using Ixrarel.Windows.Common.Interfaces;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.Settings;
