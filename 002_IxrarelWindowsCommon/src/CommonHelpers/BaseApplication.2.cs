@@ -1,9 +1,7 @@
 using Autofac;
 using Autofac.Integration.Wcf;
 using Ixrarel.Authorization.Common;
-using Ixrarel.Dictionaries.Api;
 using Ixrarel.SpellCheckProvider.API;
-using Ixrarel.Voices.Base;
 using Ixrarel.WindowsAPI;
 using Ixrarel.Windows.Common.BrowserSupport;
 using Ixrarel.Windows.Common.Dialogs;

@@ -771,7 +771,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // in that case, so callers see the empty text.
             if (!string.IsNullOrEmpty(text))
             {
-                Ixrarel.Windows.Common.UI.Helpers.SplashScreenHelper.Instance.HideSplashScreen();
+                Ixrarel.Windows.Common.UI.Helpers.SplashScreenHelper.Instance.CloseSplashScreenWindow();
             }
             else
             {

@@ -1,5 +1,4 @@
 using Autofac;
-using Ixrarel.HomophoneDetectorCore;
 using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.Settings;

@@ -25,6 +25,7 @@ namespace Ixrarel.Windows.Common.Licensing
     {
         Success,
         Failure,
-        EmailAlreadyExists
+        EmailAlreadyExists,
+        UserRegisteredSuccessfully = Success
     }
 }

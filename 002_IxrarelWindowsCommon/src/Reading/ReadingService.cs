@@ -707,7 +707,7 @@ namespace Ixrarel.Windows.Common.Reading
 
             if (result == DialogResult.Cancel) return;
 
-            var progress = new UI.Controls.CompressWaitDialog(false);
+            var progress = new UI.Controls.Dialogs.CompressWaitDialog(false);
             progress.Show();
             progress.Message = Properties.Resources.ReadingService_Recording_Message;
             progress.CurrentValue = 1;

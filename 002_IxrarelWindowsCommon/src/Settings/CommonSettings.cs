@@ -21,7 +21,6 @@ using Ixrarel.Voices;
 	using RegistryRights = System.Security.AccessControl.RegistryRights;
 	using Guard = System.Diagnostics.Debug;
 	using Ixrarel.Windows.Common.UI;
-	using Ixrarel.HomophoneDetectorCore;
 
 	using Ixrarel.Windows.Common.PredictionCorrection;
 

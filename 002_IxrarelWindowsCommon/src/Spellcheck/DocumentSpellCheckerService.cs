@@ -13,6 +13,7 @@ using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.UI;
 using Ixrarel.Windows.Common.UI.Controls;
+using Ixrarel.Windows.Common.UI.Controls.Dialogs;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Logger;
 using Ixrarel.Windows.Settings;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ixrarel.SpellCheckProvider.API;
-using Ixrarel.SpellerAPI;
 
 namespace Ixrarel.Windows.Common.Wordlists
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Ixrarel.SpellCheckProvider.API;
-using Ixrarel.SpellerAPI;
 using Ixrarel.Windows.Common.Helpers;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.UI.Controls;

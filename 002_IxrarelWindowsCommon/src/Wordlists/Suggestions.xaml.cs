@@ -68,7 +68,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             set => Invoker.InvokeWithCheckAccess(this, () =>  SuggestionsDataContext.LastSymbol = value);
         }
 
-        public string SelectedItemText => this._suggestionView.sugList.SelectedValue == null ? null : ((SuggestItem)this._suggestionView.sugList.SelectedValue).Word;
+        public string SelectedItemText => this._suggestionView.SuggestionsListView.SelectedValue == null ? null : ((SuggestItem)this._suggestionView.SuggestionsListView.SelectedValue).Word;
 
         public Suggestions(SuggestionsViewModel model, IBehaviourRulesManager rulesManager, SuggestionView view = null)
         {
@@ -207,7 +207,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             // the window does not take focus from the application being typed in. It needs the
             // HWND, so it cannot run before OnSourceInitialized.
             NativeMethods.SetWindowLong(source.Handle, (int)NativeMethods.GetWindowLongFields.GWL_EXSTYLE, (exstyle | (int)NativeMethods.ExWindowStyles.WS_EX_NOACTIVATE));
-            ToolTipService.SetInitialShowDelay(_suggestionView.sugList, SuggestionsDataContext.HoverDelayForVoice);
+            ToolTipService.SetInitialShowDelay(_suggestionView.SuggestionsListView, SuggestionsDataContext.HoverDelayForVoice);
             RulesManager.SetWindowSupportMode(new IntPtr?(source.Handle), DocumentSupportMode.Sapi51, string.Empty, string.Empty, true);
         }
 
@@ -218,7 +218,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             // The device rectangle is only recorded when the window is taller than the header
             // panel plus the list's minimum height; a collapsed window leaves the last stored
             // rectangle in place.
-            if (this.Height > _suggestionView.Panel.Height + _suggestionView.sugList.MinHeight)
+            if (this.Height > _suggestionView.Menu.Height + _suggestionView.SuggestionsListView.MinHeight)
             {
                 // Left, Top, Width and Height are read here on the UI thread, and only the
                 // conversion runs on the task. LastActualDeviceWindowRect is therefore set a

@@ -220,7 +220,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                 // The window handle is captured before the modal dialog, so focus returns to the
                 // document that was active when it opened.
                 var hwnd = DocumentManager.ActiveDocumentHandler.Hwnd;
-                replacementDialog.WordTextBox.Text = word;
+                replacementDialog.TXSWord.Text = word;
                 replacementDialog.Topmost = true;
                 // Blocks until the user closes the dialog.
                 replacementDialog.ShowDialog();

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using Ixrarel.SpellCheckProvider.API;
-using Ixrarel.SpellerAPI;
 using Ixrarel.Windows.Common.Helpers;
 
 namespace Ixrarel.Windows.Common.Wordlists

@@ -12,7 +12,7 @@ namespace Ixrarel.Windows.Common.UI.Helpers
         /// Restores saved bounds and maximized state, then writes them back on every move or
         /// resize.
         /// </summary>
-        public static void BindWindowState(Window window, IWindowStateSettings settings)
+        public static void BindWindowState(this Window window, IWindowStateSettings settings)
         {
             // int.MinValue marks an unsaved value. All-zero bounds are also treated as unsaved,
             // and the window keeps its default placement.
@@ -50,7 +50,7 @@ namespace Ixrarel.Windows.Common.UI.Helpers
         /// <summary>
         /// Restores only Left and Top. Null settings means nothing is restored or tracked.
         /// </summary>
-        public static void BindWindowState(Window window, IWindowPositionSettings settings)
+        public static void BindWindowState(this Window window, IWindowPositionSettings settings)
         {
             if (settings == null)
                 return;

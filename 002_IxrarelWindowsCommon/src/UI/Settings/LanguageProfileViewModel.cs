@@ -12,7 +12,6 @@ using System.Windows.Documents;
 using System.Windows.Forms;
 using System.Windows.Input;
 using IdentityModel.OidcClient;
-using Ixrarel.Authorization.Client.API;
 using Ixrarel.SpellCheckProvider;
 using Ixrarel.Windows.Common.CommonHelpers;
 using Ixrarel.Windows.Common.Dialogs;

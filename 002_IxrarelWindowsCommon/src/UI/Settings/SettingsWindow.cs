@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Autofac;
+using IContainer = Autofac.IContainer;
 using Ixrarel.Windows.Common.GoogleAnalytics;
 using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.Settings;

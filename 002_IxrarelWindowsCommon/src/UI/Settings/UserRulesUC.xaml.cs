@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using Ixrarel.Windows.Common.Dialogs;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.UI.Controls;
+using Ixrarel.Windows.Common.UI.Controls.Dialogs;
 using Ixrarel.Windows.Common.UI.Helpers;
 using Ixrarel.Windows.Common.UI.Settings.DescriptionWrappers;
 using Ixrarel.Windows.Common.Wordlists;

@@ -64,7 +64,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
          }
          // The first list without the word is preselected. A null result means the dialog was
          // cancelled and nothing is transferred.
-         var parameters = Controls.MoveCopyWordDialog.Show(((WordlistEditorPartialRulesViewModel)DataContext).IxrarelProductConfig, window, description.Name, wordlistsWithoutWord, wordlistsWithoutWord.First().Id.ToString());
+         var parameters = Controls.Dialogs.MoveCopyWordDialog.Show(((WordlistEditorPartialRulesViewModel)DataContext).IxrarelProductConfig, window, description.Name, wordlistsWithoutWord, wordlistsWithoutWord.First().Id.ToString());
          if (parameters == null) return;
 
          ((WordlistEditorPartialRulesViewModel)DataContext).TransferWord(parameters.IsCopy, description.Id, parameters.WordlistId);

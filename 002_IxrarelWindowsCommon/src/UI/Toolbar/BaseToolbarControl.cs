@@ -37,7 +37,7 @@ namespace Ixrarel.Windows.Common.UI.Toolbar
         private static readonly ILogger Logger = Ixrarel.Windows.Logger.Logger.Current.Get(typeof(BaseToolbarControl));
 
         protected readonly IAppVoiceService _appVoiceService;
-        protected readonly Settings.ISpeechsettings _speechsettings;
+        protected readonly Common.Settings.ISpeechsettings _speechsettings;
         private SolidColorBrush colorInitial = (SolidColorBrush)Application.Current.Resources["GrayBrush2"];
 
         public IMainViewModel MainViewModel
