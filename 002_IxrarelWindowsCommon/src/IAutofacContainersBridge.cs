@@ -32,7 +32,7 @@ namespace Ixrarel.Windows.Common
         /// preceding the word.
         /// </summary>
         WordInfo GetWordAtCursor(char charPressed, out string leftWord, out string previousText);
-        void ReplaceLastActiveWord(string replacement, string compoundWord);
+        void ReplaceLastActiveWord(string replacement, string compoundWord = null);
         /// <summary>
         /// leftChars and rightChars count the characters on each side of the cursor to remove
         /// before the replacement is inserted.

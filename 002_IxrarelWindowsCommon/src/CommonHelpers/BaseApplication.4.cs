@@ -472,10 +472,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             // The word list entry always uses the active profile's main culture, even when a
             // different languageId selected the provider.
+            var languageTag = ((BaseApplication)Application.Current).ActiveLanguageProfile.MainCulture.Name;
             AppComponentContainer.Resolve<IAppWordlistService>().CreateWord(
-                ((BaseApplication)Application.Current).ActiveLanguageProfile.MainCulture.Name,
+                languageTag,
                 word,
-                WordType.UserWordlist);
+                AppComponentContainer.Resolve<IAppWordlistService>().GetDefaultWordlist(languageTag).Id);
         }
 
         protected static void RemoveUserWord(string languageId, string word)

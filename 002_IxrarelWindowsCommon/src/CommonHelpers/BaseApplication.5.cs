@@ -14,6 +14,15 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 {
     public abstract partial class BaseApplication : Application, Reading.IApplicationRoutine, LanguageProfiles.IAppLanguageProfileService
     {
+        /// <summary>
+        /// A WPF colour string ("#AARRGGBB") as a CSS rgba() value for the browser add-ins.
+        /// </summary>
+        private static string convertColor(string color)
+        {
+            var c = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(color);
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3:0.##})", c.R, c.G, c.B, c.A / 255.0);
+        }
+
         public string GetJsonSettings(IUserSettings userSettings, ILicensingHelper licenseHelper)
         {
             // An ExpandoObject serializes as a JSON object holding only the members actually
@@ -119,7 +128,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         jsonObj.readMisspelledWords = userSettings.SpeechSettings.ReadMisspelledWords;
                         jsonObj.readSentences = userSettings.SpeechSettings.ReadSentences;
                         // Any option other than None turns reading characters on.
-                        jsonObj.readChar = userSettings.SpeechSettings.ActiveCharacterSpechOption != ActiveCharacterSpeechOption.None;
+                        jsonObj.readChar = userSettings.SpeechSettings.ActiveCharacterSpechOption != CharacterSpechType.DisableSpeech;
                     }
                     else
                     {

@@ -57,7 +57,7 @@ public abstract partial class BaseApplication : Application, IApplicationRoutine
                         {
                             if (!AppComponentContainer.Resolve<SuggestionsViewModel>().IsNotGramarCheckMode && this.gramarCheckProcess)
                             {
-                                this.RecheckActiveDocument();
+                                DocumentManager.RecheckDocument();
                             }
 
                             // The grammar-check flag is cleared after at most one extra recheck,
@@ -70,7 +70,7 @@ public abstract partial class BaseApplication : Application, IApplicationRoutine
                                 this.UpdateSuggestionsWindowPosition(wordInfo.Left, wordInfo.Top, wordInfo.Bottom);
                             }
 
-                            this.RecheckActiveDocument();
+                            DocumentManager.RecheckDocument();
                         }));
                 }).Start();
         }

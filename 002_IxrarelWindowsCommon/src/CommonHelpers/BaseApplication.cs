@@ -423,6 +423,42 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			return false;
 		}
 
+		/// <summary>
+		/// The claims manager the app registers: the debug one (fake token file) only when the
+		/// debug licensing logic is in use, else the one over the loaded licence token.
+		/// </summary>
+		protected object InitializeLicensing(bool useDebugLicensingLogic, IIxrarelProductConfig config)
+		{
+			if (useDebugLicensingLogic)
+			{
+				return new Ixrarel.Windows.Common.Licensing.Debug.ClaimsManagerFake(config);
+			}
+			return new Ixrarel.Authorization.Client.ClaimsManager();
+		}
+
+		public bool IsInternetConnectionAvailable()
+		{
+			return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+		}
+
+		/// <summary>
+		/// Sets the proofing language of the active Word or OpenOffice document to the profile's
+		/// culture, as a document change does.
+		/// </summary>
+		private void UpdateAppLanguageBasedOnProfile(System.Globalization.CultureInfo culture)
+		{
+			var handler = BaseApplication.DocumentManager.ActiveDocumentHandler;
+			if (handler?.DocumentType == DocumentHandlerType.OpenOfficeBase || handler?.DocumentType == DocumentHandlerType.MicrosoftWord)
+			{
+				handler.ChangeDocumentLanguage(culture.LCID);
+			}
+		}
+
+		public void SpellCheckStatusUpdate(double current, double? total)
+		{
+			BaseApplication.AppComponentContainer.Resolve<Ixrarel.Windows.Common.Wordlists.SuggestionsViewModel>().SpellCheckStatuUpdate(current, total);
+		}
+
 		private void ActivateIxrarelBoxLicense(IIxrarelProductConfig config, Ixrarel.Windows.Common.Licensing.ILicensingHelper licensingHelper)
 		{
 			string value = System.Linq.Enumerable.FirstOrDefault<Ixrarel.Authorization.Common.IxrarelClaim>(BaseApplication.AppComponentContainer.Resolve<Ixrarel.Authorization.Client.IIxrarelClaimsManager>().GetIxrarelClaims("ixrarel.activationcode"))?.Value;
@@ -694,7 +730,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 							{
 								try
 								{
-									if (this.ImportWordlist(encryptedFile, appWordlistService, name, reader, ref exceptionAdded, ref successfulImport))
+									if (BaseApplication.ReadUserWordsAndReplacements(encryptedFile, appWordlistService, name, reader, ref exceptionAdded, ref successfulImport))
 									{
 										break;
 									}

@@ -344,7 +344,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
 
     public static async void scanImageFileEvent(object sender, EventArgs e)
     {
-        Show(await ((BaseApplication)Application.Current).OpenScannedFile(), true);
+        Show(await ((BaseApplication)Application.Current).ChoiceAndRecognizeImage(), true);
         SplashScreenHelper.Instance.CloseSplashScreenWindow();
     }
 
@@ -354,7 +354,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
         // restored after the scanned text is shown.
         _editorWindow.WindowState = WindowState.Minimized;
         Thread.Sleep(500);
-        Show(await ((BaseApplication)Application.Current).OpenScannedImage(), true);
+        Show(await ((BaseApplication)Application.Current).GetScannedTextAsync(), true);
         SplashScreenHelper.Instance.CloseSplashScreenWindow();
         _editorWindow.WindowState = WindowState.Normal;
     }

@@ -25,7 +25,7 @@ namespace Ixrarel.Windows.Common.Dialogs
         public bool LinkClicked { get; set; }
         public static Dispatcher AppDispatcher { get; set; }
 
-        public MessageDialogWithCheckbox(IIxrarelProductConfig ixrarelProductConfig, string message, MessageBoxButton buttons,
+        public MessageDialogWithCheckbox(IIxrarelProductConfig ixrarelProductConfig, string message, MessageBoxButton buttons = MessageBoxButton.OK,
             bool settingsLinkVisible = false, bool showNotShowAgain = false, MessageBoxImage image = MessageBoxImage.Asterisk)
         {
             _ixrarelProductConfig = ixrarelProductConfig;

@@ -23,6 +23,35 @@ namespace Ixrarel.Windows.Common.Ocr
         public event EventHandler<ProgressChangedEventArgs> OnProgressChenged;
         public event EventHandler OnProgressFinished;
 
+        /// <summary>
+        /// Folder of the tesseract program; the "TesseractFolder" app setting, else the
+        /// application folder.
+        /// </summary>
+        public static string TesseractFolder => System.Configuration.ConfigurationManager.AppSettings["TesseractFolder"] ?? AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>
+        /// Folder of the Ghostscript program; the "GhostscriptFolder" app setting, else the
+        /// application folder.
+        /// </summary>
+        public static string GhostscriptFolder => System.Configuration.ConfigurationManager.AppSettings["GhostscriptFolder"] ?? AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>
+        /// Text of an image file; without a culture the English model is used.
+        /// </summary>
+        public string RecognizeFromFile(string pathToimageFile, CultureInfo detectionCulture = null)
+        {
+            string text = ProcessImage(pathToimageFile, detectionCulture ?? CultureInfo.InvariantCulture, TesseractFolder);
+            OnProgressFinished?.Invoke(this, EventArgs.Empty);
+            return text;
+        }
+
+        public string RecognizeFromPdfFile(string pdfPath, CultureInfo detectionCulture)
+        {
+            string text = ProcessPdf(pdfPath, detectionCulture, GhostscriptFolder, TesseractFolder);
+            OnProgressFinished?.Invoke(this, EventArgs.Empty);
+            return text;
+        }
+
         public string ProcessImage(string pathToimageFile, CultureInfo detectionCulture, string configurationFolder)
         {
             string text = string.Empty;

@@ -13,7 +13,9 @@ namespace Ixrarel.Windows.Common.PredictionCorrection
         NoSpellCheck,
         Default,
         CheckGrammar,
-        AdvancedSpellCheck
+        AdvancedSpellCheck,
+        CheckSpelling = Default,
+        OnlySpellCheck = Default
     }
 
     public interface IPredictionAndSuggestionService

@@ -52,7 +52,7 @@ namespace Ixrarel.Windows.Common.Reading
         /// </summary>
         Task<bool> GoogleDocPerformReading();
         void GoogleDocPerformShowEditorOrSaveToMp3();
-        void ShowEditorOrSaveToMp3(string text, bool skipClipboard = false);
+        void ShowEditorOrSaveToMp3(string text, bool hotKeyActive = false);
         void UpdatePrediction(object sender, PredictionEventArgs e);
         void UpdateCorrection(object sender, WordInfoEventArgs e);
         /// <summary>

@@ -28,6 +28,8 @@ namespace Ixrarel.Windows.Common.Reading
         /// </summary>
         void StopReading(bool informOnStop = true);
         void ReadToFile(CultureInfo ci, string text);
+        void ReadFromScreen(CultureInfo ci, string text);
+        void ReadInAppWindow(CultureInfo ci, string text);
         void SpeakActiveVoice(string text);
 
         /// <summary>

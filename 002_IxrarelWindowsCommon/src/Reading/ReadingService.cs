@@ -171,7 +171,7 @@ namespace Ixrarel.Windows.Common.Reading
         {
             if (!SpeechTypingEnabled) return;
 
-            if (settings.ActiveCharacterSpechOption == CharacterSpechType.DoNotRead)
+            if (settings.ActiveCharacterSpechOption == CharacterSpechType.DisableSpeech)
                 return;
 
             if (!char.IsLetter(charPressed))
@@ -668,6 +668,51 @@ namespace Ixrarel.Windows.Common.Reading
         /// <summary>
         /// The voice is matched on the exact culture only. With no match, the active voice is used.
         /// </summary>
+        /// <summary>
+        /// Reads text taken from the screen with the voice of the profile whose main culture is
+        /// ci, or the active voice when no profile has it.
+        /// </summary>
+        public void ReadFromScreen(CultureInfo ci, string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+
+            appVoiceService.ActiveVoice.Rate = (Rate)settings.ReadingSpeed;
+            var languageProfileTouUse = appLanguageProfileService.LanguageProfiles.FirstOrDefault(a => a.MainCulture.Equals(ci));
+            CurentVoice = languageProfileTouUse == null
+                ? appVoiceService.ActiveVoice
+                : appVoiceService.GetVoice(languageProfileTouUse.VoiceName, languageProfileTouUse.MainCulture);
+
+            CurentVoice.SpeakCompleted -= ActiveVoice_SpeakCompleted;
+            CurentVoice.WordCompleted -= ActiveVoice_WordCompleted;
+            CurentVoice.SpeakCompleted += ActiveVoice_SpeakCompleted;
+            CurentVoice.WordCompleted += ActiveVoice_WordCompleted;
+            // As in ReadMultilanguage, so StopReading stops this voice.
+            this.workOnLangueprofie = true;
+            this.isReating = false;
+            SpeakChanged?.Invoke(this, new ReadingEventArgs() { Status = ReadingStatus.Started });
+            try
+            {
+                CurentVoice.Speak(text);
+            }
+            catch (Exception e)
+            {
+                SpeakChanged?.Invoke(this, new ReadingEventArgs() { Status = ReadingStatus.Stopped });
+                log.Error("Failed to CurentVoice.Speak", e);
+            }
+        }
+
+        /// <summary>
+        /// Shows the text in the application's editor window and reads it there.
+        /// </summary>
+        public void ReadInAppWindow(CultureInfo ci, string text)
+        {
+            Ixrarel.Windows.Common.CommonHelpers.TXTextControlDocument.Show(text, true);
+            ReadFromScreen(ci, text);
+        }
+
         public void ReadToFile(CultureInfo ci, string text)
         {
             appVoiceService.ActiveVoice.Rate = (Rate)settings.ReadingSpeed;

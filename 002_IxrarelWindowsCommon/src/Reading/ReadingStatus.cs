@@ -10,6 +10,7 @@ namespace Ixrarel.Windows.Common.Reading
         /// </summary>
         Started,
         InProgress,
-        Stopped
+        Stopped,
+        Reading = Started
     }
 }

@@ -11,7 +11,7 @@ namespace Ixrarel.Windows.Common.Reading
         private Rectangle _screenReadingRectangle;
         private string _screenReadingText;
 
-        public ShowOverlayEventArgs(string selectedText, Rectangle rect, Rectangle? mainWindowArea)
+        public ShowOverlayEventArgs(string selectedText, Rectangle rect, Rectangle? mainWindowArea = null)
         {
             this._screenReadingText = selectedText;
             this._screenReadingRectangle = rect;

@@ -319,7 +319,8 @@ namespace Ixrarel.Windows.Common.SchoolServer
 	public class SchoolServerHelper
 	{
 		#region Fields (1)
-		const string UriPrefix = "http://10.0.0.128:8000/api";
+		// The "SchoolServerUri" app setting points it at another server (e.g. this machine).
+		static readonly string UriPrefix = System.Configuration.ConfigurationManager.AppSettings["SchoolServerUri"] ?? "http://10.0.0.128:8000/api";
 
 		#endregion Fields
 

@@ -7,5 +7,6 @@ namespace Ixrarel.Windows.Common.Settings
         /// </summary>
         VisualIndication = 0,
         SuggestCorrection = 1,
+        ShowBorder = VisualIndication,
     }
 }

@@ -30,7 +30,7 @@ namespace Ixrarel.Windows.Common.Wordlists
 			WordLists = new List<int> { wordListId };
 		}
 
-		public BoostedWordEx(string word, int boost) : base(word, boost) {
+		public BoostedWordEx(string word, int boost = 0) : base(word, boost) {
 			WordLists = new List<int>();
 		}
 

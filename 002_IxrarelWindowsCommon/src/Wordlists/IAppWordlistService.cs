@@ -23,9 +23,9 @@ namespace Ixrarel.Windows.Common.Wordlists
         UserRuleExt CreateRule(string languageTag, string attribute, string value, int? wordListId = null);
         ICollection<string> GetUserWords(string languageTag);
         BoostedWordEx CreateWord(string languageTag, string word, int wordListId, int boost = 0);
-        IEnumerable<BoostedWordEx> GetUserWordsEx(string languageTag, int wordlistId);
+        IEnumerable<BoostedWordEx> GetUserWordsEx(string languageTag, int wordlistId = 0);
 
-        IEnumerable<UserRuleExt> GetUserRules(string languageTag, int wordlistId, string attribute);
+        IEnumerable<UserRuleExt> GetUserRules(string languageTag, int wordlistId, string attribute = null);
         void UpdateWordlist(string languageTag, WordList wordList);
         void UpdateUserWord(string languageTag, BoostedWordEx boostedWordEx);
         /// <summary>

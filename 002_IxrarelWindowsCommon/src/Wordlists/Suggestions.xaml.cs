@@ -75,7 +75,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             DataContext = model;
             RulesManager = rulesManager;
             InitializeComponent();
-            _suggestionView = view ?? new SuggestionView(model, SuggestionView.SuggestionViewMode.Advanced, isSuggestionsView: true);
+            _suggestionView = view ?? new SuggestionView(model, SuggestionView.SuggestionViewMode.Advanced);
             model.OwnerWnd = this;
             PopupHighlighting.Children.Add(_suggestionView);
             SuggestionsDataContext.IgnoreEvent += IgnoreWordHandler;

@@ -958,7 +958,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                         DocumentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.Deleted ? '\xffff' : '\x0'
                         , out compounWord, out leftWord);
 
-                    IEnumerable<Suggestion> suggstions = spellerService.GetSuggestionsWithReplacements(wi.Text?.UpdateUpperCase(leftWord), withRomaziation: leftWord);
+                    IEnumerable<Suggestion> suggstions = spellerService.GetSuggestionsWithReplacements(wi.Text?.UpdateUpperCase(leftWord), leftContext: leftWord);
 
                     // In advanced mode a reversed-compound suggestion for the next word keeps the
                     // pop-up on that word and returns early, so the form is not hidden.
@@ -1127,7 +1127,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                         DocumentManager.ReplaceWordAtCursor(item.Word + " ");
                         if (UserSettings.CorrectionAndPredictionSettings.PredictionFollowCaret)
                         {
-                            if (UserSettings.CorrectionAndPredictionSettings.PredictionType == Common.PredictionCorrection.PredictionMode.NoPrediction)
+                            if (UserSettings.CorrectionAndPredictionSettings.PredictionType == Common.Settings.PredictionMode.Nothing)
                             {
                                 appContainer.HideSuggestionForm("InsertCorectionPrediction");
                             }
@@ -1138,7 +1138,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                         }
                         else
                         {
-                            if (UserSettings.CorrectionAndPredictionSettings.PredictionType == Common.PredictionCorrection.PredictionMode.NoPrediction)
+                            if (UserSettings.CorrectionAndPredictionSettings.PredictionType == Common.Settings.PredictionMode.Nothing)
                             {
                                 UpdateSuggestions(new Suggestion[0]);
                             }

@@ -482,13 +482,13 @@ namespace Ixrarel.Windows.Common.Wordlists
             return this.ILanguageData(languageTag).UserRules.Where(a => a.WordLists.Any(b => wordlistsIds.Contains(b))).Select(a => new UserRule(a.Attribute, a.Value)).ToList();
         }
 
-        public IEnumerable<BoostedWordEx> GetUserWordsEx(string languageTag, int wordlistId)
+        public IEnumerable<BoostedWordEx> GetUserWordsEx(string languageTag, int wordlistId = 0)
         {
             // A list id of 0 returns words from all lists.
             return this.ILanguageData(languageTag).UserWords.Where(a => wordlistId == 0 || a.WordLists.Contains(wordlistId));
         }
 
-        public IEnumerable<UserRuleExt> GetUserRules(string languageTag, int wordlistId, string attribute)
+        public IEnumerable<UserRuleExt> GetUserRules(string languageTag, int wordlistId, string attribute = null)
         {
             // A null or empty attribute matches every attribute, and a list id of 0 matches every
             // list.

@@ -72,7 +72,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
 
             _isUpdateSearchText = false;
 
-            ((WordlistEditorPartialRulesViewModel)DataContext).SearchTextBoxChanged(UserWordsUc.SearchTextBox.Text);
+            ((WordlistEditorPartialRulesViewModel)DataContext).SearchTextBoxChanged(null, UserWordsUc.SearchTextBox.Text);
         }
 
         /// <summary>
