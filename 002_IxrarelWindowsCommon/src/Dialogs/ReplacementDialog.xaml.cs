@@ -9,7 +9,6 @@ using Ixrarel.Windows.Common.LanguageProfiles;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Logger;
 using Ixrarel.WindowsAPI;
-using Ixrarel.WindowsAPI.Enums;
 using MahApps.Metro.Controls;
 using System.Windows.Input;
 using System.Threading;

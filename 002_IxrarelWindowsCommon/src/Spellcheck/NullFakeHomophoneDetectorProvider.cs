@@ -9,5 +9,13 @@ namespace Ixrarel.Windows.Common.Spellcheck
 		{
 			return null;
 		}
+
+		public SemanticVersion HomophoneDataVersion => null;
+
+		public string LanguageTag => "";
+
+		public string UserNativeLanguage => "";
+
+		public SemanticVersion Version => null;
 	}
 }

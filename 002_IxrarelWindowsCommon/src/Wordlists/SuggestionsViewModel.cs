@@ -213,7 +213,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                 }
                 replacementDialog = new ReplacementDialog(replacementsHelper, productConfig, null);
                 if (DocumentManager.ActiveDocumentHandler.DocumentType == DocumentHandlerType.TextControl)
-                    replacementDialog.Owner = ((TXTextControlDocument)DocumentManager.ActiveDocumentHandler).GetOwnerWindow();
+                    replacementDialog.Owner = ((TXTextControlDocument)DocumentManager.ActiveDocumentHandler).ActiveSource();
                 else
                     replacementDialog.Owner = null;
                 System.Windows.Application.Current.MainWindow.Activate();

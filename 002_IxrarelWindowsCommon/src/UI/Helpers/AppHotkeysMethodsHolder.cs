@@ -589,9 +589,8 @@ namespace Ixrarel.Windows.Common.UI.Helpers
                 // The handler removes itself after the first reply, whether the text is empty or
                 // not. Only a non-empty reply counts as success and suppresses the clipboard
                 // fallback.
-                handler = (object o, AppJsonService.TextRecivedArgs args) =>
+                handler = text =>
                 {
-                    var text = args.Text;
                     if (!string.IsNullOrEmpty(text))
                     {
                         Logger.Debug($"Recived text from chrome lenth {text.Length}");
