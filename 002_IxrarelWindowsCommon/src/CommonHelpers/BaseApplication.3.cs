@@ -24,6 +24,7 @@ using Ixrarel.Windows.Common.Helpers;
 using Ixrarel.Windows.Common.LanguageProfiles;
 using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.Localization;
+using Ixrarel.Windows.Common.Ocr;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.Settings;
@@ -824,6 +825,17 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
 
             return filePath;
+        }
+
+        /// <summary>
+        /// Saves the TIFF capture as the "_Recognized.bmp" copy beside it.
+        /// </summary>
+        private static void ConvertTiffToBmp(string filePath)
+        {
+            using (var image = System.Drawing.Image.FromFile(filePath))
+            {
+                image.Save(Path.Combine(Path.GetDirectoryName(filePath), Path.GetFileNameWithoutExtension(filePath) + "_Recognized.bmp"), System.Drawing.Imaging.ImageFormat.Bmp);
+            }
         }
 
         internal async Task<string> GetTextOcrAsync(string filePath)

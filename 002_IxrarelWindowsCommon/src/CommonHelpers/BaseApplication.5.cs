@@ -23,6 +23,19 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3:0.##})", c.R, c.G, c.B, c.A / 255.0);
         }
 
+        /// <summary>
+        /// The enabled hotkeys of all groups as their translated name and key combination.
+        /// </summary>
+        private static object GetOperationItemsForDisplay(IUserSettings userSettings)
+        {
+            return userSettings.HotKeysSettings.OperationHKeys
+                .Where(g => g.HotkeyItems != null)
+                .SelectMany(g => g.HotkeyItems)
+                .Where(h => h.Enabled)
+                .Select(h => new { name = Localization.TranslationSource.Instance[h.Name] ?? h.Name, keys = h.HotkeyDisplayString })
+                .ToList();
+        }
+
         public string GetJsonSettings(IUserSettings userSettings, ILicensingHelper licenseHelper)
         {
             // An ExpandoObject serializes as a JSON object holding only the members actually
@@ -93,9 +106,9 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     {
                         jsonObj.hotkeys = GetOperationItemsForDisplay(userSettings);
 
-                        // Only the first enabled hotkey set is used; with none enabled the three
-                        // arrays stay empty.
-                        var currentHotkeySetGroup = userSettings.HotKeysSettings.OperationHKeys.FirstOrDefault(x => x.Enabled);
+                        // The three arrays come from the suggestion hotkey group; without it they
+                        // stay empty.
+                        var currentHotkeySetGroup = userSettings.HotKeysSettings.OperationHKeys.FirstOrDefault(x => x.Name == HotKeyGroupType.HkgSuggestion);
 
                         // Start with empty arrays so the three keys are always present while
                         // HotKeysSettings exists, even when no group or item is enabled.
@@ -104,11 +117,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         jsonObj.selectHotkey = new string[] { };
                         if (currentHotkeySetGroup != null)
                         {
-                            // Items are matched by their display text constant; the first match
-                            // wins, and a disabled item leaves its array empty.
-                            var nextHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_NextWord);
-                            var previousHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_PreviousWord);
-                            var selectHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_SelectWord);
+                            // Items are matched by their name constant; the first match wins, and a
+                            // disabled item leaves its array empty.
+                            var nextHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.Name == UI.Helpers.AppHotkeysMethodsHolder.HotKeyUC_NextSuggestion);
+                            var previousHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.Name == UI.Helpers.AppHotkeysMethodsHolder.HotKeyUC_PreviousSuggestion);
+                            var selectHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.Name == UI.Helpers.AppHotkeysMethodsHolder.HotKeyUC_ChoseSuggestion);
                             if (nextHKGroup != null && nextHKGroup.Enabled)
                                 jsonObj.nextHotkey = nextHKGroup.HotKeys;
                             if (previousHKGroup != null && previousHKGroup.Enabled)

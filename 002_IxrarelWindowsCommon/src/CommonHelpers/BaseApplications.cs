@@ -181,6 +181,18 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
         }
 
+        /// <summary>
+        /// True while every key of the enabled "next suggestion" hotkey is held down.
+        /// </summary>
+        private bool IsNextSugestionHotKeyDown()
+        {
+            var nextSuggestion = UserSettings.HotKeysSettings?.OperationHKeys
+                .FirstOrDefault(g => g.Name == HotKeyGroupType.HkgSuggestion)?.HotkeyItems
+                .FirstOrDefault(h => h.Name == AppHotkeysMethodsHolder.HotKeyUC_NextSuggestion);
+            return nextSuggestion != null && nextSuggestion.Enabled && nextSuggestion.HotKeys.Any()
+                   && nextSuggestion.HotKeys.All(key => NativeMethods.GetKeyState((int)key) < 0);
+        }
+
         protected object CreateAddonManager(bool isWin64, IIxrarelProductConfig config) => new ClaimsManager();
 
         protected void RegisterAddonServices(bool isWin64, IIxrarelProductConfig config, ContainerBuilder cb, object manager)
