@@ -292,7 +292,7 @@ namespace Ixrarel.Windows.Common.Wordlists
 					if (SuggestionsDataContext.UserSettings.SpeechSettings.ReadSuggestionOnHover)
 					{
 						Logger.DebugFormat("word to read from SuggestionsListView_OnSelectionChanged: {0}", word);
-						SuggestionsDataContext.ReadInputedWord(new WordInfo
+						SuggestionsDataContext.Suggestions_READ_Execute(new WordInfo
 						{
 							Text = word
 						});

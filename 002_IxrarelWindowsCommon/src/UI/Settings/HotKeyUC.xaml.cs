@@ -31,7 +31,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
         void InstanceOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs propertyChangedEventArgs)
         {
             _hotkeyViewModel.OnPropertyChanged(nameof(_hotkeyViewModel.HotkeyUssagesItems));
-            _hotkeyViewModel.OnPropertyChanged(nameof(_hotkeyViewModel.KeyModifiersItems));
+            _hotkeyViewModel.OnPropertyChanged(nameof(_hotkeyViewModel.KeyModifierItems));
         }
 
         HotKeySet _currentHotKey;

@@ -9,6 +9,7 @@ using Grpc.Core;
 using IdentityModel.OidcClient;
 using Ixrarel.Authorization.Client;
 using Ixrarel.Windows.Common.Licensing;
+using LicenseManager = Ixrarel.Windows.Common.Licensing.LicenseManager;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.UI.Helpers;
 using Ixrarel.Windows.Logger;
