@@ -331,7 +331,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         {
             int result = end = 0;
             StringBuilder stringBuilder = new StringBuilder(512);
-            NativeMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
+            _editDocHandlerWinapiMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
             // RichEdit returns its selection through a CHARRANGE pointer, and that pointer must be
             // valid in the control's own process. So the struct is allocated there and read back
             // with ReadProcessMemory.
@@ -380,7 +380,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         public int SetCurrentPosition(IntPtr hwnd, int start, int end)
         {
             StringBuilder stringBuilder = new StringBuilder(512);
-            NativeMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
+            _editDocHandlerWinapiMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
             _editDocHandlerWinapiMethods.SendMessage(hwnd, 177u, start, end);
             return start;
         }

@@ -10,12 +10,13 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-namespace Ixrarel.Windows.Interop.Documents.Documents
+namespace Ixrarel.Windows.Interop.Documents
 {
     public class BaseDocumentHandler
     {
         public static string TWMRootName = "document";
         public static string TWMTextAttributeName = "text";
+        public static string TWMTextElementName = "text";
         public static string TWMLangItemName = "lang";
         public static string TWMLangIdAttributeName = "langid";
         public static string TWMStartPositionAttributeName = "start";
@@ -38,6 +39,22 @@ namespace Ixrarel.Windows.Interop.Documents.Documents
 
         public virtual void ChangeDocumentLanguage(int languageId)
         {
+        }
+
+        /// <summary>
+        /// Name of the process that owns the window, or null when it has exited.
+        /// </summary>
+        public string GetOwnerProcessName()
+        {
+            D.GetWindowThreadProcessId(Hwnd, out int processId);
+            try
+            {
+                return System.Diagnostics.Process.GetProcessById(processId).ProcessName;
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
         }
 
         protected bool protectFromComError = false;
@@ -126,7 +143,11 @@ namespace Ixrarel.Windows.Interop.Documents.Documents
         /// <summary>
         /// The handler counts as valid while no failed attempt is recorded.
         /// </summary>
-        internal bool IsValid => !LastTryTime.HasValue;
+        protected internal bool IsValid
+        {
+            get => !LastTryTime.HasValue;
+            set => LastTryTime = value ? (DateTime?)null : DateTime.Now;
+        }
         private TimeSpan tryBreak = TimeSpan.FromSeconds(3);
 
         protected object TryGetMsOfficeApplication(string progId)

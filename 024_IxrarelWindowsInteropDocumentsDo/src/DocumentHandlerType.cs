@@ -1,4 +1,4 @@
-namespace Ixrarel.Windows.Interop.Documents.Documents
+namespace Ixrarel.Windows.Interop.Documents
 {
     public enum DocumentHandlerType
     {
@@ -12,6 +12,42 @@ namespace Ixrarel.Windows.Interop.Documents.Documents
         OpenOffice,
         TextPilotEditor,
         PowerPoint,
-        GoogleDoc
+        GoogleDoc,
+        None,
+        Native,
+        Control,
+        Notepad,
+        Body,
+        Deleted,
+        InvisibleEditor,
+        InvisibleBrowser,
+        Browser,
+        BrowserEdit,
+        BrowserGoogleDocs,
+        WebBrowser,
+        GoogleDocs,
+        ChromeDocumentHandler,
+        CSOM,
+        Clipboard,
+        XML,
+        TextControl,
+        TXTextControl,
+        DocumentWithEditorFrame,
+        InPlaceControl,
+        Office,
+        MSWord,
+        MSWordDocument,
+        MicrosoftWord,
+        WordTrueCoordinates,
+        MicrosoftExcel,
+        OutlookMail,
+        OpenOfficeBase,
+        ApacheOODocumentHandler,
+        LibreOfficeDocumentHandler,
+        WordPerfect,
+        Telegram,
+        CHM,
+        Miscellaneous,
+        IxraRel
     }
 }

@@ -1,0 +1,8 @@
+using Ixrarel.Windows.Interop.EditDocHandler.WinAPI;
+
+namespace Ixrarel.Windows.Interop.Documents.WinAPI
+{
+    public class DocumentWinapiMethods : EditDocHandlerWinapiMethods, IDocumentWinapiMethods
+    {
+    }
+}
