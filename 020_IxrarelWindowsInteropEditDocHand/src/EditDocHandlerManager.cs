@@ -303,7 +303,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         {
             // Current selection start from EM_GETSEL, taken from the low word and sign-extended
             // through short.
-            int num = (short)(int)WindowsAPI.NativeMethods.SendMessage(hwnd, 176u, IntPtr.Zero, IntPtr.Zero);
+            int num = (short)(int)_editDocHandlerWinapiMethods.SendMessage(hwnd, 176u, IntPtr.Zero, IntPtr.Zero);
             // Distance from the old selection end back to the caret position read above. It is
             // applied after the replacement so the caret keeps the same offset relative to the new
             // text.

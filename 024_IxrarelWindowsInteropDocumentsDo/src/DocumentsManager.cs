@@ -355,7 +355,7 @@ namespace Ixrarel.Windows.Interop.Documents
             IDocumentOperations handler;
             try
             {
-                handler = _creatorDispatcher != null && !_creatorDispatcher.CheckAccess() ? _creatorDispatcher.Invoke(create) : create();
+                handler = _creatorDispatcher != null ? InvokeOnCreatorDispatcher(create) : create();
             }
             catch (Exception ex)
             {
@@ -370,6 +370,11 @@ namespace Ixrarel.Windows.Interop.Documents
                 baseHandler.EndSentenceSymbols = EndSentenceSymbols;
             }
             return handler;
+        }
+
+        private IDocumentOperations InvokeOnCreatorDispatcher(Func<IDocumentOperations> create)
+        {
+            return _creatorDispatcher.CheckAccess() ? create() : _creatorDispatcher.Invoke(create);
         }
 
         /// <summary>
@@ -409,22 +414,19 @@ namespace Ixrarel.Windows.Interop.Documents
             var own = typeof(DocumentsManager).Assembly;
             var ownName = own.GetName().Name;
             var types = new List<Type>();
-            foreach (var assembly in assemblies)
+            var users = assemblies.Where(a => a != own && !a.IsDynamic && a.GetReferencedAssemblies().Any(r => r.Name == ownName));
+            foreach (var assembly in users.Concat(new[] { own }))
             {
-                if (assembly == own || assembly.IsDynamic || !assembly.GetReferencedAssemblies().Any(a => a.Name == ownName))
-                {
-                    continue;
-                }
                 try
                 {
-                    types.AddRange(assembly.GetTypes());
+                    types.AddRange(assembly.GetExportedTypes());
                 }
                 catch (ReflectionTypeLoadException ex)
                 {
+                    // Types that need an assembly which is not there (WPF off Windows) are skipped.
                     types.AddRange(ex.Types.Where(t => t != null));
                 }
             }
-            types.AddRange(own.GetTypes());
             return types
                 .Where(t => t.IsClass && !t.IsAbstract && typeof(IDocumentOperations).IsAssignableFrom(t))
                 .Select(t => t.GetMethod("DocumentDetect", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string), typeof(string) }, null))
