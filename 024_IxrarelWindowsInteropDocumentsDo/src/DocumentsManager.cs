@@ -99,8 +99,8 @@ namespace Ixrarel.Windows.Interop.Documents
         /// <summary>
         /// Takes hwnd as the focused window. A window that is no document of a known kind leaves the
         /// active handler as it is when it belongs to this program, and clears it otherwise. The
-        /// handler is made anew when the window changed or force is set; the support mode is read
-        /// again either way.
+        /// handler is made anew unless it already serves hwnd and force is not set; the support
+        /// mode is read again either way.
         /// </summary>
         public void ManageDocumentHandlersProxy(IntPtr hwnd, bool force)
         {
@@ -113,14 +113,14 @@ namespace Ixrarel.Windows.Interop.Documents
                 var className = GetClassName(hwnd);
                 var processName = GetProcessName(hwnd, out int processId);
                 var mode = _rulesManager.GetSupportMode(hwnd, processName, className);
-                bool sameWindow = hwnd == _lastHwnd;
                 _lastHwnd = hwnd;
                 _lastProcessName = processName;
                 _lastClassName = className;
                 _lastHwndSupportMode = mode;
 
-                if (sameWindow && !force && ActiveDocumentHandler?.Hwnd == hwnd)
+                if (!force && ActiveDocumentHandler?.Hwnd == hwnd)
                 {
+                    IsOwnProcWindowInFocus = false;
                     if (mode != _activeSupportMode)
                     {
                         _activeSupportMode = mode;

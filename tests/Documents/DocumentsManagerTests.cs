@@ -61,13 +61,16 @@ namespace Parts.Tests.Documents
         }
 
         [Fact]
-        public void OwnWindowThatIsNoDocumentKeepsTheActiveHandler()
+        public void OwnWindowThatIsNoDocumentKeepsTheActiveHandlerForTheReturn()
         {
             var edit = new FakeEditControl("text", 0);
             var manager = Focus(edit, Rules());
             var handler = manager.ActiveDocumentHandler;
             manager.ManageDocumentHandlersProxy(new IntPtr(200), false);
             Assert.True(manager.IsOwnProcWindowInFocus);
+            Assert.Same(handler, manager.ActiveDocumentHandler);
+            manager.ManageDocumentHandlersProxy(FakeEditControl.EditHwnd, false);
+            Assert.False(manager.IsOwnProcWindowInFocus);
             Assert.Same(handler, manager.ActiveDocumentHandler);
         }
 
