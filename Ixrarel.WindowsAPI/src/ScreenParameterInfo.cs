@@ -9,8 +9,8 @@ namespace Ixrarel.WindowsAPI
         public double Top { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public double DpiX { get; set; }
-        public double DpiY { get; set; }
+        public int DpiX { get; set; }
+        public int DpiY { get; set; }
         public bool IsPrimary { get; set; }
         public bool Active { get; set; }
     }

@@ -50,6 +50,11 @@ namespace Ixrarel.WindowsAPI
         public int top;
         public int right;
         public int bottom;
+
+        public static implicit operator System.Drawing.Rectangle(RECT r)
+        {
+            return new System.Drawing.Rectangle(r.left, r.top, r.right - r.left, r.bottom - r.top);
+        }
     }
 
     [StructLayout(LayoutKind.Sequential)]
