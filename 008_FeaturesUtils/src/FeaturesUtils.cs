@@ -278,7 +278,7 @@ namespace Talsatec
                 int Year = int.Parse(dateStr.Substring(0, 4));
                 int Month = int.Parse(dateStr.Substring(5, 2));
                 // Licences created in February 2024 or later enable online voices; for example
-                // "2024-02-15" returns true and "2024-01-31" returns false.
+                // "2024-02-15" gives EnabledForUser and "2024-01-31" FeatureNotLicensed.
                 if (Year > 2024)
                 {
                     return OnlineVoiceAvailabilityEnum.EnabledForUser;
