@@ -9,12 +9,10 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Ixrarel.SpellCheckProvider.API;
-using Ixrarel.SpellerAPI;
 using Ixrarel.Windows.Common.Helpers;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.UI.Controls;
 using Ixrarel.Windows.Common.UI.Helpers;
-using Ixrarel.Windows.Common.ViewModels;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Logger;
 
@@ -294,7 +292,7 @@ namespace Ixrarel.Windows.Common.Wordlists
 					if (SuggestionsDataContext.UserSettings.SpeechSettings.ReadSuggestionOnHover)
 					{
 						Logger.DebugFormat("word to read from SuggestionsListView_OnSelectionChanged: {0}", word);
-						SuggestionsDataContext.ReadInputedWord(new WordInfo
+						SuggestionsDataContext.Suggestions_READ_Execute(new WordInfo
 						{
 							Text = word
 						});
