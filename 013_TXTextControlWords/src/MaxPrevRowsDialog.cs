@@ -30,7 +30,7 @@ namespace TX_Text_Control_Words
             if (dlg.ShowDialog() == true)
             {
                 var max = (int) dlg._spinnerMax.Value;
-                Settings.Default.MergePreviewMaxRows = (FlowDirection) max;
+                Settings.Default.MergePreviewMaxRows = max;
                 return max;
             }
 
