@@ -32,6 +32,7 @@ namespace TX_Text_Control_Words
             _tableLayoutTab.TextControlInstance = _textControl;
             _shapeFormattingTab.TextControlInstance = _textControl;
             _mailingsTab.TextControlInstance = _textControl;
+            InitializeMailings();
         }
 
         #region Statics
