@@ -303,7 +303,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         {
             // Current selection start from EM_GETSEL, taken from the low word and sign-extended
             // through short.
-            int num = (short)(int)WindowsAPI.NativeMethods.SendMessage(hwnd, 176u, IntPtr.Zero, IntPtr.Zero);
+            int num = (short)(int)_editDocHandlerWinapiMethods.SendMessage(hwnd, 176u, IntPtr.Zero, IntPtr.Zero);
             // Distance from the old selection end back to the caret position read above. It is
             // applied after the replacement so the caret keeps the same offset relative to the new
             // text.
@@ -331,7 +331,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         {
             int result = end = 0;
             StringBuilder stringBuilder = new StringBuilder(512);
-            NativeMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
+            _editDocHandlerWinapiMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
             // RichEdit returns its selection through a CHARRANGE pointer, and that pointer must be
             // valid in the control's own process. So the struct is allocated there and read back
             // with ReadProcessMemory.
@@ -380,7 +380,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         public int SetCurrentPosition(IntPtr hwnd, int start, int end)
         {
             StringBuilder stringBuilder = new StringBuilder(512);
-            NativeMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
+            _editDocHandlerWinapiMethods.GetClassName(hwnd, stringBuilder, stringBuilder.Capacity);
             _editDocHandlerWinapiMethods.SendMessage(hwnd, 177u, start, end);
             return start;
         }

@@ -39,7 +39,6 @@ using Clipboard = System.Windows.Clipboard;
 using Line = TXTextControl.Line;
 using TX_Text_Control_Words;
 using Ixrarel.Windows.Interop.Documents.Processors;
-using Ixrarel.Windows.TXControls;
 
 namespace Ixrarel.Windows.Common.CommonHelpers;
 
@@ -345,7 +344,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
 
     public static async void scanImageFileEvent(object sender, EventArgs e)
     {
-        Show(await ((BaseApplication)Application.Current).OpenScannedFile(), true);
+        Show(await ((BaseApplication)Application.Current).ChoiceAndRecognizeImage(), true);
         SplashScreenHelper.Instance.CloseSplashScreenWindow();
     }
 
@@ -355,7 +354,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
         // restored after the scanned text is shown.
         _editorWindow.WindowState = WindowState.Minimized;
         Thread.Sleep(500);
-        Show(await ((BaseApplication)Application.Current).OpenScannedImage(), true);
+        Show(await ((BaseApplication)Application.Current).GetScannedTextAsync(), true);
         SplashScreenHelper.Instance.CloseSplashScreenWindow();
         _editorWindow.WindowState = WindowState.Normal;
     }
