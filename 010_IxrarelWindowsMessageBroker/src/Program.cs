@@ -20,10 +20,10 @@ namespace Ixrarel.Windows.MessageBroker
 
         static void Main(string[] args)
         {
-            Console.OutputEncoding = Encoding.UTF8;
+            Console.OutputEncoding = new UTF8Encoding(false);
 
             // The listener raises MessageReceived on its own, while Main blocks reading stdin.
-            var listener = new XDMessagingClient().Listeners.GetListenerForMode(XDTransportMode.HighPerformanceUI);
+            var listener = new XDMessagingClient().Listeners.GetListenerForMode(XDTransportMode.Compatibility);
             argStrings = args;
             listener.RegisterChannel("ixrarelBroadcast");
             listener.MessageReceived += (o, e) => {
