@@ -547,6 +547,7 @@ namespace Ixrarel.Updater
                 {
                     Logger.Debug("Starting download from URL: " + url);
                     _webClient.DownloadFile(new Uri(url), downloadFileName);
+                    SaveDownloadedPackageSharedInfo(package.Id);
 
                     var localDownloadFileChecksum = new Md5Checksum(downloadFileName);
 

@@ -75,6 +75,8 @@ namespace Parts.Tests.Updater
             config.AppSettings.Settings.Remove("RcPackagesServiceUrl");
             config.AppSettings.Settings.Add("RcPackagesServiceUrl", prefix + "api/updates");
 
+            var sharedFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), UpdaterService.TextpilotCommonDataFolder);
+            var sharedFolderExisted = Directory.Exists(sharedFolder);
             var appender = new MemoryAppender();
             var hierarchy = (Hierarchy)LogManager.GetRepository(typeof(UpdateCheckTests).Assembly);
             hierarchy.Root.AddAppender(appender);
@@ -92,6 +94,7 @@ namespace Parts.Tests.Updater
                 var file = (string)Call(service, "DownloadPackageIfNeeded", package, install);
                 Assert.Equal("UpdTestPkg-2.0.msi", file);
                 Assert.True(new Md5Checksum(file).Equals(md5));
+                Assert.Contains("UpdTestPkg", File.ReadAllText(Path.Combine(sharedFolder, UpdaterService.DownloadedUpdatesFileName)));
 
                 // the same file again is not downloaded a second time
                 Call(service, "DownloadPackageIfNeeded", package, install);
@@ -109,6 +112,7 @@ namespace Parts.Tests.Updater
                 listener.Close();
                 File.Delete("UpdTestPkg-2.0.msi");
                 File.Delete("UpdTestPkg-2.0.msp");
+                if (!sharedFolderExisted && Directory.Exists(sharedFolder)) Directory.Delete(sharedFolder, true);
             }
         }
 
