@@ -1,16 +1,8 @@
 using Autofac;
-using Ixrarel.HomophoneDetectorCore;
-using Ixrarel.Windows.Common.IoC;
 using Ixrarel.Windows.Common.Licensing;
-using Ixrarel.Windows.Common.LicensingUsage;
-using Ixrarel.Windows.Common.IxrarelXml;
-using Ixrarel.Windows.Common.LookUp;
 using Ixrarel.Windows.Common.PredictionCorrection;
-using Ixrarel.Windows.Common.RuntimeLicensing;
 using Ixrarel.Windows.Common.Settings;
 using Ixrarel.Windows.Interop.HookListeners.HotKeys;
-using Ixrarel.Windows.Interop.HookProcessing.Applications;
-using Ixrarel.Windows.TXControls;
 using log4net;
 using System;
 using System.Dynamic;
@@ -22,6 +14,28 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 {
     public abstract partial class BaseApplication : Application, Reading.IApplicationRoutine, LanguageProfiles.IAppLanguageProfileService
     {
+        /// <summary>
+        /// A WPF colour string ("#AARRGGBB") as a CSS rgba() value for the browser add-ins.
+        /// </summary>
+        private static string convertColor(string color)
+        {
+            var c = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(color);
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3:0.##})", c.R, c.G, c.B, c.A / 255.0);
+        }
+
+        /// <summary>
+        /// The enabled hotkeys of all groups as their translated name and key combination.
+        /// </summary>
+        private static object GetOperationItemsForDisplay(IUserSettings userSettings)
+        {
+            return userSettings.HotKeysSettings.OperationHKeys
+                .Where(g => g.HotkeyItems != null)
+                .SelectMany(g => g.HotkeyItems)
+                .Where(h => h.Enabled)
+                .Select(h => new { name = Localization.TranslationSource.Instance[h.Name] ?? h.Name, keys = h.HotkeyDisplayString })
+                .ToList();
+        }
+
         public string GetJsonSettings(IUserSettings userSettings, ILicensingHelper licenseHelper)
         {
             // An ExpandoObject serializes as a JSON object holding only the members actually
@@ -44,7 +58,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     }
                     else
                     {
-                        log.Error("GetJsonSettings: licenseHelper is null");
+                        logger.Error("GetJsonSettings: licenseHelper is null");
                     }
 
                     if (userSettings.CorrectionAndPredictionSettings != null)
@@ -76,7 +90,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                             }
                             else
                             {
-                                log.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font.FontFamily is null");
+                                logger.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font.FontFamily is null");
                             }
                             // fontSize is written even when FontFamily is null, so the font key
                             // may be missing while fontSize is present.
@@ -84,7 +98,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         }
                         else
                         {
-                            log.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font is null");
+                            logger.Error("GetJsonSettings: userSettings.CorrectionAndPredictionSettings.Font is null");
                         }
                     }
 
@@ -92,9 +106,9 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     {
                         jsonObj.hotkeys = GetOperationItemsForDisplay(userSettings);
 
-                        // Only the first enabled hotkey set is used; with none enabled the three
-                        // arrays stay empty.
-                        var currentHotkeySetGroup = userSettings.HotKeysSettings.OperationHKeys.FirstOrDefault(x => x.Enabled);
+                        // The three arrays come from the suggestion hotkey group; without it they
+                        // stay empty.
+                        var currentHotkeySetGroup = userSettings.HotKeysSettings.OperationHKeys.FirstOrDefault(x => x.Name == HotKeyGroupType.HkgSuggestion);
 
                         // Start with empty arrays so the three keys are always present while
                         // HotKeysSettings exists, even when no group or item is enabled.
@@ -103,11 +117,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         jsonObj.selectHotkey = new string[] { };
                         if (currentHotkeySetGroup != null)
                         {
-                            // Items are matched by their display text constant; the first match
-                            // wins, and a disabled item leaves its array empty.
-                            var nextHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_NextWord);
-                            var previousHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_PreviousWord);
-                            var selectHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.HotKeyItemText == HotKeysSettings.HotKeyItemText_SelectWord);
+                            // Items are matched by their name constant; the first match wins, and a
+                            // disabled item leaves its array empty.
+                            var nextHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.Name == UI.Helpers.AppHotkeysMethodsHolder.HotKeyUC_NextSuggestion);
+                            var previousHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.Name == UI.Helpers.AppHotkeysMethodsHolder.HotKeyUC_PreviousSuggestion);
+                            var selectHKGroup = currentHotkeySetGroup.HotkeyItems.FirstOrDefault(x => x.Name == UI.Helpers.AppHotkeysMethodsHolder.HotKeyUC_ChoseSuggestion);
                             if (nextHKGroup != null && nextHKGroup.Enabled)
                                 jsonObj.nextHotkey = nextHKGroup.HotKeys;
                             if (previousHKGroup != null && previousHKGroup.Enabled)
@@ -118,7 +132,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                     }
                     else
                     {
-                        log.Error("GetJsonSettings: userSettings.HotKeysSettings is null");
+                        logger.Error("GetJsonSettings: userSettings.HotKeysSettings is null");
                     }
 
                     if (userSettings.SpeechSettings != null)
@@ -127,16 +141,16 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                         jsonObj.readMisspelledWords = userSettings.SpeechSettings.ReadMisspelledWords;
                         jsonObj.readSentences = userSettings.SpeechSettings.ReadSentences;
                         // Any option other than None turns reading characters on.
-                        jsonObj.readChar = userSettings.SpeechSettings.ActiveCharacterSpechOption != ActiveCharacterSpeechOption.None;
+                        jsonObj.readChar = userSettings.SpeechSettings.ActiveCharacterSpechOption != CharacterSpechType.DisableSpeech;
                     }
                     else
                     {
-                        log.Error("GetJsonSettings: userSettings.SpeechSettings is null");
+                        logger.Error("GetJsonSettings: userSettings.SpeechSettings is null");
                     }
                 }
                 else
                 {
-                    log.Error("GetJsonSettings: userSettings is null");
+                    logger.Error("GetJsonSettings: userSettings is null");
                 }
 
                 // Ignore and add-new are offered regardless of licence.
@@ -150,7 +164,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             }
             catch (Exception ex)
             {
-                log.Error("Exception in GetJsonSettings", ex);
+                logger.Error("Exception in GetJsonSettings", ex);
             }
 
             // Runs after the try block, so serialization happens even when settings gathering
