@@ -90,7 +90,7 @@ namespace Ixrarel.Windows.Interop.HookListeners.API
                 if (isDown)
                 {
                     var buffer = new StringBuilder(2);
-                    if (HookNativeMethods.ToUnicodeEx((uint)data.vkCode, (uint)data.scanCode, keyState, buffer, buffer.Capacity, 0, KeyboardNativeMethods.GetActiveKeyboardLayout()) > 0)
+                    if (HookNativeMethods.ToUnicodeEx((uint)data.vkCode, (uint)data.scanCode, keyState, buffer, buffer.Capacity, 0, KeyboardNativeMethods.ActiveKeyboardLayout()) > 0)
                         unicodeChar = buffer[0];
                 }
 

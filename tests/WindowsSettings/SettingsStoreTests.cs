@@ -7,7 +7,7 @@ using Ixrarel.Windows.Interop.HookListeners.HotKeys;
 using Ixrarel.Windows.Settings;
 using Xunit;
 
-namespace Parts.Tests.Settings
+namespace Parts.Tests.WindowsSettings
 {
     public interface ITestUserSettings : ISettings, INotifyPropertyChanged
     {
