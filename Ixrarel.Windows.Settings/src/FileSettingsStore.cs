@@ -20,7 +20,7 @@ namespace Ixrarel.Windows.Settings
         private readonly object locker = new object();
         private readonly string filePath;
         private readonly Version version;
-        private readonly JsonSerializer serializer = JsonSerializer.CreateDefault();
+        private readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new TextFormConverter() } });
         private readonly Dictionary<string, JToken> storedValues;
         private readonly Dictionary<string, object> liveValues = new Dictionary<string, object>();
         private bool isDirty;
@@ -117,6 +117,30 @@ namespace Ixrarel.Windows.Settings
                     SaveNow();
                 IsDisposed = true;
             }
+        }
+    }
+
+    /// <summary>
+    /// Writes a class that is made from its own text (a public constructor taking a string, and
+    /// ToString giving that text, like a typeface description) as that text.
+    /// </summary>
+    internal class TextFormConverter : JsonConverter
+    {
+        public override bool CanConvert(Type objectType)
+        {
+            return objectType.IsClass && objectType != typeof(string)
+                && objectType.GetConstructor(new[] { typeof(string) }) != null
+                && objectType.GetMethod("ToString", Type.EmptyTypes).DeclaringType == objectType;
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            return reader.TokenType == JsonToken.Null ? null : Activator.CreateInstance(objectType, (string)reader.Value);
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            writer.WriteValue(value.ToString());
         }
     }
 }

@@ -113,7 +113,14 @@ namespace Ixrarel.Windows.Settings
                 return Activator.CreateInstance(type);
             var underlying = Nullable.GetUnderlyingType(type) ?? type;
             if (text != null)
-                return TypeDescriptor.GetConverter(underlying).ConvertFromInvariantString(text);
+            {
+                var converter = TypeDescriptor.GetConverter(underlying);
+                var textConstructor = underlying.GetConstructor(new[] { typeof(string) });
+                // A type without a converter may be made from its text (e.g. a typeface description).
+                if (!converter.CanConvertFrom(typeof(string)) && textConstructor != null)
+                    return textConstructor.Invoke(new object[] { text });
+                return converter.ConvertFromInvariantString(text);
+            }
             if (underlying.IsEnum)
                 return Enum.ToObject(underlying, value);
             return Convert.ChangeType(value, underlying, CultureInfo.InvariantCulture);
