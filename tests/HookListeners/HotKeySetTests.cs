@@ -97,6 +97,30 @@ namespace Parts.Tests.HookListeners
         }
 
         [Fact]
+        public void GlobalSetRunsOnTheEventProcessorAndTelexSetRunsInTheHook()
+        {
+            var global = new HotKeySet(new[] { Keys.LControlKey, Keys.D2 }, EventProcessingMode.Global) { Name = "Global" };
+            var (hooks, listener, _) = Listen(global);
+            var telex = new HotKeySet(new[] { Keys.Down }, EventProcessingMode.TelexAndHotKey) { Name = "Down" };
+            listener.HotKeyCollection.Add(telex.Name, telex);
+            object globalSender = null, telexSender = null;
+            var ran = new System.Threading.ManualResetEventSlim();
+            global.OnHotKeysActivate += (s, e) => { globalSender = s; ran.Set(); };
+            telex.OnHotKeysActivate += (s, e) => telexSender = s;
+
+            using (var processor = new EventProcessor())
+            {
+                processor.Start();
+                hooks.Key(Keys.LControlKey, true);
+                Assert.True(hooks.Key(Keys.D2, true));
+                Assert.True(hooks.Key(Keys.Down, true));
+                Assert.Same(telex, telexSender);
+                Assert.True(ran.Wait(5000));
+                Assert.Same(processor, globalSender);
+            }
+        }
+
+        [Fact]
         public void DisplayStringPutsModifiersFirst()
         {
             Assert.Equal("Ctrl+1", new HotKeySet(new[] { Keys.D1, Keys.LControlKey }).HotkeyDisplayString);
