@@ -80,17 +80,15 @@ namespace Ixrarel.Windows.Interop.HookListeners.API
                 var message = wParam.ToInt32();
                 var isDown = message == HookNativeMethods.WM_KEYDOWN || message == HookNativeMethods.WM_SYSKEYDOWN;
                 var keyCode = (Keys)data.vkCode;
-                var keyData = keyCode | ModifierKeys();
+                var keyState = KeyboardState();
+                var keyData = keyCode | ModifierKeys(keyState);
 
-                var keyState = new byte[256];
-                // GetKeyState first brings this thread's key state up to date.
-                HookNativeMethods.GetKeyState(0);
-                HookNativeMethods.GetKeyboardState(keyState);
                 var unicodeChar = '\0';
                 if (isDown)
                 {
                     var buffer = new StringBuilder(2);
-                    if (HookNativeMethods.ToUnicodeEx((uint)data.vkCode, (uint)data.scanCode, keyState, buffer, buffer.Capacity, 0, KeyboardNativeMethods.ActiveKeyboardLayout()) > 0)
+                    // Flag 4: the translation leaves the keyboard state (pending dead keys) as it is.
+                    if (HookNativeMethods.ToUnicodeEx((uint)data.vkCode, (uint)data.scanCode, keyState, buffer, buffer.Capacity, 4, KeyboardNativeMethods.ActiveKeyboardLayout()) > 0)
                         unicodeChar = buffer[0];
                 }
 
@@ -102,14 +100,29 @@ namespace Ixrarel.Windows.Interop.HookListeners.API
             return HookNativeMethods.CallNextHookEx(keyboardHook, nCode, wParam, lParam);
         }
 
-        private static Keys ModifierKeys()
+        /// <summary>
+        /// The state of the modifier and lock keys as the whole desktop sees it; a low-level hook
+        /// runs before the input reaches any thread, so the thread's own state would lag.
+        /// </summary>
+        private static byte[] KeyboardState()
+        {
+            var keyState = new byte[256];
+            foreach (var key in new[] { Keys.ShiftKey, Keys.ControlKey, Keys.Menu, Keys.LShiftKey, Keys.RShiftKey, Keys.LControlKey, Keys.RControlKey, Keys.LMenu, Keys.RMenu })
+                if (HookNativeMethods.GetAsyncKeyState((int)key) < 0)
+                    keyState[(int)key] = 0x80;
+            foreach (var key in new[] { Keys.CapsLock, Keys.NumLock })
+                keyState[(int)key] = (byte)(HookNativeMethods.GetKeyState((int)key) & 1);
+            return keyState;
+        }
+
+        private static Keys ModifierKeys(byte[] keyState)
         {
             var keys = Keys.None;
-            if (HookNativeMethods.GetKeyState(HookNativeMethods.VK_CONTROL) < 0)
+            if (keyState[(int)Keys.ControlKey] != 0)
                 keys |= Keys.Control;
-            if (HookNativeMethods.GetKeyState(HookNativeMethods.VK_SHIFT) < 0)
+            if (keyState[(int)Keys.ShiftKey] != 0)
                 keys |= Keys.Shift;
-            if (HookNativeMethods.GetKeyState(HookNativeMethods.VK_MENU) < 0)
+            if (keyState[(int)Keys.Menu] != 0)
                 keys |= Keys.Alt;
             return keys;
         }
