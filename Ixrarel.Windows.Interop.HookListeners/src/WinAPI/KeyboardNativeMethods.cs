@@ -20,9 +20,15 @@ namespace Ixrarel.Windows.Interop.HookListeners.WinAPI
 
         /// <summary>
         /// The keyboard layout (HKL) of the thread that owns the foreground window, i.e. the layout
-        /// the user is typing with; its low word is the language id.
+        /// the user is typing with; its low word is the language id. Given as the 32-bit value
+        /// that Ixrarel.WindowsAPI.NativeMethods takes for an HKL.
         /// </summary>
-        public static IntPtr GetActiveKeyboardLayout()
+        public static uint GetActiveKeyboardLayout()
+        {
+            return unchecked((uint)ActiveKeyboardLayout().ToInt64());
+        }
+
+        internal static IntPtr ActiveKeyboardLayout()
         {
             var threadId = HookNativeMethods.GetWindowThreadProcessId(HookNativeMethods.GetForegroundWindow(), IntPtr.Zero);
             return HookNativeMethods.GetKeyboardLayout(threadId);
