@@ -13,6 +13,25 @@ namespace Parts.Tests.AuthorizationClient
     /// <summary>Test certificates, tokens, and an AppDomain whose config holds TokenValidationParameters.</summary>
     internal static class TokenKit
     {
+        /// <summary>Carries a failure out of the other domain as a plain exception (xunit's aren't serializable).</summary>
+        [Serializable]
+        private class Runner
+        {
+            public CrossAppDomainDelegate Callback;
+
+            public void Run()
+            {
+                try
+                {
+                    Callback();
+                }
+                catch (Exception e)
+                {
+                    throw new Exception(e.ToString());
+                }
+            }
+        }
+
         public const string Issuer = "https://licence.test";
         public const string Audience = "ixrarel.app";
 
@@ -42,6 +61,12 @@ namespace Parts.Tests.AuthorizationClient
         /// <summary>Runs a static method in a new AppDomain configured as a host must be; returns the domain for its data.</summary>
         public static AppDomain RunConfigured(CrossAppDomainDelegate callback, params (string key, object value)[] data)
         {
+            return RunConfigured(callback, new XElement[0], data);
+        }
+
+        /// <summary>Same, with further config sections: their declarations ("section" elements) and elements.</summary>
+        public static AppDomain RunConfigured(CrossAppDomainDelegate callback, XElement[] sections, params (string key, object value)[] data)
+        {
             // The runner may shadow-copy this assembly; the code base is where its dependencies are.
             var assemblyPath = new Uri(typeof(TokenKit).Assembly.CodeBase).LocalPath;
             var baseConfig = assemblyPath + ".config";
@@ -49,7 +74,9 @@ namespace Parts.Tests.AuthorizationClient
             doc.Root.AddFirst(
                 new XElement("configSections", new XElement("section",
                     new XAttribute("name", "TokenValidationParameters"),
-                    new XAttribute("type", "System.Configuration.NameValueSectionHandler, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"))),
+                    new XAttribute("type", "System.Configuration.NameValueSectionHandler, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")),
+                    sections.Where(e => e.Name == "section")),
+                sections.Where(e => e.Name != "section"),
                 new XElement("TokenValidationParameters",
                     new XElement("add", new XAttribute("key", "ValidAudience"), new XAttribute("value", "other;" + Audience)),
                     new XElement("add", new XAttribute("key", "ValidIssuer"), new XAttribute("value", Issuer))));
@@ -70,7 +97,7 @@ namespace Parts.Tests.AuthorizationClient
             {
                 domain.SetData(key, value);
             }
-            domain.DoCallBack(callback);
+            domain.DoCallBack(new Runner { Callback = callback }.Run);
             File.Delete(configFile);
             return domain;
         }
