@@ -14,19 +14,13 @@ namespace Ixrarel.Windows.Common.Settings
 	using Win32 = Microsoft.Win32;
 	using WinRegistry = Microsoft.Win32.Registry;
 	using System.Windows.Controls;
-	using Ixrarel.Windows.TXControls;
 	using TXTextControl;
 
 using Ixrarel.Voices;
 	using AccessFlags = Microsoft.Win32.RegistryKeyPermissionCheck;
 	using RegistryRights = System.Security.AccessControl.RegistryRights;
 	using Guard = System.Diagnostics.Debug;
-	using Ixrarel.Windows.Ops;
-	using Ixrarel.Windows.WordBreakers;
-	using Ixrarel.Windows.Common.Spelling;
-	using Ixrarel.Windows.InkProcessors;
 	using Ixrarel.Windows.Common.UI;
-	using Ixrarel.HomophoneDetectorCore;
 
 	using Ixrarel.Windows.Common.PredictionCorrection;
 
@@ -325,7 +319,8 @@ namespace Ixrarel.Windows.Common.SchoolServer
 	public class SchoolServerHelper
 	{
 		#region Fields (1)
-		const string UriPrefix = "http://10.0.0.128:8000/api";
+		// The "SchoolServerUri" app setting points it at another server (e.g. this machine).
+		static readonly string UriPrefix = System.Configuration.ConfigurationManager.AppSettings["SchoolServerUri"] ?? "http://10.0.0.128:8000/api";
 
 		#endregion Fields
 
