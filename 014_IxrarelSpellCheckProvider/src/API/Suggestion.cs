@@ -6,11 +6,11 @@ namespace Ixrarel.SpellCheckProvider.API
     {
         SingleWord,
         DoubleWord,
-        Lexicon = SingleWord,
-        BigWord = 2,
-        Exact = 3,
-        COMBINE = 4,
-        SpellingCompoundReversed = 5
+        Lexicon,
+        BigWord,
+        Exact,
+        COMBINE,
+        SpellingCompoundReversed
     }
 
     public enum PredictionType
