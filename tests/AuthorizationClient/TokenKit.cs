@@ -13,6 +13,25 @@ namespace Parts.Tests.AuthorizationClient
     /// <summary>Test certificates, tokens, and an AppDomain whose config holds TokenValidationParameters.</summary>
     internal static class TokenKit
     {
+        /// <summary>Carries a failure out of the other domain as a plain exception (xunit's aren't serializable).</summary>
+        [Serializable]
+        private class Runner
+        {
+            public CrossAppDomainDelegate Callback;
+
+            public void Run()
+            {
+                try
+                {
+                    Callback();
+                }
+                catch (Exception e)
+                {
+                    throw new Exception(e.ToString());
+                }
+            }
+        }
+
         public const string Issuer = "https://licence.test";
         public const string Audience = "ixrarel.app";
 
@@ -42,22 +61,30 @@ namespace Parts.Tests.AuthorizationClient
         /// <summary>Runs a static method in a new AppDomain configured as a host must be; returns the domain for its data.</summary>
         public static AppDomain RunConfigured(CrossAppDomainDelegate callback, params (string key, object value)[] data)
         {
+            return RunConfigured(callback, new XElement[0], data);
+        }
+
+        /// <summary>Same, with further config sections: their declarations ("section" elements) and elements.</summary>
+        public static AppDomain RunConfigured(CrossAppDomainDelegate callback, XElement[] sections, params (string key, object value)[] data)
+        {
             // The runner may shadow-copy this assembly; the code base is where its dependencies are.
             var assemblyPath = new Uri(typeof(TokenKit).Assembly.CodeBase).LocalPath;
             var baseConfig = assemblyPath + ".config";
             var doc = File.Exists(baseConfig) ? XDocument.Load(baseConfig) : new XDocument(new XElement("configuration"));
-            var sections = doc.Root.Element("configSections");
-            if (sections == null)
+            var declarations = doc.Root.Element("configSections");
+            if (declarations == null)
             {
-                sections = new XElement("configSections");
-                doc.Root.AddFirst(sections);
+                declarations = new XElement("configSections");
+                doc.Root.AddFirst(declarations);
             }
-            sections.Add(new XElement("section",
+            declarations.Add(new XElement("section",
                 new XAttribute("name", "TokenValidationParameters"),
-                new XAttribute("type", "System.Configuration.NameValueSectionHandler, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")));
-            sections.AddAfterSelf(new XElement("TokenValidationParameters",
+                new XAttribute("type", "System.Configuration.NameValueSectionHandler, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")),
+                sections.Where(e => e.Name == "section"));
+            declarations.AddAfterSelf(new XElement("TokenValidationParameters",
                 new XElement("add", new XAttribute("key", "ValidAudience"), new XAttribute("value", "other;" + Audience)),
-                new XElement("add", new XAttribute("key", "ValidIssuer"), new XAttribute("value", Issuer))));
+                new XElement("add", new XAttribute("key", "ValidIssuer"), new XAttribute("value", Issuer))),
+                sections.Where(e => e.Name != "section"));
             var configFile = Path.Combine(Path.GetTempPath(), "tokenkit-" + Guid.NewGuid() + ".config");
             doc.Save(configFile);
 
@@ -71,7 +98,7 @@ namespace Parts.Tests.AuthorizationClient
             {
                 domain.SetData(key, value);
             }
-            domain.DoCallBack(callback);
+            domain.DoCallBack(new Runner { Callback = callback }.Run);
             File.Delete(configFile);
             return domain;
         }
