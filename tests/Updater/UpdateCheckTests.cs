@@ -3,7 +3,6 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -33,10 +32,8 @@ namespace Parts.Tests.Updater
             using (var hasher = MD5.Create())
                 md5 = string.Concat(hasher.ComputeHash(payload).Select(b => b.ToString("X2")));
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var prefix = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            // the service reads this address from the test config's appSettings (RcPackagesServiceUrl)
+            var prefix = "http://127.0.0.1:18473/";
 
             string request = null;
             int downloads = 0;
@@ -68,12 +65,6 @@ namespace Parts.Tests.Updater
                 }
                 catch (Exception) { }
             }) { IsBackground = true }.Start();
-
-            // Mono: the appSettings the service reads come from this cached configuration
-            var system = typeof(ConfigurationManager).GetProperty("ConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var config = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
-            config.AppSettings.Settings.Remove("RcPackagesServiceUrl");
-            config.AppSettings.Settings.Add("RcPackagesServiceUrl", prefix + "api/updates");
 
             var sharedFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), UpdaterService.TextpilotCommonDataFolder);
             var sharedFolderExisted = Directory.Exists(sharedFolder);
