@@ -1,11 +1,12 @@
 namespace Ixrarel.Windows.Interop.HookListeners.HotKeys
 {
     /// <summary>
-    /// Kind of hot key class; the simple select-suggestion keys are the plain keys with no number
-    /// or function-key captions.
+    /// Classes of select-suggestion hot keys. The simple class is the one with no combination keys
+    /// to pick a suggestion: the constant zero, which C# lets stand for the zero member of any enum
+    /// a caller compares it with (SelectSuggestionOptions.DontUse).
     /// </summary>
-    public enum HkeyClassType
+    public static class HkeyClassType
     {
-        HctSimpleSelectSuggestionKeys = 0
+        public const int HctSimpleSelectSuggestionKeys = 0;
     }
 }
