@@ -46,6 +46,8 @@ namespace Nuance.OmniPage.CSDK.IproPlus
                 RedirectStandardError = true,
                 CreateNoWindow = true
             };
+            // tesseract's OpenMP threads crawl on a busy machine; one thread a page is quick
+            info.EnvironmentVariables["OMP_THREAD_LIMIT"] = "1";
             using (var process = Process.Start(info))
             {
                 process.ErrorDataReceived += (s, e) => { };
