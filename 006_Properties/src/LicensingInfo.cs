@@ -13,6 +13,7 @@ using System.Resources;
 using System.Globalization;
 using System.Runtime.InteropServices.ComTypes;
 using LicensingNativeMethods;
+using IniFiles = PathUtils.IniFilesUtils;
 
 public class LicensingInfo 
 {
@@ -526,7 +527,7 @@ public class LicensingInfo
         Mouse.SetCursor(System.Windows.Input.Cursors.Wait);
         foreach (LicensingProviders eachProductLicensed in requestProducts.GetFlags())
         {
-            string website = "https://keyserver.example/partner/productxml/productfromkey/findProduct.php?key=" + Uri.EscapeDataString(licenceKey)
+            string website = Talsatec.LicensingSystem.Properties.Settings.Default.KeyServer + "/partner/productxml/productfromkey/findProduct.php?key=" + Uri.EscapeDataString(licenceKey)
                 + "&product=" + Uri.EscapeDataString(Products[eachProductLicensed].Name) + "&v=2";
             try
             {
@@ -680,7 +681,7 @@ public class LicensingInfo
         // Check for computer matching and computer numbers.
         XmlDocument computerNode = new XmlDocument();
 
-        string uri = "https://keyserver.example/licensing/license1.php?language="
+        string uri = Talsatec.LicensingSystem.Properties.Settings.Default.KeyServer + "/licensing/license1.php?language="
             + Thread.CurrentThread.CurrentUICulture.IetfLanguageTag + "&fingerprint="
             + GetSerialNumber().ToString() + "&key=" + Uri.EscapeDataString(licenceKey);
         try
