@@ -31,10 +31,9 @@ namespace Parts.Tests.Scanning
 
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
-            int number = 100 + Process.GetCurrentProcess().Id % 400;
-            mXvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + number + " -screen 0 1280x1024x24 -nolisten tcp") { UseShellExecute = false });
-            SpinWait.SpinUntil(() => File.Exists("/tmp/.X11-unix/X" + number), 10000);
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + number);
+            // Xvfb picks a free display and writes its number to our stdout
+            mXvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1280x1024x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + mXvfb.StandardOutput.ReadLine().Trim());
         }
 
         public void Dispose()
