@@ -23,6 +23,7 @@ namespace SpellerAdapter
     {
         private readonly WordList wordList;
         private readonly List<string> sortedWords;
+        private readonly List<string> rootWords;
         private readonly HashSet<string> userWords = new HashSet<string>();
         private readonly List<UserRule> userRules = new List<UserRule>();
         private readonly HashSet<string> activeGroups = new HashSet<string>();
@@ -32,6 +33,7 @@ namespace SpellerAdapter
         {
             wordList = WordList.CreateFromFiles(configuration.EngineWordlistPath, configuration.EngineRulesPath);
             sortedWords = File.ReadAllLines(configuration.EngineSortingFilePath).Select(l => l.Trim()).Where(l => l.Length > 0).ToList();
+            rootWords = wordList.RootWords.Select(w => w).OrderBy(w => w, StringComparer.InvariantCulture).ToList();
         }
 
         public event EventHandler<UserDataEventArgs> UserDataChangedEvent;
@@ -60,7 +62,7 @@ namespace SpellerAdapter
 
         public Suggestions PredictFromWordLists(IList<LMToken> history, LMPrefixToken prefix)
         {
-            var words = sortedWords.Concat(userWords).Concat(wordList.RootWords.OrderBy(w => w, StringComparer.InvariantCulture))
+            var words = sortedWords.Concat(userWords).Concat(rootWords)
                 .Where(w => w.StartsWith(TypedPart(prefix), StringComparison.InvariantCultureIgnoreCase));
             return CreatePredictions(prefix, words);
         }

@@ -24,7 +24,7 @@ namespace Parts.Tests.SpellCheckProvider
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "en_GB.aff"), "SET UTF-8\nTRY esianrtolcdugmphbyfvkwz\nSFX S Y 1\nSFX S 0 s .\n");
             File.WriteAllText(Path.Combine(dir, "en_GB.dic"), "7\nhello\nworld/S\nhouse/S\nspell\ncheck/S\nword/S\nParis\n");
-            File.WriteAllText(Path.Combine(dir, "en_GB.sorting"), "word\nworld\n");
+            File.WriteAllText(Path.Combine(dir, "en_GB.sorting"), "world\nword\n");
             var sections = new[]
             {
                 new XElement("section", new XAttribute("name", "SpellCheckerConfigurations"),
@@ -92,6 +92,21 @@ namespace Parts.Tests.SpellCheckProvider
                 provider.ActivateWord(last);
                 Assert.Equal(last, provider.GetSuggestions("wors").First().Text);
                 Assert.Equal(1, provider.GetActivatedWords().Single().Boost);
+            }
+        }
+
+        [Fact]
+        public void PredictionsComeFromTheUserModelThenTheWordLists() => RunWithSpeller(Predict);
+
+        private static void Predict()
+        {
+            using (var provider = CreateProvider(new Claim("ixrarel.speller", "en-GB")))
+            {
+                Assert.Equal(new[] { "world", "word" }, provider.GetPredictions("wo", "hello").SuggestionList.Select(s => s.Text));
+                provider.UpdateUserLanguageModel("my worlds worlds", LMParagraphBoundary.Before);
+                Assert.Equal("worlds", provider.GetPredictions("wor", "").SuggestionList.First().Text);
+                provider.ClearUserLanguageModel();
+                Assert.Equal("world", provider.GetPredictions("wor", "").SuggestionList.First().Text);
             }
         }
 
