@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -59,7 +60,8 @@ namespace Parts.Tests.AuthorizationClient
             }
 
             var (path, body) = requests[0];
-            var form = HttpUtility.ParseQueryString(body);
+            // parsed by hand: System.Web's HttpUtility would hook Mono's configuration system for this whole test domain
+            var form = body.Split('&').Select(pair => pair.Split('=')).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p[1].Replace('+', ' ')));
             Assert.Equal("/connect/token", path);
             Assert.Equal("client_credentials", form["grant_type"]);
             Assert.Equal("app.lingx", form["scope"]);
