@@ -68,11 +68,24 @@ internal static class KeyInformation
 
 namespace LicensingSystem
 {
+    /// <summary>
+    /// Appends each step of the licence checks to a log file in the temp folder; failures to
+    /// write are ignored.
+    /// </summary>
     internal static class Logger
     {
         internal static void LogInfo(string message)
         {
-            System.Diagnostics.Trace.TraceInformation("Talsatec.LicensingSystem: " + message);
+            try
+            {
+                using (var writer = new System.IO.StreamWriter(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Talsatec.LicensingSystem.log"), true))
+                {
+                    writer.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + message);
+                }
+            }
+            catch
+            {
+            }
         }
     }
 }

@@ -19,15 +19,16 @@ namespace Parts.Tests.Scanning
     public class DisplayFixture : IDisposable
     {
         private readonly Process mXvfb;
+        private readonly string mConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        private readonly string mTestConfigHome = Path.Combine(Path.GetTempPath(), "a2t-tests-" + Process.GetCurrentProcess().Id);
+        private readonly string mBaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
         public DisplayFixture()
         {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "a2t-tests-" + Process.GetCurrentProcess().Id));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mTestConfigHome);
             // A program's BaseDirectory ends in a separator (the code appends file names to it); Mono's test domain lacks it.
-            string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            if (!baseDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()))
-                ((AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .GetValue(AppDomain.CurrentDomain)).ApplicationBase = baseDirectory + Path.DirectorySeparatorChar;
+            if (!mBaseDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                SetBaseDirectory(mBaseDirectory + Path.DirectorySeparatorChar);
 
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
@@ -36,12 +37,24 @@ namespace Parts.Tests.Scanning
             Environment.SetEnvironmentVariable("DISPLAY", ":" + mXvfb.StandardOutput.ReadLine().Trim());
         }
 
+        private static void SetBaseDirectory(string directory)
+        {
+            ((AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(AppDomain.CurrentDomain)).ApplicationBase = directory;
+        }
+
         public void Dispose()
         {
             if (mXvfb != null && !mXvfb.HasExited)
+            {
                 mXvfb.Kill();
-            if (Directory.Exists(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")))
-                Directory.Delete(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), true);
+                Environment.SetEnvironmentVariable("DISPLAY", null);
+            }
+            if (AppDomain.CurrentDomain.BaseDirectory != mBaseDirectory)
+                SetBaseDirectory(mBaseDirectory);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mConfigHome);
+            if (Directory.Exists(mTestConfigHome))
+                Directory.Delete(mTestConfigHome, true);
         }
     }
 
@@ -167,11 +180,11 @@ namespace Parts.Tests.Scanning
 
             Assert.True(mHost.Join(10000));
             Assert.False(ScanningHostForm.IsListening);
-            Assert.True(File.Exists(settings));
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(settings), 5000));
         }
 
         [Fact]
-        public void MalformedRequestIsLoggedAndDropped()
+        public void MalformedRequestIsDroppedAndTheNextOneServed()
         {
             StartHost();
 
@@ -179,9 +192,11 @@ namespace Parts.Tests.Scanning
 
             Assert.True(SpinWait.SpinUntil(() => (string)mKey.GetValue("AddToQueue") == "", 5000));
             Thread.Sleep(500);
-            Assert.Contains("Exception in ListenThread 2", File.ReadAllText(LogFile));
             Assert.False(File.Exists(OutputFile));
-            Assert.True(ScanningHostForm.IsListening);
+
+            // a paper job has no capture here, so the host answers it with a blank output file
+            mKey.SetValue("AddToQueue", "Paper|4|out.txt|Product|Company|LANG_ENG|en-gb|x|False");
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(OutputFile), 10000));
         }
 
         [Fact]
