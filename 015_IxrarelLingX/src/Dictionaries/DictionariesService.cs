@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ixrarel.Authorization.Client;
 using Ixrarel.Dictionaries.API;
 using Ixrarel.Windows.Common.Dictionary;
@@ -21,6 +22,11 @@ namespace Ixrarel.LingX.Dictionaries
         public DictionariesService(IClaimsManager claimsManager, IAppLanguageProfileService languageProfileService) : base(languageProfileService)
         {
             _claimsManager = claimsManager;
+        }
+
+        protected override IArticleProvider GetCompositeArticleProvider(IEnumerable<DictionaryDescription> activeDictionaries)
+        {
+            return DictionaryProvider.CreateArticleProvider(activeDictionaries);
         }
     }
 }

@@ -25,6 +25,10 @@ namespace Ixrarel.LingX.Licensing
             }
         }
 
+        public override string ProductName => _ixrarelProductConfig.ProductName;
+
+        public override bool IsAnyMainProductEnabled => _ixrarelProductConfig.HasMainProductVariantInClaims(_claimsManager);
+
         public override bool IsAddreplacementButtonAvaliable => true;
 
         public override bool AreDialectsEnabled => true;
