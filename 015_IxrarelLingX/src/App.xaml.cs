@@ -62,6 +62,15 @@ namespace Ixrarel.LingX
 
         public static WindowState StateOfMainWindow { get; set; }
 
+        /// <summary>
+        /// The queue of hook events; disabled while the settings dialog is open.
+        /// </summary>
+        private static ConcurrentQueueProcessor Process
+        {
+            get { return queueProcessor; }
+            set { queueProcessor = value; }
+        }
+
         public static string _settingsPath = "Lingdys\\Settings";
         private static readonly ILogger _logger = Logger.Current.Get(typeof(App));
         private static readonly string _separators = ",;:";
@@ -149,6 +158,8 @@ namespace Ixrarel.LingX
                .SingleInstance();
             builder.RegisterType<LicenseViewModel>()
                .SingleInstance();
+            builder.RegisterType<LingXWritingViewModel>().As<WritingViewModel>()
+               .SingleInstance();
             builder.RegisterType<DictionariesService>()
             .As<IAppDictionariesService>()
             .As<DictionariesService>()
@@ -228,9 +239,9 @@ namespace Ixrarel.LingX
                 case DocumentSupportMode.FullSupport:
                 case DocumentSupportMode.ReadOnly:
                     {
-                        // Clicks on the main window itself, and clicks whose position was not
-                        // adjusted, are not passed to the base handler.
-                        if (!IsModifiedSucceed(mouseEventArgs.Location) || IsMainWindowContainAbsPoint(mouseEventArgs))
+                        // Clicks on the main window itself, and clicks outside the active
+                        // document window, are not passed to the base handler.
+                        if (!IsInsideActiveWindow(mouseEventArgs.Location) || IsMainWindowContainAbsPoint(mouseEventArgs))
                             break;
                         if (mouseEventArgs.Button == MouseButtons.Left)
                         {
@@ -427,8 +438,8 @@ namespace Ixrarel.LingX
             _logger.Debug(string.Format("Lazy loading active profile dictionaries. Count: {0}", AppComponentContainer.Resolve<IAppDictionariesService>().AvailableDictionaries.Count()));
 
             _logger.Debug("Initialize. Resolving word dictionary monitor.");
-            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().AddWordEvent += AddWordEventHandler;
-            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().RemoveWordEvent += RemoveWordEventHandler;
+            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().AddWordEvent += AddUserWord;
+            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().RemoveWordEvent += RemoveUserWord;
 
             // Spell-check providers for all supported cultures are loaded in the background, so
             // startup does not wait for them.
@@ -536,6 +547,17 @@ namespace Ixrarel.LingX
                     }
                 });
             }
+        }
+
+        public override void InitializeDocManager()
+        {
+            base.InitializeDocManager();
+            ActiveLanguageProfileChanged();
+        }
+
+        protected override void OnKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        {
+            SpellcheckKeyboardHandler(sender, e);
         }
 
         void SpellcheckKeyboardHandler(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -785,6 +807,22 @@ namespace Ixrarel.LingX
             settingsWindow.ShowDialog();
             Process.Enabled = true;            
             settingsWindow.Focus();
+        }
+
+        public override void HideSuggestionForm(string methodName = null)
+        {
+            _logger.Debug("HideSuggestionForm: " + methodName);
+            Current.Dispatcher.Invoke(() => MainWindowWorkaround?.HideSuggestionForm(Settings.CurrentViewMode));
+        }
+
+        /// <summary>
+        /// The last step of closing: the app's services and its other windows.
+        /// </summary>
+        protected override void Close()
+        {
+            StopWcfServices();
+            overlay?.Close();
+            _dictionaryWindow?.Close();
         }
 
         public override void OnSettingsShow(bool invokeNeeded)

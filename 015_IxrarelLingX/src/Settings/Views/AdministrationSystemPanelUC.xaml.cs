@@ -11,6 +11,11 @@ namespace Ixrarel.LingX.Settings.Views
 {
     public partial class AdministrationSystemPanelUC
     {
+        protected override void InitializeControl()
+        {
+            InitializeComponent();
+        }
+
         public ToolbarSizes ToolbarSize
         {
             // Falls back to Large while UserSettings is still null; the setter has no such
