@@ -133,10 +133,109 @@ namespace Ixrarel.Textpilot
             var c = new Autofac.ContainerBuilder();
             // Base registrations go in before the licensing helper, and the container must be
             // built before the base post-build step uses it.
-            base.__n5feceb66ffc86f38d952786c(flag, config, c);
+            base.CreateIxrarelContainter(flag, config, c);
             c.RegisterType<ProductVariantsHelper>().As<ILicensingHelper>().SingleInstance();
+            c.RegisterType<Ixrarel.LingX.BrowsersSupport.MessageBroadcaster>().As<IMessageBroadcaster>().SingleInstance();
+            c.RegisterType<Ixrarel.LingX.Dictionaries.DictionariesService>().As<IAppDictionariesService>().SingleInstance();
             AppComponentContainer = c.Build();
-            base.__n6b86b273ff34fce19d6b804e(config);
+            base.ActiveLanguageProfileChanged(config);
+        }
+
+        protected override void InitializeNonStatic(bool startupWizardUseDebugLicensingLogic, IIxrarelProductConfig config, IUserSettings settings, object claimsManager)
+        {
+            BuildContainer(startupWizardUseDebugLicensingLogic, config);
+            Initialize(config);
+            BaseApplication.Settings.CorrectionAndPredictionSettings.PropertyChanged += OnPropertyChanged;
+            StartWcfServices();
+            queueProcessor = new ConcurrentQueueProcessor();
+        }
+
+        /// <summary>
+        /// The suggestions window needs the document manager's behaviour rules, so it is made once
+        /// the document manager is up.
+        /// </summary>
+        public override void InitializeDocManager()
+        {
+            base.InitializeDocManager();
+            _suggestionsForm = new Suggestions(AppComponentContainer.Resolve<SuggestionsViewModel>(), InteropComponentContainer.Resolve<IBehaviourRulesManager>());
+        }
+
+        protected override void CheckVersion(IUserSettings settings, Version version)
+        {
+            bool isFirstRun = false;
+            try
+            {
+                // An empty or malformed stored version makes the Version constructor throw, which
+                // is treated as a first run so migration still happens.
+                var lastStartedAppVersion = new Version(settings.LastStartedAppVersion);
+                isFirstRun = version > lastStartedAppVersion;
+            }
+            catch (Exception)
+            {
+                isFirstRun = true;
+                Log.Warn($" cant get version for {settings.LastStartedAppVersion}");
+            }
+
+
+            // Settings migration only applies to builds newer than 3.2.111 and only once per
+            // version upgrade.
+            if (version > new Version(3, 2, 111) && isFirstRun)
+            {
+                UpdateSettingsOnVersionChanged(settings);
+            }
+
+            // Recorded after the comparison so the next start sees this version and does not count
+            // as a first run.
+            settings.LastStartedAppVersion = version.ToString();
+        }
+
+        protected override IUserSettings GetDefaultUserSettings()
+        {
+            return new DefaultUserSettings();
+        }
+
+        protected override void CreateDefaultSettings(IIxrarelProductConfig config)
+        {
+            base.CreateDefaultSettings(config, new DefaultUserSettings());
+        }
+
+        protected override void InitHotkeys(IUserSettings settings)
+        {
+            UpdateLayout(settings);
+        }
+
+        public override void OnSettingsShow(bool invokeNeeded)
+        {
+            if (invokeNeeded)
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => OnSettingsShow(false)));
+                return;
+            }
+            if (_settingsWindow != null && _settingsWindow.IsVisible)
+            {
+                _settingsWindow.Activate();
+                return;
+            }
+            if (AppComponentContainer.Resolve<SuggestionsViewModel>().IsCheckDocumentMode)
+            {
+                SpellCheckDocumentFinished(true);
+            }
+            _settingsWindow = new Ixrarel.Textpilot.Settings.Views.Settings(AppComponentContainer, UpdateSettings, Ixrarel.Windows.Common.Localization.TranslationSource.Instance["HotKeyUCHotkeyInUse"]) { Topmost = true };
+            queueProcessor.Enabled = false;
+            _settingsWindow.ShowDialog();
+            queueProcessor.Enabled = true;
+            _settingsWindow = null;
+        }
+
+        /// <summary>
+        /// The last step of closing: the app's services and its other windows.
+        /// </summary>
+        protected override void Close()
+        {
+            StopWcfServices();
+            _suggestionsForm?.Close();
+            overlay?.Close();
+            _dictionaryWindow?.Close();
         }
 
         void HandleAppDomainException(object sender, System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs e)
@@ -173,31 +272,7 @@ namespace Ixrarel.Textpilot
                 new FileSettingsStore(SettingsHelper.GetAppDataPath(config.SettingsPath, config.UserSettingsFileName), version),
                 new DefaultUserSettings());
 
-            bool isFirstRun = false;
-            try
-            {
-                // An empty or malformed stored version makes the Version constructor throw, which
-                // is treated as a first run so migration still happens.
-                var lastStartedAppVersion = new Version(settings.LastStartedAppVersion);
-                isFirstRun = version > lastStartedAppVersion;
-            }
-            catch (Exception)
-            {
-                isFirstRun = true;
-                Log.Warn($" cant get version for {settings.LastStartedAppVersion}");
-            }
-
-
-            // Settings migration only applies to builds newer than 3.2.111 and only once per
-            // version upgrade.
-            if (version > new Version(3, 2, 111) && isFirstRun)
-            {
-                UpdateSettingsOnVersionChanged(settings);
-            }
-
-            // Recorded after the comparison so the next start sees this version and does not count
-            // as a first run.
-            settings.LastStartedAppVersion = version.ToString();
+            CheckVersion(settings, version);
 
             var containerBuilder = new Autofac.ContainerBuilder();
             // Registers the already-loaded settings instance into the existing container so every
@@ -205,7 +280,7 @@ namespace Ixrarel.Textpilot
             containerBuilder.Register(c => settings).As<IUserSettings>().SingleInstance();
             containerBuilder.Update(AppComponentContainer);
 
-            InitializeSettings(settings);
+            InitSettings(settings);
 
             SetLoggingLevelFromSettings(settings.LoggingOn);
 
@@ -329,8 +404,8 @@ namespace Ixrarel.Textpilot
             new OpenOfficeIntegrationHelper().IntegrateWithOpenOffice();
 
             Log.Debug("Initialize. Resolving word dictionary monitor.");
-            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().AddWordEvent += OnAddWordToDictionary;
-            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().RemoveWordEvent += OnRemoveWordFromDictionary;
+            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().AddWordEvent += AddUserWord;
+            AppComponentContainer.Resolve<IOfficeDictionaryMonitor>().RemoveWordEvent += RemoveUserWord;
 
             Log.Debug("Initialize. Starting event processor.");
         }
@@ -571,7 +646,7 @@ namespace Ixrarel.Textpilot
             }
         }
 
-        private void OnKeyDown(object o, KeyEventArgs e)
+        protected override void OnKeyDown(object o, KeyEventArgs e)
         {
             // if just print screen is pressed we behave as usual
             if (e.KeyCode == Keys.Snapshot || e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin) 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Autofac;
-using Ixrarel.Windows.Common.BrowserSupport;
+using Ixrarel.Windows.Common.GoogleAnalytics;
 using Ixrarel.Windows.Common.Helpers.SpellCheckMonitor;
 using Ixrarel.Windows.Common.LanguageProfiles;
 using Ixrarel.Windows.Common.PredictionCorrection;
@@ -49,6 +49,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             RegisterAddonServices(Environment.Is64BitProcess, config, builder, claimsManager ?? InitializeLicensing(startupWizardUseDebugLicensingLogic, config));
 
             builder.RegisterInstance(this).As<IApplicationRoutine>().As<IAppLanguageProfileService>().SingleInstance();
+            builder.RegisterInstance(gAnalyticsHelper).As<GoogleAnalyticsHelper>().SingleInstance();
+            builder.RegisterInstance(ixrarelAnalyticsHelper).As<IxrarelAnalyticsHelper>().SingleInstance();
             builder.Register(c => c.Resolve<IUserSettings>().HotKeysSettings).As<IHotKeysSettings>().SingleInstance();
             builder.Register(c => c.Resolve<IUserSettings>().SpeechSettings).As<ISpeechsettings>().SingleInstance();
             builder.Register(c => c.Resolve<IUserSettings>().CorrectionAndPredictionSettings).As<ICorrectionAndPredictionSettings>().SingleInstance();
