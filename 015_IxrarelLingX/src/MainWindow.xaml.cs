@@ -221,7 +221,7 @@ namespace Ixrarel.LingX
                     NativeMethods.SetForegroundWindow(source.Handle);
                     NativeMethods.SetFocus(source.Handle);
 
-                    BaseDocumentHandler.FixIssueWithFocus(source.Handle, new POINT(-1, -1), 200);
+                    BaseDocumentHandler.FixIssueWithFocus(source.Handle, 200);
                 }));
             });
         }

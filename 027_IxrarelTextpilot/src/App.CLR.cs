@@ -40,6 +40,7 @@ using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 using Ixrarel.Windows.Interop.HookListeners.Events;
 using Rectangle = System.Drawing.Rectangle;
 using Application = System.Windows.Application;
+using Suggestions = Ixrarel.Windows.Common.Wordlists.Suggestions;
 using System.Threading.Tasks;
 
 namespace Ixrarel.Textpilot
@@ -135,7 +136,7 @@ namespace Ixrarel.Textpilot
             // built before the base post-build step uses it.
             base.CreateIxrarelContainter(flag, config, c);
             c.RegisterType<ProductVariantsHelper>().As<ILicensingHelper>().SingleInstance();
-            c.RegisterType<Ixrarel.LingX.BrowsersSupport.MessageBroadcaster>().As<IMessageBroadcaster>().SingleInstance();
+            c.RegisterType<Ixrarel.LingX.BrowsersSupport.MessageBroadcaster>().As<Ixrarel.Windows.Common.BrowserSupport.IMessageBroadcaster>().SingleInstance();
             c.RegisterType<Ixrarel.LingX.Dictionaries.DictionariesService>().As<IAppDictionariesService>().SingleInstance();
             AppComponentContainer = c.Build();
             base.ActiveLanguageProfileChanged(config);

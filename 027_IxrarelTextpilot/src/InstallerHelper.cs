@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using Ixrarel.Windows.Common;
 using Ixrarel.Windows.Common.CommonHelpers;
 using Ixrarel.Windows.Common.Dictionary;
-using Ixrarel.Windows.Common.Dynamics;
-using Ixrarel.Windows.Common.Service.Arguments;
 using Ixrarel.Windows.Common.SpellerServer;
 using Ixrarel.Windows.Logger;
 

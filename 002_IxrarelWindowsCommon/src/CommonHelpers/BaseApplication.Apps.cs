@@ -119,6 +119,14 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             InitHotkeys(UserSettings);
         }
 
+        /// <summary>
+        /// Whether the user's settings hold language profiles, i.e. the first start is done.
+        /// </summary>
+        protected virtual bool AreSettingsInitialized(IIxrarelProductConfig config)
+        {
+            return UserSettings?.LanguageProfiles?.Count > 0;
+        }
+
         protected void CreateDefaultSettings(IIxrarelProductConfig config, IUserSettings defaultSettings)
         {
             InitialiseApplicationSettingsCommon(config, defaultSettings);

@@ -42,8 +42,15 @@ namespace Ixrarel.LingX.Controls
         private void SpeechControlsPopup_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             ((MainViewModel)DataContext).IsReadingOptionsVisible = (bool)e.NewValue;
-            ((MainViewModel)DataContext).Update(nameof(MainViewModel.IsReadingOptionsVisible));
+            ((MainViewModel)DataContext).Update(nameof(ViewModels.MainViewModel.IsReadingOptionsVisible));
         }
+
+        /// <summary>
+        /// The menu button and the popup of its submenu (a part of the menu item's template, there
+        /// once the toolbar has loaded).
+        /// </summary>
+        public MenuItem ShareButton => rootMenuItem;
+        public Popup SubmenuPopup => (Popup)rootMenuItem.Template.FindName("PART_Popup", rootMenuItem);
 
         protected override ToggleButton GetPlayStopReadingTextButton()
         {

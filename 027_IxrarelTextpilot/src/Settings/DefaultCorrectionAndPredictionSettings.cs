@@ -1,6 +1,4 @@
 using System.Runtime.CompilerServices;
-using Ixrarel.Textpilot.CorrectionAndPrediction.KeyWorks;
-using Ixrarel.Textpilot.CorrectionAndPrediction.KeyWorks.MouseActions;
 using Ixrarel.Windows.Interop.HookListeners.HotKeys;
 using MahApps.Metro;
 
@@ -14,12 +12,9 @@ namespace Ixrarel.Textpilot.Settings
     using Ixrarel.Windows.Common;
     using Ixrarel.Windows.Common.PredictionCorrection;
     using Ixrarel.Windows.Common.UI.Toolbar;
-    using Ixrarel.Windows.Common.UI.Background;
     using System.ComponentModel;
     using Ixrarel.Windows.Interop.HookListeners.HotKeys;
     using System.Windows.Interop;
-    using Textpilot.CorrectionAndPrediction.KeyWorks;
-    using Textpilot.NewDictionaryApi;
 
     /// <summary>
     /// Factory defaults for correction and prediction. Values are declared only through

@@ -1,6 +1,4 @@
 using System.Runtime.CompilerServices;
-using Ixrarel.Textpilot.CorrectionAndPrediction.KeyWorks;
-using Ixrarel.Textpilot.CorrectionAndPrediction.KeyWorks.MouseActions;
 using Ixrarel.Windows.Interop.HookListeners.HotKeys;
 using MahApps.Metro;
 
@@ -14,7 +12,6 @@ namespace Ixrarel.Textpilot.Settings
     using Ixrarel.Windows.Common;
     using Ixrarel.Windows.Common.PredictionCorrection;
     using Ixrarel.Windows.Common.UI.Toolbar;
-    using Ixrarel.Windows.Common.UI.Background;
     using System.ComponentModel;
     using Ixrarel.Windows.Interop.HookListeners.HotKeys;
     using System.Windows.Interop;

@@ -1,7 +1,5 @@
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Ixrarel.Textpilot.CorrectionAndPrediction.KeyWorks;
-using Ixrarel.Textpilot.CorrectionAndPrediction.KeyWorks.MouseActions;
 using Ixrarel.Windows.Interop.HookListeners.HotKeys;
 using MahApps.Metro;
 
@@ -11,7 +9,6 @@ namespace Ixrarel.Textpilot.Settings
     using Ixrarel.Windows.Common.LanguageProfiles;
     using Ixrarel.Windows.Common.PredictionCorrection;
     using Ixrarel.Windows.Common.Settings;
-    using Ixrarel.Windows.Common.UI.Background;
     using Ixrarel.Windows.Common.UI.Toolbar;
     using Ixrarel.Windows.Settings;
     using System;

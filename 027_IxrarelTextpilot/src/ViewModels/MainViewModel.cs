@@ -15,10 +15,8 @@ using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.Settings;
-using Ixrarel.Windows.Common.UI.Dictionary;
 using Ixrarel.Windows.Common.UI.Helpers;
 using Ixrarel.Windows.Common.UI.Toolbar;
-using Ixrarel.Windows.Common.UI.Toolbar.About;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Logger;
 

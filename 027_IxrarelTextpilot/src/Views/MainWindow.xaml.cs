@@ -6,7 +6,6 @@ using System.Windows.Interop;
 using Autofac;
 using Ixrarel.Textpilot.Controls;
 using Ixrarel.Windows.Common.CommonHelpers;
-using Ixrarel.Windows.Common.Dynamics;
 using Ixrarel.Windows.Common.GoogleAnalytics;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.UI.Helpers;
@@ -14,9 +13,7 @@ using Ixrarel.Windows.Common.UI.Toolbar;
 using Ixrarel.Windows.Common.Wordlists;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.WindowsAPI;
-using UserSettings = Ixrarel.Windows.Common.Settings.UserSettings;
 using MahApps.Metro.Controls;
-using Ixrarel.Windows.Common.UI.CommonForms;
 using Ixrarel.Windows.Common.UI.Helpers.ValueConverters;
 using System.Globalization;
 using Ixrarel.Textpilot.ViewModels;
@@ -137,7 +134,7 @@ namespace Ixrarel.Textpilot.Views
                 if (doc != null && Left == 0 && Top == 0)
                 {
                     bool boolSelection = false;
-                    doc.GetSelectedText(ref boolSelection);
+                    doc.GetSelectedText(out boolSelection);
                 }
             }
         }

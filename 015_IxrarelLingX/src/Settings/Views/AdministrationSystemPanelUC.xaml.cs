@@ -1,6 +1,10 @@
 using Ixrarel.Windows.Common.Settings;
 using System.Text;
+using System.Windows;
 using System.Windows.Controls;
+using Autofac;
+using Ixrarel.Windows.Common.Dialogs;
+using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common;
 using Ixrarel.Windows.Common.UI.Settings;
 using Ixrarel.Windows.Common.UI.Toolbar;
@@ -14,6 +18,28 @@ namespace Ixrarel.LingX.Settings.Views
         protected override void InitializeControl()
         {
             InitializeComponent();
+        }
+
+        private void UserInterfaceLanguageComboBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((AdministrationSystemViewModel)DataContext)._cultures = null;
+        }
+
+        private void ExportUserDataButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            _applicationRoutine.ExportSettings(SettingsWindow.AppComponentContainer.Resolve<IIxrarelProductConfig>(), TranslationSource.Instance["TextpilotExportFilter"]);
+        }
+
+        /// <summary>
+        /// Import only runs on Yes; No and Cancel leave the settings unchanged.
+        /// </summary>
+        private void ImportUserDataButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            var config = SettingsWindow.AppComponentContainer.Resolve<IIxrarelProductConfig>();
+            if (MessageDialogWithCheckbox.Show(TranslationSource.Instance["MsgBoxSettingsImport"], config, MessageBoxButton.YesNoCancel, MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
+            {
+                _applicationRoutine.ImportSettings(config, TranslationSource.Instance["TextpilotExportFilter"]);
+            }
         }
 
         public ToolbarSizes ToolbarSize

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Autofac;
 using Ixrarel.LingX.Controls;
-using Ixrarel.LingX.Overlay;
 using Ixrarel.Windows.Common.UI.Controls;
 using Ixrarel.Windows.Common.UI.Settings;
 using MahApps.Metro.Controls;

@@ -13,9 +13,7 @@ namespace Ixrarel.Textpilot.Settings.Views
     using System.Windows.Controls.Primitives;
     using System.Windows.Interop;
     using Windows.Common;
-    using Windows.Common.Culture;
     using Windows.Common.LanguageProfiles;
-    using Windows.Common.UI.Window;
     using Button = System.Windows.Controls.Button;
     using ComboBox = System.Windows.Controls.ComboBox;
     using ListBox = System.Windows.Controls.ListBox;
@@ -26,12 +24,6 @@ namespace Ixrarel.Textpilot.Settings.Views
     using Autofac;
     using Ixrarel.Windows.Interop.HookListeners.HotKeys;
     using Ixrarel.Windows.Common.Settings;
-    using Ixrarel.Textpilot.CorrectionAndPrediction;
-    using Ixrarel.Textpilot.CorrectionAndPrediction.KeyWorks;
-    using Ixrarel.Textpilot.NewDictionaryApi.Models;
-    using Ixrarel.Textpilot.Communication.Models;
-    using Ixrarel.Textpilot.NewDictionaryApi;
-    using Ixrarel.Textpilot.WindowsUpdateClient;
 
     /// <summary>
     /// Interaction logic for Settings.xaml
