@@ -11,7 +11,6 @@ using Ixrarel.Windows.Common.Spellcheck;
 using Ixrarel.Windows.Common.SpellerServer;
 using Ixrarel.Windows.Common.UI.Helpers;
 using Ixrarel.Windows.Common.UI.Settings;
-using Ixrarel.Windows.Common.UI.Toolbar;
 using Ixrarel.Windows.Common.Voices;
 using Ixrarel.Windows.Common.Wordlists;
 using Ixrarel.Windows.Interop.Documents;
@@ -139,7 +138,6 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         public virtual void InitializeDocManager()
         {
             OwnProcessId = System.Diagnostics.Process.GetCurrentProcess().Id;
-            MainViewModel = MainWindow?.DataContext as IMainViewModel;
             InteropComponentContainer = InteropContainerBuilder.BuildIneropContainer(Dispatcher, config);
 
             InteropComponentContainer.Resolve<DocumentsManager>().DocumentChanged += OnDocumentChanged;
