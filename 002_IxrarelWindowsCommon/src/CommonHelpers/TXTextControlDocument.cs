@@ -38,7 +38,6 @@ using Window = System.Windows.Window;
 using Clipboard = System.Windows.Clipboard;
 using Line = TXTextControl.Line;
 using TX_Text_Control_Words;
-using Ixrarel.Windows.Interop.Documents.Processors;
 
 namespace Ixrarel.Windows.Common.CommonHelpers;
 

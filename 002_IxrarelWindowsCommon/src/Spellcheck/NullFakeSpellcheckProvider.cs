@@ -174,12 +174,70 @@ namespace Ixrarel.Windows.Common.Spellcheck
             return Enumerable.Empty<Suggestion>();
         }
 
-        public IEnumerable<Suggestion> GetPredictions(string prefix, string leftContext = null, string rightContext = null)
+        public Suggestions GetPredictions(string prefix, string leftContext, LMParagraphBoundary boundary)
         {
-            return Enumerable.Empty<Suggestion>();
+            return new Suggestions(prefix, new List<Suggestion>());
         }
 
-        public string Version { get; private set; }
+        public Suggestions GetPredictions(string prefix, string leftContext)
+        {
+            return new Suggestions(prefix, new List<Suggestion>());
+        }
+
+        public Suggestions GetLanguageModelPredictions(string prefix, string leftContext, LMParagraphBoundary boundary)
+        {
+            return new Suggestions(prefix, new List<Suggestion>());
+        }
+
+        public Suggestions GetLanguageModelPredictions(string prefix, string leftContext)
+        {
+            return new Suggestions(prefix, new List<Suggestion>());
+        }
+
+        public Suggestions GetWordListPredictions(string prefix, string leftContext, LMParagraphBoundary boundary)
+        {
+            return new Suggestions(prefix, new List<Suggestion>());
+        }
+
+        public Suggestions GetWordListPredictions(string prefix, string leftContext)
+        {
+            return new Suggestions(prefix, new List<Suggestion>());
+        }
+
+        public void RemoveAllUserWords()
+        {
+        }
+
+        public void UpdateUserLanguageModel(string history, LMParagraphBoundary boundary)
+        {
+        }
+
+        public void UpdateUserLanguageModel(string history)
+        {
+        }
+
+        public void ClearUserLanguageModel()
+        {
+        }
+
+        public IEnumerable<Ngram> GetUserNgramsForDebug()
+        {
+            return Enumerable.Empty<Ngram>();
+        }
+
+        public void SetUserLanguageModelData(UserLanguageModelData data)
+        {
+        }
+
+        public UserLanguageModelData GetUserLanguageModelData()
+        {
+            return null;
+        }
+
+        public SemanticVersion Version { get; private set; }
+        public SemanticVersion SpellerDataVersion { get; private set; }
+        public SemanticVersion LanguageModelVersion { get; private set; }
+        public string UserNativeLanguage { get; } = "";
         public int MajorMainWordlistVersion { get; private set; }
         public int MinorMainWordlistVersion { get; private set; }
         public int MajorLanguageModelVersion { get; private set; }
