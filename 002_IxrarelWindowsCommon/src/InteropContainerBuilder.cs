@@ -28,7 +28,7 @@ namespace Ixrarel.Windows.Common
 
             // The lambda runs on first resolve, not at registration, and SingleInstance means the
             // default rules are read only that once.
-            builder.Register(c => new BehaviourRulesManager(FileUtils.GetAppDataPath(ixrarelProductConfig.SettingsPath, ixrarelProductConfig.BehaviourRulesFileName), ixrarelProductConfig.DefaultBehaviourRules))
+            builder.Register(c => new BehaviourRulesManager(Ixrarel.Windows.Settings.SettingsHelper.GetAppDataPath(ixrarelProductConfig.SettingsPath, ixrarelProductConfig.BehaviourRulesFileName), ixrarelProductConfig.DefaultBehaviourRules))
                    .As<IBehaviourRulesManager>().SingleInstance();
             builder.Register(c => new HooksService()).As<IHooksService>().SingleInstance();
             builder.RegisterType<AccessibilityHookListener>().As<IAccessibilityHookListener>().SingleInstance();

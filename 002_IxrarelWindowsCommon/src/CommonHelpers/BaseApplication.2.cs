@@ -277,7 +277,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             string previousText = null;
             // Only a space finishing a word while the type is PredictThisWordOnly sends the word
             // into the correction flow instead of prediction.
-            if (AppComponentContainer.Resolve<ICorrectionAndPredictionSettings>().PredictionType == CorrectionAndPredictionSettings.PredictionProvider.PredictThisWordOnly
+            if (AppComponentContainer.Resolve<ICorrectionAndPredictionSettings>().PredictionType == PredictionMode.PredictThisWordOnly
                                 && lastChar == ' ')
             {
                 var lastWord = string.IsNullOrEmpty(e.PreviousText) ? e.LeftWord : e.PreviousText;

@@ -263,7 +263,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
 
             var predictions = AppComponentContainer.Resolve<IAppSpellerService>().ActiveSpellCheckProvider
-                .GetPredictions(prefix == null ? null : Utilities.UpdateUpperCase(prefix, leftContext), leftContext).ToList();
+                .GetPredictions(prefix == null ? null : Utilities.UpdateUpperCase(prefix, leftContext), leftContext).SuggestionList.ToList();
 
             AppSpellerService.FixSuggestionsUppercase(prefix, ref predictions);
 

@@ -102,7 +102,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // Cleared before notifying the spell check service that checking has finished.
             gramarCheckProcess = false;
 
-            SpellCheckService.SpellcheckMode mode = AppComponentContainer.Resolve<ISpellCheckService>().SpellcheckMode;
+            Ixrarel.Windows.Common.PredictionCorrection.SpellCheckMode mode = AppComponentContainer.Resolve<ISpellCheckService>().SpellcheckMode;
             AppComponentContainer.Resolve<ISpellCheckService>().SpellCheckFinished();
             // An empty synchronous Invoke blocks until the UI dispatcher has processed the work
             // queued ahead of it.
@@ -489,7 +489,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             // Only the first user word with exactly matching text is removed from the word list;
             // comparison is case sensitive.
-            BoostedWordEx wordEx = AppComponentContainer.Resolve<IAppWordlistService>().GetUserWordsEx(null).FirstOrDefault(x => x.Text == word);
+            BoostedWordEx wordEx = AppComponentContainer.Resolve<IAppWordlistService>().GetUserWordsEx(null).FirstOrDefault(x => x.Word == word);
             if (wordEx != null)
             {
                 AppComponentContainer.Resolve<IAppWordlistService>().RemoveWord(null, wordEx.Id);

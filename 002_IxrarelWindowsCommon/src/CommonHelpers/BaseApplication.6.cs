@@ -46,7 +46,7 @@ public abstract partial class BaseApplication : Application, IApplicationRoutine
                     {
                         // Gives the office document a short chance to report the new cursor before
                         // the word position is corrected.
-                        DocumentManager.OnChangeCursorPositionEvent.WaitOne(waitTimeout);
+                        DocumentManager.OnChangeCursorPositionEvent.Wait(waitTimeout);
                         wordInfo = DocumentManager.FixPosition(wordInfo);
                     }
 

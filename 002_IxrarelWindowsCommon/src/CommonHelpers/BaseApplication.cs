@@ -586,7 +586,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 				serviceThrottlingBehavior.MaxConcurrentCalls = 500;
 				this._serviceHost.Description.Behaviors.Add(serviceThrottlingBehavior);
 				this._serviceHost.Open();
-				this._staticServiceHost = new System.ServiceModel.ServiceHost(typeof(Ixrarel.Windows.Common.BrowserSupport.StaticWcfService), new System.Uri[0]);
+				this._staticServiceHost = new System.ServiceModel.ServiceHost(typeof(Ixrarel.Windows.Common.BrowserSupport.StaticContentService), new System.Uri[0]);
 				this._staticServiceHost.AddServiceEndpoint(typeof(Ixrarel.Windows.Common.BrowserSupport.IStaticContentService), webHttpBinding, text2).Behaviors.Add(new System.ServiceModel.Description.WebHttpBehavior());
 				this._staticServiceHost.Open();
 				BaseApplication.logger.Debug("Started WCF");

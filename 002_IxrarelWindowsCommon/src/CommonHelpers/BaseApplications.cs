@@ -283,7 +283,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
                 AppComponentContainer.Resolve<IMessageBroadcaster>().Broadcast("{command:'close'}", BroadcasterMessegeType.Command, "ixrarelBroadcast");
             AppComponentContainer?.Resolve<ISpellCheckService>().Dispose();
             logger.Debug("-------------------ONCLOSE");
-            queueProcessor.Stop();
+            queueProcessor.Enabled = false;
             queueProcessor.Dispose();
 
             // The caller states whether it is off the UI thread; Close must run on the dispatcher

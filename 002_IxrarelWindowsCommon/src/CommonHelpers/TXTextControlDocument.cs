@@ -858,7 +858,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
                 _lastRangeEnd = satrtCharIndexLine;
             }
             s = _editDocHandlerManager.FindNextWord(lineText, _lastRangeEnd - satrtCharIndexLine,
-                                                  ref activeWordStart, ref currentPosition, ref nextChar);
+                                                  out activeWordStart, out currentPosition, out nextChar);
 
             updateStatusFn.Invoke((_lastRangeEnd - _selectionStart), _selectionEnd - _selectionStart);
 

@@ -98,7 +98,7 @@ namespace Ixrarel.Windows.Common.Helpers
             return wordStartDelimeters.Contains(character);
         }
 
-        public static bool IsNavigateButtons(int key)
+        public static bool IsNavigateButtons(this int key)
         {
             switch (key)
             {

@@ -12,7 +12,7 @@ namespace Ixrarel.Windows.Common.Login
 {
     public class LoginHelpers
     {
-        static ILogger log = Logger.Current.Get(typeof(LoginHelpers));
+        static ILogger log = Ixrarel.Windows.Logger.Logger.Current.Get(typeof(LoginHelpers));
         /// <summary>
         /// Opens AccountServer with auto login
         /// </summary>

@@ -21,7 +21,7 @@ namespace Ixrarel.Windows.Common.Login
     {
         public int Port { get; }
 
-        private static readonly ILogger log = Logger.Current.Get(typeof(SystemBrowser));
+        private static readonly ILogger log = Ixrarel.Windows.Logger.Logger.Current.Get(typeof(SystemBrowser));
         private HttpListener _httpListener;
         private HttpListenerContext _context;
         private string authenticator;

@@ -186,7 +186,7 @@ namespace Ixrarel.Windows.Common.Login
                    var doc = this.webBrowser.Document as mshtml.IHTMLDocument2;
                     doc.parentWindow.execScript("document.body.style.width='100%';", "JScript"); 
                     doc.parentWindow.execScript("document.body.style.height='100%';", "JScript");
-                    ((mshtml.IHTMLElement)doc.body.children[0]).style.width = "50%";
+                    doc.parentWindow.execScript("document.body.children[0].style.width='50%';", "JScript");
                 }
             }
 

@@ -8,5 +8,6 @@ namespace Ixrarel.Windows.Common.Settings
         VisualIndication = 0,
         SuggestCorrection = 1,
         ShowBorder = VisualIndication,
+        Nothing = VisualIndication,
     }
 }

@@ -39,7 +39,7 @@ namespace Ixrarel.Windows.Common.Wordlists
         /// </summary>
         void RemoveWordList(string languageTag, int wordlistId, out List<BoostedWordEx> removedWords, out List<UserRuleExt> removedRules);
         void RemoveRule(string languageTag, int id, int wordlistId);
-        void RemoveWord(string languageTag, int id, int wordlistId);
+        void RemoveWord(string languageTag, int id, int wordlistId = 0);
         /// <summary>
         /// Move needs the source list id. Copy needs only the target, because the source keeps its
         /// item.

@@ -457,9 +457,9 @@ namespace Ixrarel.Windows.Common.Wordlists
             get
             {
                 if (CurrentVisibilityMode == Common.PredictionCorrection.VisibilityMode.Prediction)
-                    return UserSettings.CorrectionAndPredictionSettings.ShowKeyCombosPrediction && UserSettings.HotKeysSettings.ActiveSelectSuggestionType != HkeyClassType.HctSimpleSelectSuggestionKeys;
+                    return UserSettings.CorrectionAndPredictionSettings.ShowKeyCombosPrediction && UserSettings.HotKeysSettings.ActiveSelectSuggestionType != SelectSuggestionOptions.DontUse;
                 else
-                    return UserSettings.CorrectionAndPredictionSettings.ShowKeyCombosCorrection && UserSettings.HotKeysSettings.ActiveSelectSuggestionType != HkeyClassType.HctSimpleSelectSuggestionKeys;
+                    return UserSettings.CorrectionAndPredictionSettings.ShowKeyCombosCorrection && UserSettings.HotKeysSettings.ActiveSelectSuggestionType != SelectSuggestionOptions.DontUse;
 
             }
         }
@@ -667,7 +667,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             }
             foreach (var hsk in ListSelectSuggestionCloneKeys)
             {
-                if (usettings.HotKeysSettings.ActiveSelectSuggestionType == HkeyClassType.HctSimpleSelectSuggestionKeys)
+                if (usettings.HotKeysSettings.ActiveSelectSuggestionType == SelectSuggestionOptions.DontUse)
                 {
                     if (hmonitor.ContainsKey(hsk.Name))
                     {
@@ -688,7 +688,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             }
             // With the simple select type the clone list is emptied, so items get no key caption
             // or numbered hotkey.
-            if (usettings.HotKeysSettings.ActiveSelectSuggestionType == HkeyClassType.HctSimpleSelectSuggestionKeys)
+            if (usettings.HotKeysSettings.ActiveSelectSuggestionType == SelectSuggestionOptions.DontUse)
             {
                 ListSelectSuggestionCloneKeys.Clear();
             }

@@ -318,7 +318,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             }
         }
 
-        public void RemoveWord(string languageTag, int id, int wordlistId)
+        public void RemoveWord(string languageTag, int id, int wordlistId = 0)
         {
             BoostedWordEx.Remove(this.ILanguageData(languageTag), id, wordlistId);
         }

@@ -185,7 +185,7 @@ namespace Ixrarel.Windows.Common.Dictionary.UI
                 WikipediaService.Instance.Culture = MainCulture;
                 var resultItem = WikipediaService.Instance.Search(word);
                 if (resultItem != null)
-                    wikiLink = string.Format("{0}<br><br><a href=\"{1}\">{2}</a>", resultItem.Snippet, System.Net.WebUtility.HtmlEncode(resultItem.Url), TranslationSource.Instance["Dictionary_wikipediaLink"]);
+                    wikiLink = string.Format("{0}<br><br><a href=\"{1}\">{2}</a>", resultItem.Snippet, System.Net.WebUtility.HtmlEncode(resultItem.Url.ToString()), TranslationSource.Instance["Dictionary_wikipediaLink"]);
             }
             catch (Exception ex)
             {

@@ -3,7 +3,8 @@ namespace Ixrarel.Windows.Common.Dictionary.UI
     public enum InsertationMode
     {
         Add,
-        Replace
+        Replace,
+        InsertAfterCursor = Add
     }
 
     public interface IDictionaryWindow

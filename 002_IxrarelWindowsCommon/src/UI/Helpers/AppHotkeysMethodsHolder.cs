@@ -194,7 +194,7 @@ namespace Ixrarel.Windows.Common.UI.Helpers
             {
                 var lst = new List<Keys>();
                 // if combinationKey is not empty push it to hots keys
-                if (keyModifiers != KeyModifiers.None)
+                if (keyModifiers != KeyModifiers.ModifierNone)
                     lst.Add((Keys)keyModifiers);
 
                 var key = (Keys)i;

@@ -30,7 +30,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
         /// </summary>
         void InstanceOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs propertyChangedEventArgs)
         {
-            _hotkeyViewModel.OnPropertyChanged(nameof(_hotkeyViewModel.HotkeyUssagesItems));
+            _hotkeyViewModel.OnPropertyChanged(nameof(_hotkeyViewModel.HotkeyUssageItems));
             _hotkeyViewModel.OnPropertyChanged(nameof(_hotkeyViewModel.KeyModifierItems));
         }
 

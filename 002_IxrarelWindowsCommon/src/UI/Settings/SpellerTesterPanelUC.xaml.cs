@@ -27,7 +27,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
         private void PredictButton_Click(Object sender, RoutedEventArgs e)
         {
             SpellerResultsListBox.Items.Clear();
-            var suggestions = _appSpellerService.ActiveSpellCheckProvider.GetPredictions(WordTextBox.Text, LeftContextTextBox.Text);
+            var suggestions = _appSpellerService.ActiveSpellCheckProvider.GetPredictions(WordTextBox.Text, LeftContextTextBox.Text).SuggestionList;
             SpellerResultsListBox.Items.Add("--- Predictions:");
             foreach (var suggestion in suggestions)
             {

@@ -21,7 +21,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
         {
             get
             {
-                var userRulesExw = _appWordlistService.GetUserRules();
+                var userRulesExw = _appWordlistService.GetUserRules(null, 0);
                 return new ObservableCollection<UserRuleExt>
                     (
                         userRulesExw
@@ -32,7 +32,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
         {
             get
             {
-                var userRulesExw = _appWordlistService.GetUserWordsEx();
+                var userRulesExw = _appWordlistService.GetUserWordsEx(null);
                 return new ObservableCollection<BoostedWordEx>
                 (
                         userRulesExw

@@ -57,7 +57,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
          // shown.
          if (!wordlistsWithoutWord.Any())
          {
-            var dialog = new MuhhahDialog(((WordlistEditorPartialRulesViewModel)DataContext).IxrarelProductConfig, TranslationSource.Instance["WordlistEditorUC_WordWxistsInAllWordlists"], MessageBoxButton.OK, showcheckbox:false, okisdefault: false, image:MessageBoxImage.Information);
+            var dialog = new MuhhahDialog(((WordlistEditorPartialRulesViewModel)DataContext).IxrarelProductConfig, TranslationSource.Instance["WordlistEditorUC_WordWxistsInAllWordlists"], MessageBoxButton.OK, showNotShowAgain: false, image: MessageBoxImage.Information);
             dialog.Topmost = true;
             dialog.ShowDialog();
             return;
