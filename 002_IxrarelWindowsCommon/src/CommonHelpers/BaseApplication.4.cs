@@ -174,7 +174,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
                         logger.Debug($"doc pos left:" + pos.X + "; top:" + pos.Y);
 
-                        wordInfo.Top = pos.Y;
+                        wordInfo.Top = (int)pos.Y;
                         pos = WpfCoordinateConverter.PositionToPoint(position + wordInfo.Text.Length);
                         pos = edit.GetElementScreenPosition((int)pos.X, (int)pos.Y);
 
@@ -212,6 +212,16 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
                 });
             });
+        }
+
+        /// <summary>
+        /// Moves the suggestions window to the word on the UI thread; for an edit control the
+        /// word's bottom is its top plus the measured height.
+        /// </summary>
+        private void UpdateSuggestionsWindow(WordInfo wordInfo, bool bottomFromHeight = false)
+        {
+            int bottom = bottomFromHeight ? wordInfo.Top + (int)wordInfo.Height : wordInfo.Bottom;
+            Current.Dispatcher.Invoke(() => UpdateSuggestionsWindowPosition(wordInfo.Left, wordInfo.Top, bottom));
         }
 
         private void ActivateSuggestionsForCommunicationApp()
