@@ -18,9 +18,9 @@ namespace Ixrarel.Windows.Common.Ocr
 
         public string GetTemporaryDirectory()
         {
-            // The trailing backslash matters: imageArguments puts the folder straight before
+            // The trailing separator matters: imageArguments puts the folder straight before
             // "image_%d.jpg", so the pages land inside the folder.
-            var tempDirectory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + "\\");
+            var tempDirectory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(tempDirectory);
             return tempDirectory;
         }
@@ -38,7 +38,8 @@ namespace Ixrarel.Windows.Common.Ocr
         {
             // Without a copy in ConfigurationFolder the bare name is returned and the process
             // start resolves it through the usual search path.
-            const string executable = "gswin32c.exe";
+            // The "GhostscriptExecutable" app setting names another program (e.g. gs).
+            string executable = System.Configuration.ConfigurationManager.AppSettings["GhostscriptExecutable"] ?? "gswin32c.exe";
             if (!string.IsNullOrEmpty(ConfigurationFolder))
             {
                 string candidate = Path.Combine(ConfigurationFolder, executable);

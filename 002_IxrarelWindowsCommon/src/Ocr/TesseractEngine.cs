@@ -13,6 +13,13 @@ namespace Ixrarel.Windows.Common.Ocr
         }
 
         /// <summary>
+        /// The tesseract program: the "TesseractExecutable" app setting, else tesseract.exe in
+        /// ConfigurationFolder.
+        /// </summary>
+        public string Executable => System.Configuration.ConfigurationManager.AppSettings["TesseractExecutable"]
+                                    ?? Path.Combine(ConfigurationFolder ?? string.Empty, "tesseract.exe");
+
+        /// <summary>
         /// Language codes are joined with "+", so ("eng", "deu") becomes "-l eng+deu".
         /// </summary>
         public string ParseText(string imagePath, params string[] threeLetersLangNames)
@@ -34,8 +41,8 @@ namespace Ixrarel.Windows.Common.Ocr
                     WindowStyle = ProcessWindowStyle.Hidden,
                     UseShellExecute = false,
                     CreateNoWindow = true,
-                    FileName = "cmd.exe",
-                    Arguments = $"/c tesseract.exe {inputPath} {outputPath} -l {string.Join("+", threeLetersLangNames)}"
+                    FileName = Executable,
+                    Arguments = $"\"{inputPath}\" \"{outputPath}\" -l {string.Join("+", threeLetersLangNames)}"
                 };
                 var process = Process.Start(startInfo);
                 process.WaitForExit();
