@@ -20,7 +20,10 @@ namespace Ixrarel.Windows.Common.CommonHelpers.Wikipedia
     {
         private WebClient _wc = new WebClient {Proxy = null};
 
-        private const string BaseUrl = @"http://{0}.wikipedia.org/w/api.php?format={1}&action=query&list=search&srsearch={2}";
+        // The "WikipediaSearchUrl" app setting points the search at another server (same
+        // placeholders: language, format, query).
+        private static readonly string BaseUrl = System.Configuration.ConfigurationManager.AppSettings["WikipediaSearchUrl"]
+                                                 ?? @"http://{0}.wikipedia.org/w/api.php?format={1}&action=query&list=search&srsearch={2}";
         private static readonly ILogger Log = Logger.Logger.Current.Get(typeof (WikipediaService));
 
         private static volatile WikipediaService _wikipediaService;
