@@ -7,7 +7,6 @@ using Ixrarel.Windows.Common.Wordlists;
 using Ixrarel.Windows.Logger;
 using System.IO;
 using System.Windows;
-using TX.TXTextControl.TXSR;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.Licensing;
 using System.Threading.Tasks;
@@ -24,6 +23,7 @@ using System.Threading;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Controls;
+using Ixrarel.Windows.TXControls;
 using System.Reflection;
 using System.Linq;
 

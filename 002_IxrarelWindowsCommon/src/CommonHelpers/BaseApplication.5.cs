@@ -3,6 +3,7 @@ using Ixrarel.Windows.Common.Licensing;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.Settings;
 using Ixrarel.Windows.Interop.HookListeners.HotKeys;
+using Ixrarel.Windows.TXControls;
 using log4net;
 using System;
 using System.Dynamic;

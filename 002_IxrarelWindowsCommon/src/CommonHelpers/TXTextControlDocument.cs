@@ -38,6 +38,8 @@ using Window = System.Windows.Window;
 using Clipboard = System.Windows.Clipboard;
 using Line = TXTextControl.Line;
 using TX_Text_Control_Words;
+using Ixrarel.Windows.TXControls;
+using SpellCheckWordEventArgs = Ixrarel.Windows.TXControls.SpellCheckWordEventArgs;
 
 namespace Ixrarel.Windows.Common.CommonHelpers;
 

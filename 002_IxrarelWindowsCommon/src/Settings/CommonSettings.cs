@@ -14,6 +14,7 @@ namespace Ixrarel.Windows.Common.Settings
 	using Win32 = Microsoft.Win32;
 	using WinRegistry = Microsoft.Win32.Registry;
 	using System.Windows.Controls;
+	using Ixrarel.Windows.TXControls;
 	using TXTextControl;
 
 using Ixrarel.Voices;

@@ -13,6 +13,7 @@ namespace Ixrarel.Windows.Common.Settings
 	using Ixrarel.Windows.Common.UI.Helpers;
 	using Ixrarel.Windows.Interop.EditDocHandler;
 	using Ixrarel.Windows.Interop.HookListeners.HotKeys;
+	using Ixrarel.Windows.TXControls;
 
 	#endregion
 

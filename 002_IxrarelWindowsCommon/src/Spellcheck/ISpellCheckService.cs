@@ -5,6 +5,7 @@ using Ixrarel.Windows.Common.Wordlists;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Interop.Documents;
 using Ixrarel.Windows.Interop.EditDocHandler;
+using Ixrarel.Windows.TXControls;
 using System.Threading.Tasks;
 
 
