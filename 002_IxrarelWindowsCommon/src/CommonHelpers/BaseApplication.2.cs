@@ -235,8 +235,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             if (e.HasError && !e.IsPredicrionMode)
             {
                 var wordInfoEvent = new WordinfoEventArgsEx(e.WordInfo, e.Suggestions) { PreviousText = e.PreviousText };
-                // Takes the first multi-word suggestion, or null when there is none.
-                wordInfoEvent.CompoundWord = e.Suggestions.Where(i => i.IsMultiwordSuggestion).Select(i => i.Correction).FirstOrDefault();
+                // Takes the first multi-word (double-word lookup) suggestion, or null when there is none.
+                wordInfoEvent.CompoundWord = e.Suggestions.Where(i => i.LookUpType == LookupType.DoubleWord).Select(i => i.ResultText).FirstOrDefault();
                 // When the previous text is the left word, the compound suggestion gets a capital
                 // first letter.
                 if (e.PreviousText == e.LeftWord && wordInfoEvent.CompoundWord != null)
