@@ -235,8 +235,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             if (e.HasError && !e.IsPredicrionMode)
             {
                 var wordInfoEvent = new WordinfoEventArgsEx(e.WordInfo, e.Suggestions) { PreviousText = e.PreviousText };
-                // Takes the first multi-word suggestion, or null when there is none.
-                wordInfoEvent.CompoundWord = e.Suggestions.Where(i => i.IsMultiwordSuggestion).Select(i => i.Correction).FirstOrDefault();
+                // Takes the first multi-word (double-word lookup) suggestion, or null when there is none.
+                wordInfoEvent.CompoundWord = e.Suggestions.Where(i => i.LookUpType == LookupType.DoubleWord).Select(i => i.ResultText).FirstOrDefault();
                 // When the previous text is the left word, the compound suggestion gets a capital
                 // first letter.
                 if (e.PreviousText == e.LeftWord && wordInfoEvent.CompoundWord != null)
@@ -277,7 +277,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             string previousText = null;
             // Only a space finishing a word while the type is PredictThisWordOnly sends the word
             // into the correction flow instead of prediction.
-            if (AppComponentContainer.Resolve<ICorrectionAndPredictionSettings>().PredictionType == CorrectionAndPredictionSettings.PredictionProvider.PredictThisWordOnly
+            if (AppComponentContainer.Resolve<ICorrectionAndPredictionSettings>().PredictionType == PredictionMode.PredictThisWordOnly
                                 && lastChar == ' ')
             {
                 var lastWord = string.IsNullOrEmpty(e.PreviousText) ? e.LeftWord : e.PreviousText;

@@ -7,7 +7,6 @@ using Ixrarel.Windows.Common.Wordlists;
 using Ixrarel.Windows.Logger;
 using System.IO;
 using System.Windows;
-using TX.TXTextControl.TXSR;
 using Ixrarel.Windows.Common.Localization;
 using Ixrarel.Windows.Common.Licensing;
 using System.Threading.Tasks;
@@ -24,6 +23,7 @@ using System.Threading;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Controls;
+using Ixrarel.Windows.TXControls;
 using System.Reflection;
 using System.Linq;
 
@@ -102,7 +102,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // Cleared before notifying the spell check service that checking has finished.
             gramarCheckProcess = false;
 
-            SpellCheckService.SpellcheckMode mode = AppComponentContainer.Resolve<ISpellCheckService>().SpellcheckMode;
+            Ixrarel.Windows.Common.PredictionCorrection.SpellCheckMode mode = AppComponentContainer.Resolve<ISpellCheckService>().SpellcheckMode;
             AppComponentContainer.Resolve<ISpellCheckService>().SpellCheckFinished();
             // An empty synchronous Invoke blocks until the UI dispatcher has processed the work
             // queued ahead of it.
@@ -174,7 +174,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
                         logger.Debug($"doc pos left:" + pos.X + "; top:" + pos.Y);
 
-                        wordInfo.Top = pos.Y;
+                        wordInfo.Top = (int)pos.Y;
                         pos = WpfCoordinateConverter.PositionToPoint(position + wordInfo.Text.Length);
                         pos = edit.GetElementScreenPosition((int)pos.X, (int)pos.Y);
 
@@ -212,6 +212,16 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
                 });
             });
+        }
+
+        /// <summary>
+        /// Moves the suggestions window to the word on the UI thread; for an edit control the
+        /// word's bottom is its top plus the measured height.
+        /// </summary>
+        private void UpdateSuggestionsWindow(WordInfo wordInfo, bool bottomFromHeight = false)
+        {
+            int bottom = bottomFromHeight ? wordInfo.Top + (int)wordInfo.Height : wordInfo.Bottom;
+            Current.Dispatcher.Invoke(() => UpdateSuggestionsWindowPosition(wordInfo.Left, wordInfo.Top, bottom));
         }
 
         private void ActivateSuggestionsForCommunicationApp()
@@ -489,7 +499,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             // Only the first user word with exactly matching text is removed from the word list;
             // comparison is case sensitive.
-            BoostedWordEx wordEx = AppComponentContainer.Resolve<IAppWordlistService>().GetUserWordsEx(null).FirstOrDefault(x => x.Text == word);
+            BoostedWordEx wordEx = AppComponentContainer.Resolve<IAppWordlistService>().GetUserWordsEx(null).FirstOrDefault(x => x.Word == word);
             if (wordEx != null)
             {
                 AppComponentContainer.Resolve<IAppWordlistService>().RemoveWord(null, wordEx.Id);

@@ -38,7 +38,8 @@ using Window = System.Windows.Window;
 using Clipboard = System.Windows.Clipboard;
 using Line = TXTextControl.Line;
 using TX_Text_Control_Words;
-using Ixrarel.Windows.Interop.Documents.Processors;
+using Ixrarel.Windows.TXControls;
+using SpellCheckWordEventArgs = Ixrarel.Windows.TXControls.SpellCheckWordEventArgs;
 
 namespace Ixrarel.Windows.Common.CommonHelpers;
 
@@ -859,7 +860,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
                 _lastRangeEnd = satrtCharIndexLine;
             }
             s = _editDocHandlerManager.FindNextWord(lineText, _lastRangeEnd - satrtCharIndexLine,
-                                                  ref activeWordStart, ref currentPosition, ref nextChar);
+                                                  out activeWordStart, out currentPosition, out nextChar);
 
             updateStatusFn.Invoke((_lastRangeEnd - _selectionStart), _selectionEnd - _selectionStart);
 
