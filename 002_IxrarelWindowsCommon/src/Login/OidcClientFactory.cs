@@ -38,6 +38,8 @@ namespace Ixrarel.Windows.Common.Login
                 RedirectUri = LoginUris.OptionsRedirect,
                 PostLogoutRedirectUri = LoginUris.OptionsPostLogoutRedirect,
 
+                ResponseMode = OidcClientOptions.AuthorizeResponseMode.FormPost,
+                Flow = OidcClientOptions.AuthenticationFlow.AuthorizationCode,
                 ClockSkew = TimeSpan.FromMinutes(20)
             };
 

@@ -210,7 +210,7 @@ namespace Ixrarel.Windows.Common.UI.Startup
                     Logger.Debug("WA-1009-DBG: LoginAsync started");
                     // A login error is carried in the result; thrown exceptions reach the
                     // continuation through t.Result and start the login over.
-                    var result = _oidcClient.LoginAsync(new IdentityModel.OidcClient.LoginRequest() { FrontChannelExtraParameters = new IdentityModel.Client.Parameters(extraParameters) }, _cancellation).Result;
+                    var result = _oidcClient.LoginAsync(new IdentityModel.OidcClient.LoginRequest() { FrontChannelExtraParameters = extraParameters }, _cancellation).Result;
                     SplashScreenHelper.Instance.ShowWindow(false);
                     Logger.Debug($"WA-1009-DBG: LoginAsync finished in: {stopwatch.ElapsedMilliseconds}");
                     return result;
