@@ -409,6 +409,19 @@ namespace Ixrarel.Windows.Interop.Documents
             return null;
         }
 
+        private static bool IsDocumentHandler(Type type)
+        {
+            try
+            {
+                return type.IsClass && !type.IsAbstract && typeof(IDocumentOperations).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                // A base type from an assembly which is not there (WPF off Windows).
+                return false;
+            }
+        }
+
         private static List<MethodInfo> FindDetectors(Assembly[] assemblies)
         {
             var own = typeof(DocumentsManager).Assembly;
@@ -428,7 +441,7 @@ namespace Ixrarel.Windows.Interop.Documents
                 }
             }
             return types
-                .Where(t => t.IsClass && !t.IsAbstract && typeof(IDocumentOperations).IsAssignableFrom(t))
+                .Where(IsDocumentHandler)
                 .Select(t => t.GetMethod("DocumentDetect", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string), typeof(string) }, null))
                 .Where(m => m != null && m.ReturnType == typeof(Type))
                 .ToList();
