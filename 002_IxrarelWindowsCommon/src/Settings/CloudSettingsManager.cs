@@ -114,13 +114,15 @@ namespace Ixrarel.Windows.Common.Settings
 				GoogleGrpcCredentials.FromAccessToken(CloudSettingsManager.TokenResponse),
 				ApiKeyCallCredentials.FromKey(CloudSettingsManager.CloudClientApiKey)
 			);
+			// The server and the root it is trusted by come from the app settings when given there.
+			var rootCertificatesFile = ConfigurationManager.AppSettings.Get("cloudsettingsrootcertificates");
 			var creds = ChannelCredentials.Create(
-				new SslCredentials(LetsEncryptCacertFakelerootx1),
+				new SslCredentials(string.IsNullOrEmpty(rootCertificatesFile) ? LetsEncryptCacertFakelerootx1 : System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, rootCertificatesFile))),
 				callCredentials
 			);
 			AppsettingsServiceClientBuilder clientBuilder = new AppsettingsServiceClientBuilder()
 			{
-				Endpoint = "appsettings.dev.example",
+				Endpoint = ConfigurationManager.AppSettings.Get("cloudsettingsendpoint") ?? "appsettings.dev.example",
 				ChannelCredentials = creds
 			};
 			AppSettingsClient = clientBuilder.Build();
@@ -140,7 +142,7 @@ namespace Ixrarel.Windows.Common.Settings
 					this.BuildClient();
 				}
 				var currentSettings = await this.GetSettings();
-				this.DeleteSettings();
+				await this.DeleteSettings();
 				var changesMade = true;
 
 				foreach (var newItem in settingsDictionary)
@@ -210,7 +212,7 @@ namespace Ixrarel.Windows.Common.Settings
 		}
 		private string SettingsLocation => "apps/" + _config.ProductName + "/settings";
 
-		public async void DeleteSettings()
+		public async Task DeleteSettings()
 		{
 			try
 			{

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Claims;
+using Ixrarel.Authorization.Client;
+using Ixrarel.Dictionaries.API;
+using Ixrarel.Windows.Common;
+using Ixrarel.Windows.Common.Dictionary;
+using Ixrarel.Windows.Common.LanguageProfiles;
+using Xunit;
+
+namespace Parts.Tests.WindowsCommon
+{
+    /// <summary>
+    /// Dictionary lookups of the active language profile over the legacy dictionary files, wired as
+    /// the apps' DictionariesService does it.
+    /// </summary>
+    public class DictionariesServiceTests
+    {
+        private class Profiles : IAppLanguageProfileService
+        {
+            public List<LanguageProfile> LanguageProfiles { get; set; }
+            public LanguageProfile ActiveLanguageProfile { get; set; }
+            public event EventHandler LanguageProfileChangedEvent;
+            public void Changed() => LanguageProfileChangedEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        private class Service : DictionariesServiceBase
+        {
+            private readonly DictionaryProvider _provider;
+            public Service(DictionaryProvider provider, IAppLanguageProfileService profiles) : base(profiles) { _provider = provider; }
+            protected override DictionaryProvider DictionaryProvider => _provider;
+            protected override IArticleProvider GetCompositeArticleProvider(IEnumerable<DictionaryDescription> activeDictionaries) => DictionaryProvider.CreateArticleProvider(activeDictionaries);
+        }
+
+        [Fact]
+        public void ActiveProfileDictionariesAnswerLookupsAndFollowProfileChanges()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "Bokmaal.nb.dict"), new[] { "Bokmål\tnb-NO\tnb-NO", "hus\t<p>bygning</p>", "husk\t<p>minne</p>" });
+            File.WriteAllLines(Path.Combine(folder, "Engelsk.nb.dict"), new[] { "Engelsk\tnb-NO\ten-GB", "hus\t<p>house</p>" });
+            var claims = new ClaimsManager(new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("ixrarel.dictionary", "Bokmaal.nb"), new Claim("ixrarel.dictionary", "Engelsk.nb") }, "test")));
+            var profile = new LanguageProfile("nb-NO", "", new List<string> { "Bokmaal.nb" });
+            var profiles = new Profiles { LanguageProfiles = new List<LanguageProfile> { profile }, ActiveLanguageProfile = profile };
+            var service = new Service(new Ixrarel.LegacyDictionaryProvider.LegacyDictionaryProvider(claims, folder), profiles);
+            try
+            {
+                Assert.Null(service.ActiveDictionariesFindArticlesNames("hu"));
+                service.OnProfileDictionariesChanged();
+                Assert.Equal(new[] { "hus", "husk" }, service.ActiveDictionariesFindArticlesNames("hu"));
+                Assert.Equal(string.Format(DictionariesServiceBase.EmptyDocumentFormat, "", "<hr>Bokmål<hr><p>bygning</p>"), service.ActiveDictionariesFindArticlesFor(new ProgramProductConfig(), "Hus"));
+                Assert.Equal(string.Format(DictionariesServiceBase.EmptyDocumentFormat, "", ""), service.ActiveDictionariesFindArticlesFor(new ProgramProductConfig(), "bil"));
+
+                profile.ActiveDictionaries.Add("Engelsk.nb");
+                profiles.Changed();
+                Assert.Equal(string.Format(DictionariesServiceBase.EmptyDocumentFormat, "", "<hr>Bokmål<hr><p>bygning</p><hr>Engelsk<hr><p>house</p>"), service.ActiveDictionariesFindArticlesFor(new ProgramProductConfig(), "hus"));
+
+                // Norwegian needs the culture on both sides; other languages on either side.
+                Assert.Equal(new[] { "Bokmaal.nb" }, service.GetDictionariesAvailableForCulture(new System.Globalization.CultureInfo("nb-NO")).Select(d => d.Id));
+                Assert.Equal(new[] { "Engelsk.nb" }, service.GetDictionariesAvailableForCulture(new System.Globalization.CultureInfo("en-GB")).Select(d => d.Id));
+            }
+            finally
+            {
+                service.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
