@@ -18,7 +18,7 @@ namespace Parts.Tests.WindowsCommon
     /// </summary>
     public class DictionariesServiceTests
     {
-        private class Profiles : IAppLanguageProfileService
+        internal class Profiles : IAppLanguageProfileService
         {
             public List<LanguageProfile> LanguageProfiles { get; set; }
             public LanguageProfile ActiveLanguageProfile { get; set; }

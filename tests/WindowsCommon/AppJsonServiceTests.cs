@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Security.Claims;
+using System.Text;
+using System.Xml.Linq;
+using Ixrarel.Authorization.Client;
+using Ixrarel.HomophoneDetectorProvider.API;
+using Ixrarel.SpellCheckProvider.API;
+using Ixrarel.SpellCheckProvider.Factories;
+using Ixrarel.Windows.Common;
+using Ixrarel.Windows.Common.LanguageProfiles;
+using Ixrarel.Windows.Common.Spellcheck;
+using Ixrarel.Windows.Common.SpellerServer;
+using Ixrarel.Windows.Common.Wordlists;
+using Parts.Tests.AuthorizationClient;
+using Xunit;
+
+namespace Parts.Tests.WindowsCommon
+{
+    /// <summary>
+    /// The browser add-ins' JSON service operations, called directly (its host needs an HTTPS
+    /// binding on port 8036), over a Hunspell speller made here and the user's word lists in a
+    /// temporary settings folder.
+    /// </summary>
+    public class AppJsonServiceTests
+    {
+        private class Speller : IAppSpellerService
+        {
+            public ISpellCheckProvider Provider;
+            public IEnumerable<WordListConfigurationKey> SupportedConfigurations => throw new NotSupportedException();
+            public ISpellCheckProvider ActiveSpellCheckProvider => Provider;
+            public IHomophoneDetector ActiveHomophoneDetectorProvider => null;
+            public ISpellCheckProvider GetSpellCheckProvider(CultureInfo cultureInfo) => Provider;
+            public IHomophoneDetector GetHomophoneDetectorProvider(CultureInfo cultureInfo) => null;
+            public void UpdateActiveSpellCheckProviderDialects() { }
+            public void UpdateAllProvidersSpellerOptions() { }
+            public IEnumerable<Suggestion> GetSuggestionsWithReplacements(string word, CultureInfo cultureInfo = null, string leftContext = null, string rightContext = null) => Provider.GetSuggestions(word, leftContext, rightContext);
+            public void UpdateActiveSpellerCompoundsMode() { }
+        }
+
+        [Fact]
+        public void PingCorrectionAndAddWordAnswer()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "jsonsvc-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "en_GB.aff"), "SET UTF-8\nTRY esianrtolcdugmphbyfvkwz\n");
+            File.WriteAllText(Path.Combine(dir, "en_GB.dic"), "3\nhello\nworld\nword\n");
+            File.WriteAllText(Path.Combine(dir, "en_GB.sorting"), "world\n");
+            var sections = new[]
+            {
+                new XElement("section", new XAttribute("name", "SpellCheckerConfigurations"),
+                    new XAttribute("type", "Ixrarel.SpellCheckProvider.Configuration.Files.SpellCheckerConfigurationsSection, Ixrarel.SpellCheckProvider")),
+                new XElement("SpellCheckerConfigurations", new XElement("SpellCheckerConfiguration",
+                    new XAttribute("cultureId", "en-GB"), new XAttribute("spellerType", "Normal"), new XAttribute("userNativeLanguage", "nb"),
+                    new XAttribute("engineWordlistPath", Path.Combine(dir, "en_GB.dic")),
+                    new XAttribute("engineRulesPath", Path.Combine(dir, "en_GB.aff")),
+                    new XAttribute("engineSortingFilePath", Path.Combine(dir, "en_GB.sorting"))))
+            };
+            try
+            {
+                AppDomain.Unload(TokenKit.RunConfigured(Answer, sections, ("dir", dir)));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private static void Answer()
+        {
+            var claims = new ClaimsManager(new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("ixrarel.speller", "en-GB") }, "test")));
+            var profile = new LanguageProfile("en-GB", "", new List<string>());
+            var profiles = new DictionariesServiceTests.Profiles { LanguageProfiles = new List<LanguageProfile> { profile }, ActiveLanguageProfile = profile };
+            var wordlists = new WordListService(profiles, null, new ProgramProductConfig()) { SettingsPath = (string)AppDomain.CurrentDomain.GetData("dir") };
+            using (var provider = SpellCheckProviderFactory.Create(claims).CreateSpellCheckProviderWithSortingDynamics(new WordListConfigurationKey("en-GB", SpellerType.Core, "nb")))
+            {
+                var service = new AppJsonService(new Speller { Provider = provider }, wordlists, profiles, null, null, null, null, null, null, null);
+
+                Assert.Equal("Pong", service.Ping().ResponseString);
+
+                var correction = service.Correction(new MemoryStream(Encoding.UTF8.GetBytes("{\"word\":\"wrld\",\"leftContext\":\"hello\"}")));
+                Assert.True(correction.HasError);
+                Assert.Contains("world", correction.lingitwords.correction.Select(s => s.Text));
+                var correct = service.Correction(new MemoryStream(Encoding.UTF8.GetBytes("world")));
+                Assert.False(correct.HasError);
+                Assert.Empty(correct.lingitwords.correction);
+
+                Assert.Equal("Error", service.AddWord(" "));
+                Assert.Equal("OK", service.AddWord("Ixrarel"));
+                Assert.Empty(provider.Check("Ixrarel"));
+                Assert.Contains("Ixrarel", wordlists.GetUserWordsEx("en-GB", wordlists.GetDefaultWordlist("en-GB").Id).Select(w => w.Word));
+            }
+        }
+    }
+}
