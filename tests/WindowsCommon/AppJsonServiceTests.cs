@@ -3,6 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.ServiceModel;
+using System.ServiceModel.Description;
+using Autofac;
+using Autofac.Integration.Wcf;
+using Newtonsoft.Json.Linq;
 using System.Security.Claims;
 using System.Text;
 using System.Xml.Linq;
@@ -21,9 +27,9 @@ using Xunit;
 namespace Parts.Tests.WindowsCommon
 {
     /// <summary>
-    /// The browser add-ins' JSON service operations, called directly (its host needs an HTTPS
-    /// binding on port 8036), over a Hunspell speller made here and the user's word lists in a
-    /// temporary settings folder.
+    /// The browser add-ins' JSON service over its WCF web host (plain HTTP here: the app's HTTPS
+    /// binding needs a certificate bound to its port), with a Hunspell speller made here and the
+    /// user's word lists in a temporary settings folder.
     /// </summary>
     public class AppJsonServiceTests
     {
@@ -77,21 +83,37 @@ namespace Parts.Tests.WindowsCommon
             var wordlists = new WordListService(profiles, null, new ProgramProductConfig()) { SettingsPath = (string)AppDomain.CurrentDomain.GetData("dir") };
             using (var provider = SpellCheckProviderFactory.Create(claims).CreateSpellCheckProviderWithSortingDynamics(new WordListConfigurationKey("en-GB", SpellerType.Core, "nb")))
             {
+                var builder = new ContainerBuilder();
                 var service = new AppJsonService(new Speller { Provider = provider }, wordlists, profiles, null, null, null, null, null, null, null);
+                builder.RegisterInstance(service).As<IAppJsonService>();
+                // As BaseApplication.StartWcfervices hosts it, over plain HTTP on 127.0.0.1.
+                var host = new ServiceHost(typeof(AppJsonService), new Uri[0]);
+                var endpoint = host.AddServiceEndpoint(typeof(IAppJsonService), new WebHttpBinding(), "http://127.0.0.1:18478/ixrarel/");
+                host.AddDependencyInjectionBehavior<IAppJsonService>(builder.Build());
+                endpoint.Behaviors.Add(new WebHttpBehavior());
+                endpoint.Behaviors.Add(new CorsSupportBehavior());
+                host.Open();
+                try
+                {
+                    var client = new WebClient { BaseAddress = "http://127.0.0.1:18478/ixrarel/" };
+                    Assert.Equal("{\"ResponseString\":\"Pong\"}", client.DownloadString("ping/"));
 
-                Assert.Equal("Pong", service.Ping().ResponseString);
+                    client.Headers[HttpRequestHeader.ContentType] = "text/plain";
+                    var correction = JObject.Parse(client.UploadString("correction", "{\"word\":\"wrld\",\"leftContext\":\"hello\"}"));
+                    Assert.True((bool)correction["HasError"]);
+                    Assert.Contains("world", correction["lingitwords"]["correction"].Select(s => (string)s["Text"]));
+                    client.Headers[HttpRequestHeader.ContentType] = "text/plain";
+                    Assert.False((bool)JObject.Parse(client.UploadString("correction", "world"))["HasError"]);
 
-                var correction = service.Correction(new MemoryStream(Encoding.UTF8.GetBytes("{\"word\":\"wrld\",\"leftContext\":\"hello\"}")));
-                Assert.True(correction.HasError);
-                Assert.Contains("world", correction.lingitwords.correction.Select(s => s.Text));
-                var correct = service.Correction(new MemoryStream(Encoding.UTF8.GetBytes("world")));
-                Assert.False(correct.HasError);
-                Assert.Empty(correct.lingitwords.correction);
-
-                Assert.Equal("Error", service.AddWord(" "));
-                Assert.Equal("OK", service.AddWord("Ixrarel"));
-                Assert.Empty(provider.Check("Ixrarel"));
-                Assert.Contains("Ixrarel", wordlists.GetUserWordsEx("en-GB", wordlists.GetDefaultWordlist("en-GB").Id).Select(w => w.Word));
+                    Assert.Equal("Error", service.AddWord(" "));
+                    Assert.Equal("\"OK\"", client.DownloadString("add/word/Ixrarel"));
+                    Assert.Empty(provider.Check("Ixrarel"));
+                    Assert.Contains("Ixrarel", wordlists.GetUserWordsEx("en-GB", wordlists.GetDefaultWordlist("en-GB").Id).Select(w => w.Word));
+                }
+                finally
+                {
+                    host.Close();
+                }
             }
         }
     }

@@ -24,6 +24,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// <summary>
         /// The trailing slash in "ping/" and "notifyproductadded/" is part of the template.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "notifyproductadded/")]
         string NotifyProductAdded();
 
@@ -31,18 +32,22 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// With a bare body style, the whole request body arrives as the Stream and the
         /// implementation parses it itself.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, ResponseFormat = WebMessageFormat.Json,
             UriTemplate = "correction")]
         CorrectionJsonSvcResult Correction(Stream data);
 
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, ResponseFormat = WebMessageFormat.Json,
             UriTemplate = "sentenceCorrection")]
         string SentenceCorrection(Stream data);
 
+        [OperationContract]
         [WebInvoke(Method = "POST", ResponseFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare,
             UriTemplate = "prediction")]
         PredictionJsonSvcResult Prediction(Stream data);
 
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, ResponseFormat = WebMessageFormat.Json,
             UriTemplate = "GetSuggestionHotKeys")]
         HotKeyJsonResult GetSuggestionHotKeys(Stream data);
@@ -51,6 +56,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// The word comes from a URL path segment, so reserved characters must be escaped by the
         /// caller.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "add/word/{word}")]
         string AddWord(string word);
 
@@ -58,9 +64,11 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// Both path values arrive as strings. Boolean or numeric meaning must be parsed by the
         /// implementation.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "setactive/{active}/{mode}")]
         string SetTpActive(string active, string mode);
 
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "add/replacement/{word}")]
         string AddReplacement(string word);
 
@@ -68,6 +76,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// No ResponseFormat is set here, so the attribute's default format applies rather than
         /// JSON.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, UriTemplate = "text")]
         string GetTextFromWeb(Stream data);
 
@@ -75,6 +84,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// The template spellings "speekWord", "speeksentence" and "speekSuggestion" are what
         /// clients send and must be kept exactly.
         /// </summary>
+        [OperationContract]
         [WebInvoke(
             Method = "POST",
             ResponseFormat = WebMessageFormat.Json,
@@ -82,6 +92,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
             UriTemplate = "speekWord")]
         string SpeekWord(Stream dataStream);
 
+        [OperationContract]
         [WebInvoke(
             Method = "POST",
             ResponseFormat = WebMessageFormat.Json,
@@ -89,6 +100,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
             UriTemplate = "speeksentence")]
         string SpeekSentence(Stream dataStream);
 
+        [OperationContract]
         [WebInvoke(Method = "POST", ResponseFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare,
             UriTemplate = "speekSuggestion")]
         string SpeekSuggestion(Stream data);
@@ -96,12 +108,15 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// <summary>
         /// The URL "GetStyles" maps to GetSettingsCSS, so the URL and method names differ.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "GetStyles")]
         string GetSettingsCSS();
 
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, UriTemplate = "settings")]
         string GetSettings();
 
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare,
             UriTemplate = "GetLocalization")]
         LocalizationJsonResult GetLocalization();
@@ -109,6 +124,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// <summary>
         /// The log message travels in the URL path, so its length is bounded by URL limits.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare,
             UriTemplate = "Log/{message}/{logLevel}")]
         string AddToLog(string message, string logLevel);
@@ -116,16 +132,19 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// <summary>
         /// All four values arrive as strings and need parsing before use.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare,
             UriTemplate = "ClickAtPoint/{x}/{y}/{a}/{w}")]
         string ClickOnError(string x, string y, string a, string w);
 
+        [OperationContract]
         [WebInvoke(Method = "POST", ResponseFormat = WebMessageFormat.Json, UriTemplate = "spellcheckfinished/")]
         string SpellCheckFinished(bool wasIntrupted);
 
         /// <summary>
         /// This is a POST with no parameters, so any request body is ignored.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", ResponseFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare,
             UriTemplate = "hideSuggestions")]
         string HideSuggestions();
@@ -133,6 +152,7 @@ namespace Ixrarel.Windows.Common.SpellerServer
         /// <summary>
         /// Returns a bool, and with no ResponseFormat it uses the default format.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, UriTemplate = "speakChar")]
         bool SpeakChar(Stream data);
 
