@@ -59,7 +59,7 @@ namespace Parts.Tests.WindowsCommon
             long exp = (long)(DateTime.UtcNow.AddHours(1) - new DateTime(1970, 1, 1)).TotalSeconds;
             string apiToken = Base64Url("{\"alg\":\"none\"}") + "." + Base64Url("{\"exp\":" + exp + "}") + ".";
             var tokenServer = new HttpListener();
-            tokenServer.Prefixes.Add(ConfigurationManager.AppSettings["licenseserverbaseaddress"]);
+            tokenServer.Prefixes.Add(ConfigurationManager.AppSettings["licenseserverbaseaddress"] + "/");
             tokenServer.Start();
             var tokens = Task.Run(() =>
             {
@@ -67,7 +67,7 @@ namespace Parts.Tests.WindowsCommon
                 {
                     HttpListenerContext context;
                     try { context = tokenServer.GetContext(); } catch (Exception) { return; }
-                    bool known = context.Request.Headers["Authorization"] == "Bearer user-token" && context.Request.Url.AbsolutePath.EndsWith("/api/LingapiToken");
+                    bool known = context.Request.Headers["Authorization"] == "Bearer user-token" && context.Request.Url.AbsolutePath == "/api/LingapiToken";
                     context.Response.StatusCode = known ? 200 : 401;
                     byte[] body = Encoding.UTF8.GetBytes(known ? "\"" + apiToken + "\"" : string.Empty);
                     context.Response.OutputStream.Write(body, 0, body.Length);
