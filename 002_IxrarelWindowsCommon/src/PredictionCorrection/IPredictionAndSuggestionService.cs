@@ -15,7 +15,8 @@ namespace Ixrarel.Windows.Common.PredictionCorrection
         CheckGrammar,
         AdvancedSpellCheck,
         CheckSpelling = Default,
-        OnlySpellCheck = Default
+        OnlySpellCheck = Default,
+        ModeWriting = Default
     }
 
     public interface IPredictionAndSuggestionService

@@ -7,6 +7,10 @@ namespace Ixrarel.Windows.Common.PredictionCorrection
     {
         Prediction,
         Correction,
-        Gramar
+        Gramar,
+        FloatingWindow = Prediction,
+        VisibleUnderCaret = Prediction,
+        Big = Prediction,
+        Small = Correction
     }
 }

@@ -16,7 +16,10 @@ namespace Ixrarel.Windows.Common.Settings
         [Description("PredictionMode_PredictNextWord")]
         PredictNextWord = 1,
         [Description("PredictionMode_Nothing")]
-        Nothing = 3
+        Nothing = 3,
+        Standard = PredictNextWord,
+        Predict = PredictThisWordOnly,
+        Both = PredictNextWord
     }
 
     public enum SpellerSchoolMode
@@ -26,7 +29,9 @@ namespace Ixrarel.Windows.Common.Settings
         [Description("SpellerSchoolMode_Secondary")]
         Secondary = 1,
         [Description("SpellerSchoolMode_High")]
-        High = 2
+        High = 2,
+        None = Primary,
+        Extended = High
     }
 
     public enum SpellerSuggestionMode
@@ -35,6 +40,7 @@ namespace Ixrarel.Windows.Common.Settings
         Normal = 0,
         [Description("SpellerSuggestionMode_Advanced")]
         Advanced = 1,
+        Extended = Advanced
     }
 
     public enum SpellerVocabularySize
@@ -44,7 +50,8 @@ namespace Ixrarel.Windows.Common.Settings
         [Description("SpellerVocabularySize_Medium")]
         Medium = 1,
         [Description("SpellerVocabularySize_Large")]
-        Large = 2, 
+        Large = 2,
+        Extended = Large 
     }
 
     public enum SelectSuggestionOptions
@@ -54,7 +61,9 @@ namespace Ixrarel.Windows.Common.Settings
         [Description("HotKeyUC_SuggestionHotkeysF")]
         Fkeys = 1,
         [Description("HotKeyUC_SuggestionHotkeysD")]
-        Didgits = 2
+        Didgits = 2,
+        FunctionKeys = Fkeys,
+        TenKeys = Didgits
     }
 
     /// <summary>
@@ -65,6 +74,7 @@ namespace Ixrarel.Windows.Common.Settings
         [Description("SpellerCompoundsMode_Ignore")]
         Ignore = 0,
         [Description("SpellerCompoundsMode_SuggestNew")]
-        SuggestNew = 2
+        SuggestNew = 2,
+        Extended = SuggestNew
     }
 }

@@ -6,6 +6,10 @@ namespace Ixrarel.Windows.Common.Settings
         /// Full window or compact toolbar layout, switched by IApplicationRoutine.UpdateViewMode.
         /// </summary>
         WindowedApp,
-        ToolBarApp
+        ToolBarApp,
+        Normal = WindowedApp,
+        ClassicMode = WindowedApp,
+        Textpilot = ToolBarApp,
+        Both = ToolBarApp
     }
 }

@@ -17,6 +17,7 @@ namespace Ixrarel.Windows.Common.Settings
         ReadLetterSounds,
         
         [Description("SpeechTypingUC_LetterNameReadgCheckBox")]
-        ReadLetterNames
+        ReadLetterNames,
+        None = DisableSpeech
     }
 }

@@ -9,5 +9,7 @@ namespace Ixrarel.Windows.Common.Settings
         SuggestCorrection = 1,
         ShowBorder = VisualIndication,
         Nothing = VisualIndication,
+        Standard = SuggestCorrection,
+        MouseCorrection = VisualIndication
     }
 }

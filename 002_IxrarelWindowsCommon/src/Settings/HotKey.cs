@@ -18,7 +18,8 @@ namespace Ixrarel.Windows.Common.Settings
         [Description("HotKeyUC_Alt")]
         ModifierAlt = 164,
         [Description("HotKeyUC_Shift")]
-        ModifierShift = 160
+        ModifierShift = 160,
+        None = ModifierNone
     }
 
     public enum HotKeyGroupType
@@ -30,6 +31,8 @@ namespace Ixrarel.Windows.Common.Settings
         [Description("HotKeyUC_GlobalHotkeys")]
         HkgGlobal = 0,
         [Description("HotKeyUC_SuggestionHotkeys")]
-        HkgSuggestion = 1
+        HkgSuggestion = 1,
+        Speach = HkgGlobal,
+        Operation = HkgGlobal
     }
 }

@@ -10,6 +10,8 @@ namespace Ixrarel.Windows.Common.Settings
         StartupModeLingRight = 2,
         StartupModeLingDysTysk = 3,
         StartupModeLingDysSpansk = 4,
-        StartupModeLingDysFransk = 5
+        StartupModeLingDysFransk = 5,
+        LingDys = StartupModeLingDys,
+        LingRight = StartupModeLingRight
     }
 }

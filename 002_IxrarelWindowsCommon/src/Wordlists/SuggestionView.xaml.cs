@@ -23,7 +23,9 @@ namespace Ixrarel.Windows.Common.Wordlists
 		public enum SuggestionViewMode
 		{
 			Simple,
-			Advanced
+			Advanced,
+			Small = Simple,
+			Big = Advanced
 		}
 
 		private static readonly ILogger Logger = Ixrarel.Windows.Logger.Logger.Current.Get(typeof(SuggestionView));

@@ -45,7 +45,7 @@ namespace Ixrarel.Windows.Common.Wordlists
         /// <summary>
         /// Without a running application or dispatcher this falls back to false.
         /// </summary>
-        private bool IsCheckDocumentMode =>
+        public bool IsCheckDocumentMode =>
             Application.Current?.Dispatcher?.Invoke(() => SuggestionsDataContext.IsCheckDocumentMode) ?? false;
 
         private bool IsDestroy { get; set; }

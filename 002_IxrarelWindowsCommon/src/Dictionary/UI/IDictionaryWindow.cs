@@ -4,7 +4,8 @@ namespace Ixrarel.Windows.Common.Dictionary.UI
     {
         Add,
         Replace,
-        InsertAfterCursor = Add
+        InsertAfterCursor = Add,
+        Replacement = Replace
     }
 
     public interface IDictionaryWindow

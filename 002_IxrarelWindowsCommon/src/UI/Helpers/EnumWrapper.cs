@@ -34,7 +34,11 @@ namespace Ixrarel.Windows.Common.UI.Helpers
         public static IEnumerable<EnumWrapper> GetItems(Type type)
         {
             // Lazily evaluated, so each enumeration builds new wrappers.
-            return Enum.GetNames(type).Select(name => new EnumWrapper(name, type));
+            // One entry a value, by value: a second name for a value (declared after it) is left out.
+            return type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                .GroupBy(field => unchecked((ulong)Convert.ToInt64(field.GetRawConstantValue())))
+                .OrderBy(values => values.Key)
+                .Select(values => new EnumWrapper(values.First().Name, type));
         }
 
         public static ObservableCollection<EnumWrapper> GetObservableCollection(Type type)

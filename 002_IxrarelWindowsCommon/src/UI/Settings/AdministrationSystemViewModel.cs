@@ -32,6 +32,12 @@ namespace Ixrarel.Windows.Common.UI.Settings
         
         public ObservableCollection<CultureInfo> _cultures;
 
+        /// <summary>
+        /// True while the view mode lists are being filled; selection changes meanwhile are not
+        /// the user's.
+        /// </summary>
+        public bool IsInitViewModes;
+
         public IUserSettings Settings { get; }
         IAppSpellerService _appSpellerService;
         IApplicationRoutine _applicationRoutine;

@@ -14,7 +14,9 @@ namespace Ixrarel.Windows.Common.UI.Toolbar
         [System.ComponentModel.Description("ToolbarSizes_Med")]
         Med=1,
         [System.ComponentModel.Description("ToolbarSizes_Small")]
-        Small=0
+        Small=0,
+        Medium = Med,
+        Big = Large
     }
     public interface IMainViewModel
     {

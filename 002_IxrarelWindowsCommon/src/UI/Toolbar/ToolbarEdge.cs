@@ -9,6 +9,7 @@ namespace Ixrarel.Windows.Common.UI.Toolbar
         Top,
         Right,
         Bottom,
-        None
+        None,
+        Hide = None
     }
 }

@@ -245,6 +245,14 @@ namespace Ixrarel.Windows.Common.UI.Helpers.ValueConverters
             return _activeScreenParameterInfo.DpiY;
         }
 
+        /// <summary>
+        /// The horizontal display scale: 1 at 100 %, 1.5 at 150 %.
+        /// </summary>
+        public static double GetScaleX()
+        {
+            return GetDpiX() / Dpi100PercentValue;
+        }
+
         public static double GetDpiX()
         {
             if (ScaleToUse.DpiScaleX != 0)
