@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Autofac;
 using Ixrarel.Windows.Common.GoogleAnalytics;
@@ -148,6 +149,18 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             var hotKeySetsListener = InteropComponentContainer.Resolve<IHotKeySetsListener>();
             hotKeySetsListener.KeyDown += OnKeyDown;
             hotKeySetsListener.HotKeyCollection[hotKeySet.Name] = hotKeySet;
+            // The app's own hot keys (the global group of the settings) with their handlers; the
+            // settings' sets themselves are watched, so a change in the settings applies at once.
+            var hotkeyMethodsHolder = AppComponentContainer.Resolve<AppHotkeysMethodsHolder>();
+            foreach (var hotKey in UserSettings.HotKeysSettings.OperationHKeys.First(g => g.Name == HotKeyGroupType.HkgGlobal).HotkeyItems)
+            {
+                var handler = hotkeyMethodsHolder.GetHendlerByOperationName(hotKey.Name);
+                if (handler != null)
+                {
+                    hotKey.OnHotKeysActivate += handler;
+                    hotKeySetsListener.HotKeyCollection[hotKey.Name] = hotKey;
+                }
+            }
 
             var readingService = AppComponentContainer.Resolve<IReadingService>();
             readingService.SpeakChanged += ActiveVoice_SpeakCompleted;
