@@ -5,6 +5,7 @@ using Autofac;
 using Ixrarel.Windows.Common.GoogleAnalytics;
 using Ixrarel.Windows.Common.Helpers.SpellCheckMonitor;
 using Ixrarel.Windows.Common.LanguageProfiles;
+using Ixrarel.Windows.Common.Ocr;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.Settings;
@@ -72,6 +73,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             builder.RegisterType<ScreenReader>().SingleInstance();
             builder.RegisterType<SuggestionsViewModel>().SingleInstance();
             builder.RegisterType<AppHotkeysMethodsHolder>().SingleInstance();
+            builder.RegisterType<EditWindowHandle>().SingleInstance();
+            builder.RegisterType<ScanningHelper>().As<IScanningHelper>().As<IModelsManager>().SingleInstance();
 
             builder.RegisterType<LanguageProfileViewModel>().SingleInstance();
             builder.RegisterType<WordlistEditorPartialRulesViewModel>().SingleInstance();
