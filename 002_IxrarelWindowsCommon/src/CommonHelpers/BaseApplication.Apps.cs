@@ -1,9 +1,11 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Autofac;
 using Ixrarel.Windows.Common.GoogleAnalytics;
 using Ixrarel.Windows.Common.Helpers.SpellCheckMonitor;
 using Ixrarel.Windows.Common.LanguageProfiles;
+using Ixrarel.Windows.Common.Ocr;
 using Ixrarel.Windows.Common.PredictionCorrection;
 using Ixrarel.Windows.Common.Reading;
 using Ixrarel.Windows.Common.Settings;
@@ -71,6 +73,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             builder.RegisterType<ScreenReader>().SingleInstance();
             builder.RegisterType<SuggestionsViewModel>().SingleInstance();
             builder.RegisterType<AppHotkeysMethodsHolder>().SingleInstance();
+            builder.RegisterType<EditWindowHandle>().SingleInstance();
+            builder.RegisterType<ScanningHelper>().As<IScanningHelper>().As<IModelsManager>().SingleInstance();
 
             builder.RegisterType<LanguageProfileViewModel>().SingleInstance();
             builder.RegisterType<WordlistEditorPartialRulesViewModel>().SingleInstance();
@@ -148,6 +152,18 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             var hotKeySetsListener = InteropComponentContainer.Resolve<IHotKeySetsListener>();
             hotKeySetsListener.KeyDown += OnKeyDown;
             hotKeySetsListener.HotKeyCollection[hotKeySet.Name] = hotKeySet;
+            // The app's own hot keys (the global group of the settings) with their handlers; the
+            // settings' sets themselves are watched, so a change in the settings applies at once.
+            var hotkeyMethodsHolder = AppComponentContainer.Resolve<AppHotkeysMethodsHolder>();
+            foreach (var hotKey in UserSettings.HotKeysSettings.OperationHKeys.First(g => g.Name == HotKeyGroupType.HkgGlobal).HotkeyItems)
+            {
+                var handler = hotkeyMethodsHolder.GetHendlerByOperationName(hotKey.Name);
+                if (handler != null)
+                {
+                    hotKey.OnHotKeysActivate += handler;
+                    hotKeySetsListener.HotKeyCollection[hotKey.Name] = hotKey;
+                }
+            }
 
             var readingService = AppComponentContainer.Resolve<IReadingService>();
             readingService.SpeakChanged += ActiveVoice_SpeakCompleted;
