@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Claims;
 using Ixrarel.Authorization.Client;
-using Ixrarel.Dictionaries.API;
 using Ixrarel.Windows.Common;
 using Ixrarel.Windows.Common.Dictionary;
 using Ixrarel.Windows.Common.LanguageProfiles;
@@ -13,8 +12,8 @@ using Xunit;
 namespace Parts.Tests.WindowsCommon
 {
     /// <summary>
-    /// Dictionary lookups of the active language profile over the legacy dictionary files, wired as
-    /// the apps' DictionariesService does it.
+    /// Dictionary lookups of the active language profile through the apps' DictionariesService over
+    /// the legacy dictionary files.
     /// </summary>
     public class DictionariesServiceTests
     {
@@ -26,25 +25,18 @@ namespace Parts.Tests.WindowsCommon
             public void Changed() => LanguageProfileChangedEvent?.Invoke(this, EventArgs.Empty);
         }
 
-        private class Service : DictionariesServiceBase
-        {
-            private readonly DictionaryProvider _provider;
-            public Service(DictionaryProvider provider, IAppLanguageProfileService profiles) : base(profiles) { _provider = provider; }
-            protected override DictionaryProvider DictionaryProvider => _provider;
-            protected override IArticleProvider GetCompositeArticleProvider(IEnumerable<DictionaryDescription> activeDictionaries) => DictionaryProvider.CreateArticleProvider(activeDictionaries);
-        }
-
         [Fact]
         public void ActiveProfileDictionariesAnswerLookupsAndFollowProfileChanges()
         {
-            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            // The apps' service reads the dictionary files beside the program.
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Dictionaries");
             Directory.CreateDirectory(folder);
             File.WriteAllLines(Path.Combine(folder, "Bokmaal.nb.dict"), new[] { "Bokmål\tnb-NO\tnb-NO", "hus\t<p>bygning</p>", "husk\t<p>minne</p>" });
             File.WriteAllLines(Path.Combine(folder, "Engelsk.nb.dict"), new[] { "Engelsk\tnb-NO\ten-GB", "hus\t<p>house</p>" });
             var claims = new ClaimsManager(new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("ixrarel.dictionary", "Bokmaal.nb"), new Claim("ixrarel.dictionary", "Engelsk.nb") }, "test")));
             var profile = new LanguageProfile("nb-NO", "", new List<string> { "Bokmaal.nb" });
             var profiles = new Profiles { LanguageProfiles = new List<LanguageProfile> { profile }, ActiveLanguageProfile = profile };
-            var service = new Service(new Ixrarel.LegacyDictionaryProvider.LegacyDictionaryProvider(claims, folder), profiles);
+            var service = new Ixrarel.LingX.Dictionaries.DictionariesService(claims, profiles);
             try
             {
                 Assert.Null(service.ActiveDictionariesFindArticlesNames("hu"));
