@@ -18,7 +18,7 @@ namespace Parts.Tests.SpellCheckProvider
     /// </summary>
     public class SpellCheckProviderTests
     {
-        private static void RunWithSpeller(CrossAppDomainDelegate test)
+        internal static void RunWithSpeller(CrossAppDomainDelegate test)
         {
             var dir = Path.Combine(Path.GetTempPath(), "speller-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);
@@ -45,7 +45,7 @@ namespace Parts.Tests.SpellCheckProvider
             }
         }
 
-        private static ISpellCheckProvider CreateProvider(params Claim[] claims)
+        internal static ISpellCheckProvider CreateProvider(params Claim[] claims)
         {
             var claimsManager = new ClaimsManager(new ClaimsPrincipal(new ClaimsIdentity(claims, "test")));
             // As 002's AppSpellerService creates it.

@@ -2,6 +2,7 @@ using Ixrarel.SpellCheckProvider.API;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace Ixrarel.Windows.Common.Wordlists
 {
@@ -9,6 +10,7 @@ namespace Ixrarel.Windows.Common.Wordlists
 	/// A user word linked to word lists in both directions: WordLists holds list ids, and
 	/// WordList.UserWords holds word Ids. Copy, Move and Remove update both sides.
 	/// </summary>
+	[DataContract]
 	public class BoostedWordEx : BoostedWord
 	{
 		public BoostedWordEx()
@@ -34,14 +36,17 @@ namespace Ixrarel.Windows.Common.Wordlists
 			WordLists = new List<int>();
 		}
 
+		[DataMember]
 		public int Id { get; set; }
 
 		/// <summary>
 		/// This hides the base property, so code holding the object as a BoostedWord reads the base
 		/// LeftSideContext, not this one.
 		/// </summary>
+		[DataMember]
 		public new string LeftSideContext { get; set; }
 
+		[DataMember]
 		public List<int> WordLists { get; set; }
 
 		public static bool operator ==(BoostedWordEx par1, BoostedWordEx par2)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -9,6 +10,7 @@ using Ixrarel.Windows.Common.Helpers;
 
 namespace Ixrarel.Windows.Common.Wordlists
 {
+	[DataContract]
 	public class UserRuleExt : UserRule, IXmlSerializable
 	{
 		public UserRuleExt(int id, string attribute, string value) : base(attribute, value)
@@ -31,10 +33,14 @@ namespace Ixrarel.Windows.Common.Wordlists
 			WordLists = new List<int>();
 		}
 
+		[DataMember]
 		public int Id { get; set; }
 
+		[DataMember]
 		public string Attribute { get; set; }
+		[DataMember]
 		public string Value { get; set; }
+		[DataMember]
 		public List<int> WordLists { get; set; }
 
 
