@@ -70,6 +70,8 @@ namespace Parts.Tests.WindowsCommonServices
                     Assert.Single(provider.Check("Ixrarel spell"));
                     service.InitializeSpellCheckProvider(provider);
                     Assert.Empty(provider.Check("Ixrarel spell"));
+                    provider.ActivateWord("world");
+                    provider.ActivateBigram("hello", "world");
                     service.Save(provider);
                 }
                 service.Dispose();
@@ -77,6 +79,8 @@ namespace Parts.Tests.WindowsCommonServices
                 var reopened = Open(folder);
                 Assert.Equal(new[] { "Ixrarel" }, reopened.GetActiveUserWords("en-GB"));
                 Assert.Equal("the", reopened.GetUserRules("en-GB").Single().Value);
+                Assert.Contains("world", reopened.GetActivatedWords("en-GB").Select(a => a.Word));
+                Assert.Equal("hello", reopened.GetActivatedBigrams("en-GB").Single().LeftSideContext);
                 reopened.Dispose();
             }
             finally
