@@ -34,7 +34,8 @@ namespace Parts.Tests.WindowsCommonServices
         {
             var (cert, _) = TokenKit.MakeCertificate();
             var (_, otherKey) = TokenKit.MakeCertificate();
-            var foreignToken = TokenKit.MakeToken(otherKey, new Claim("ixrarel.productvariant", "TEXTPILOTPLUSS"), new Claim("name", "pupil"));
+            // A legacy token (no user name): the manager would take it after the refused renewal if its signature passed.
+            var foreignToken = TokenKit.MakeToken(otherKey, new Claim("ixrarel.productvariant", "TEXTPILOTPLUSS"));
             var folder = Path.Combine(Path.GetTempPath(), "licence-" + Guid.NewGuid());
             Directory.CreateDirectory(folder);
             var probe = new TcpListener(IPAddress.Loopback, 0);
