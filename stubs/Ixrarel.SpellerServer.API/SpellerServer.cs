@@ -1,8 +1,6 @@
 // Stand-in for the speller server API (legacy speller clients, MS Office CSAPI and OpenOffice integration); not the real product library.
 using System;
 using System.Collections.Generic;
-using System.IO.MemoryMappedFiles;
-using System.Threading;
 
 namespace Ixrarel.SpellerServer.API
 {
@@ -34,41 +32,17 @@ namespace Ixrarel.SpellerServer.API
     {
         public static ISpellerServer CreateSpellerServer(ISpeller speller, IntPtr windowHandle, int windowMessage, string memFileName, string mutexName)
         {
-            return new PlainSpellerServer(speller, memFileName, mutexName);
+            return new PlainSpellerServer();
         }
 
         /// <summary>
-        /// Holds the named memory file and mutex the clients look for; the client protocol of the
-        /// real server is not rebuilt, so a command is acknowledged and nothing more.
+        /// The client protocol of the real server (commands left in a shared memory file) is not
+        /// rebuilt: a command is acknowledged and nothing more.
         /// </summary>
-        private sealed class PlainSpellerServer : ISpellerServer, IDisposable
+        private sealed class PlainSpellerServer : ISpellerServer
         {
-            private readonly ISpeller _speller;
-            private readonly MemoryMappedFile _memFile;
-            private readonly Mutex _mutex;
-
-            public PlainSpellerServer(ISpeller speller, string memFileName, string mutexName)
-            {
-                _speller = speller;
-                try
-                {
-                    _memFile = MemoryMappedFile.CreateOrOpen(memFileName, 4096);
-                    _mutex = new Mutex(false, mutexName);
-                }
-                catch (Exception)
-                {
-                    // Named kernel objects are not available everywhere.
-                }
-            }
-
             public void ProcessCommand()
             {
-            }
-
-            public void Dispose()
-            {
-                _memFile?.Dispose();
-                _mutex?.Dispose();
             }
         }
     }
