@@ -37,7 +37,7 @@ namespace Parts.Tests.SpellCheckProvider
             };
             try
             {
-                AppDomain.Unload(TokenKit.RunConfigured(test, sections));
+                AppDomain.Unload(TokenKit.RunConfigured(test, sections, ("dir", dir)));
             }
             finally
             {

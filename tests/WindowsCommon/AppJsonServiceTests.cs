@@ -11,7 +11,6 @@ using Autofac.Integration.Wcf;
 using Newtonsoft.Json.Linq;
 using System.Security.Claims;
 using System.Text;
-using System.Xml.Linq;
 using Ixrarel.Authorization.Client;
 using Ixrarel.HomophoneDetectorProvider.API;
 using Ixrarel.SpellCheckProvider.API;
@@ -22,6 +21,7 @@ using Ixrarel.Windows.Common.Spellcheck;
 using Ixrarel.Windows.Common.SpellerServer;
 using Ixrarel.Windows.Common.Wordlists;
 using Parts.Tests.AuthorizationClient;
+using Parts.Tests.SpellCheckProvider;
 using Xunit;
 
 namespace Parts.Tests.WindowsCommon
@@ -48,32 +48,7 @@ namespace Parts.Tests.WindowsCommon
         }
 
         [Fact]
-        public void PingCorrectionAndAddWordAnswer()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), "jsonsvc-" + Guid.NewGuid());
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "en_GB.aff"), "SET UTF-8\nTRY esianrtolcdugmphbyfvkwz\n");
-            File.WriteAllText(Path.Combine(dir, "en_GB.dic"), "3\nhello\nworld\nword\n");
-            File.WriteAllText(Path.Combine(dir, "en_GB.sorting"), "world\n");
-            var sections = new[]
-            {
-                new XElement("section", new XAttribute("name", "SpellCheckerConfigurations"),
-                    new XAttribute("type", "Ixrarel.SpellCheckProvider.Configuration.Files.SpellCheckerConfigurationsSection, Ixrarel.SpellCheckProvider")),
-                new XElement("SpellCheckerConfigurations", new XElement("SpellCheckerConfiguration",
-                    new XAttribute("cultureId", "en-GB"), new XAttribute("spellerType", "Normal"), new XAttribute("userNativeLanguage", "nb"),
-                    new XAttribute("engineWordlistPath", Path.Combine(dir, "en_GB.dic")),
-                    new XAttribute("engineRulesPath", Path.Combine(dir, "en_GB.aff")),
-                    new XAttribute("engineSortingFilePath", Path.Combine(dir, "en_GB.sorting"))))
-            };
-            try
-            {
-                AppDomain.Unload(TokenKit.RunConfigured(Answer, sections, ("dir", dir)));
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
-            }
-        }
+        public void PingCorrectionAndAddWordAnswer() => SpellCheckProviderTests.RunWithSpeller(Answer);
 
         private static void Answer()
         {
