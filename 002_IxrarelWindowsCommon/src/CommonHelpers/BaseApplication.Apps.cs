@@ -168,6 +168,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             var readingService = AppComponentContainer.Resolve<IReadingService>();
             readingService.SpeakChanged += ActiveVoice_SpeakCompleted;
             readingService.ShowOverlay += OnShowOverlay;
+            overlay = new OverlayReadingWindow(AppComponentContainer.Resolve<ToolsViewModel>());
             AppComponentContainer.Resolve<IPredictionAndSuggestionService>().OnCorrectionNeeded += CorrectionService_CorrectionsChanged;
             AppComponentContainer.Resolve<ISpellCheckService>().UpdateSuggestionNeeded += UpdateCorrection;
         }

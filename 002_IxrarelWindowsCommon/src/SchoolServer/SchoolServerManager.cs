@@ -33,7 +33,7 @@ namespace Ixrarel.Windows.Common.SchoolServer
 
         public static string GetNetworkIniFilePath(IIxrarelProductConfig config)
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), config.ProductName, "network.ini");
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), config.CommonDataFolder, "network.ini");
         }
 
         public static void Initialize(IIxrarelProductConfig config)
