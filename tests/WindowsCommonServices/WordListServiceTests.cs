@@ -90,6 +90,42 @@ namespace Parts.Tests.WindowsCommonServices
         }
 
         [Fact]
+        public void AWordListFileImportedIntoAListReachesTheSpeller() => SpellCheckProviderTests.RunWithSpeller(Import);
+
+        private static void Import()
+        {
+            var source = Path.Combine(Path.GetTempPath(), "wordlists-" + Guid.NewGuid());
+            var folder = Path.Combine(Path.GetTempPath(), "wordlists-" + Guid.NewGuid());
+            try
+            {
+                // A file of another user's lists, in the service's own format.
+                var other = Open(source);
+                other.CreateWord("en-GB", "Ixrarel", other.CreateWordList("en-GB", "School").Id, 3);
+                other.CreateRule("en-GB", "teh", "the");
+                other.Dispose();
+
+                var service = Open(folder);
+                var imported = service.CreateWordList("en-GB", "Imported");
+                service.ImportWordList("en-GB", Directory.GetFiles(source, "*.crxml").Single(), imported.Id);
+                Assert.Equal(3, service.GetUserWordsEx("en-GB", imported.Id).Single(a => a.Word == "Ixrarel").Boost);
+                Assert.Equal("the", service.GetUserRules("en-GB", imported.Id).Single().Value);
+                using (var provider = SpellCheckProviderTests.CreateProvider(new Claim("ixrarel.speller", "en-GB")))
+                {
+                    Assert.Single(provider.Check("Ixrarel spell"));
+                    // As when the settings window closes.
+                    service.Save(provider);
+                    Assert.Empty(provider.Check("Ixrarel spell"));
+                }
+                service.Dispose();
+            }
+            finally
+            {
+                Directory.Delete(source, true);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void WordsAndRulesAreCopiedMovedAndRemovedBetweenLists() => SpellCheckProviderTests.RunWithSpeller(Lists);
 
         private static void Lists()

@@ -48,6 +48,7 @@ namespace Ixrarel.Windows.Common.Wordlists
         void CopyWord(string languageTag, int itemId, int wordlistToId);
         void MoveRule(string languageTag, int itemId, int wordlisFromtId, int wordlistToId);
         void CopyRule(string languageTag, int itemId, int wordlistToId);
+        void ImportWordList(string languageTag, string filePath, int wordListId);
         /// <summary>
         /// Dispose is declared without implementing IDisposable, so a using block cannot take this
         /// type. Call Dispose directly.

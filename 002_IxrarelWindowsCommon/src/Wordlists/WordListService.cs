@@ -362,6 +362,26 @@ namespace Ixrarel.Windows.Common.Wordlists
             data.UserRules = userRules;
         }
         
+        /// <summary>
+        /// Adds the words and rules of a word-list file, in the format of this service's own
+        /// files, to a list. The file is only read.
+        /// </summary>
+        public void ImportWordList(string languageTag, string filePath, int wordListId)
+        {
+            var version = Assembly.GetExecutingAssembly().GetName().Version;
+            var imported = SettingsAdapterFactory.New<ILanguageData>(new FileSettingsStore(filePath, version), new DefaultLanguageData(), null);
+
+            foreach (var word in imported.UserWords)
+            {
+                this.CreateWord(languageTag, word.Word, wordListId, word.Boost);
+            }
+
+            foreach (var rule in imported.UserRules)
+            {
+                this.CreateRule(languageTag, rule.Attribute, rule.Value, wordListId);
+            }
+        }
+
         public void UpdateWordlist(string languageTag, WordList item)
         {
             var data = this.ILanguageData(languageTag);

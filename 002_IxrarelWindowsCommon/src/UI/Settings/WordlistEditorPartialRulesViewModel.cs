@@ -118,6 +118,14 @@ namespace Ixrarel.Windows.Common.UI.Settings
 
         private void ImportDocument(object obj)
         {
+            // The chosen word-list file (the format of the service's own files) fills a new list
+            // with its words and rules; a cancelled dialog creates no list.
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Wordlist (*.crxml)|*.crxml" };
+            if (dialog.ShowDialog() != true)
+                return;
+            AddWordList(obj);
+            _appWordlistService.ImportWordList(null, dialog.FileName, WordlistId);
+            UpdateRules();
         }
 
         private void WordListCommandExecute(object obj)
