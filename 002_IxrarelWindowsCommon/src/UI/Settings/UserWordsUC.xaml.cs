@@ -79,13 +79,13 @@ namespace Ixrarel.Windows.Common.UI.Settings
       }
 
       /// <summary>
-      /// Filters rules by the clicked word, then switches to tab index 3, which must stay the rules
+      /// Filters rules by the clicked word, then switches to tab index 2, which must stay the rules
       /// tab.
       /// </summary>
       private void NavigateToRoles_OnClick(object sender, RoutedEventArgs e)
       {
          ((WordlistEditorPartialRulesViewModel)DataContext).SearchTextBoxChanged(false, ((Button)sender).Tag.ToString());
-         GetTabControl().SelectedIndex = 3;
+         GetTabControl().SelectedIndex = 2;
       }
 
       private void UIElement_OnMouseDown(object sender, MouseButtonEventArgs e)
