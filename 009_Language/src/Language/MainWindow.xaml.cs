@@ -35,7 +35,8 @@ namespace Language
 
         public MainWindow()
         {
-            SettingsPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\SelroBex\RalveVex\6\";
+            // RalveVex's settings folder, where it reads UseCustomLanguages and LanguagesToShow.xml
+            SettingsPath = Talsatec.PathUtils.SettingsPath;
             InstallPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             try
             {
@@ -65,9 +66,9 @@ namespace Language
             else
             {
                 var lowerLangCode = LanguageCode.ToLowerInvariant();
-                // These four regional codes are kept in full; any other code is cut to its
-                // language part, for example "fr-fr" becomes "fr".
-                if (lowerLangCode != "en-gb" && lowerLangCode != "en-us" && lowerLangCode != "en-ca" && lowerLangCode != "nl-be")
+                // These three regional codes are kept in full (RalveVex's Languages.xml lists them);
+                // any other code is cut to its language part, for example "en-gb" becomes "en".
+                if (lowerLangCode != "en-us" && lowerLangCode != "en-ca" && lowerLangCode != "nl-be")
                 {
                     LanguageCode = LanguageCode.Substring(0, 2);
                 }
