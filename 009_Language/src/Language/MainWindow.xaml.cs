@@ -76,7 +76,7 @@ namespace Language
 
             try
             {
-                var langXml = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "SelroBex", "Engine", "RalveVex.Language.xml");
+                var langXml = Path.Combine(InstallPath, TranslationsFile);
                 if (File.Exists(langXml))
                 {
                     // Only the two-letter part is used for interface text, so "en-gb" looks up
@@ -97,7 +97,7 @@ namespace Language
 
             try
             {
-                string langPath = Path.Combine(SettingsPath, LanguagesFile);
+                string langPath = LanguagesPath;
 
                 if (File.Exists(langPath))
                 {
@@ -160,16 +160,19 @@ namespace Language
             WriteLanguagesFile();
         }
 
+        // The user's list in the settings folder once saved, else RalveVex's own beside this program
+        private static string LanguagesPath => File.Exists(Path.Combine(SettingsPath, LanguagesFile)) ? Path.Combine(SettingsPath, LanguagesFile) : Path.Combine(InstallPath, LanguagesFile);
+
         // Private method to write current settings to the LanguagesFile
         private void WriteLanguagesFile()
         {
             try
             {
-                string langPath = Path.Combine(SettingsPath, LanguagesFile);
+                string langPath = LanguagesPath;
 
                 if (File.Exists(langPath))
                 {
-                    // Open the languages settings file
+                    // Open the languages settings file (RalveVex's own until the user's is saved)
                     XmlDocument doc = new XmlDocument();
                     doc.PreserveWhitespace = true;
                     doc.Load(langPath);
@@ -195,7 +198,7 @@ namespace Language
                             node.AppendChild(lang);
                         }
                     }
-                    doc.Save(langPath);
+                    doc.Save(Path.Combine(SettingsPath, LanguagesFile));
                 }
             }
             catch
