@@ -35,7 +35,8 @@ namespace Language
 
         public MainWindow()
         {
-            SettingsPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\SelroBex\RalveVex\6\";
+            // RalveVex's settings folder, where it reads UseCustomLanguages and LanguagesToShow.xml
+            SettingsPath = Talsatec.PathUtils.SettingsPath;
             InstallPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             try
             {
@@ -65,9 +66,9 @@ namespace Language
             else
             {
                 var lowerLangCode = LanguageCode.ToLowerInvariant();
-                // These four regional codes are kept in full; any other code is cut to its
-                // language part, for example "fr-fr" becomes "fr".
-                if (lowerLangCode != "en-gb" && lowerLangCode != "en-us" && lowerLangCode != "en-ca" && lowerLangCode != "nl-be")
+                // These three regional codes are kept in full (RalveVex's Languages.xml lists them);
+                // any other code is cut to its language part, for example "en-gb" becomes "en".
+                if (lowerLangCode != "en-us" && lowerLangCode != "en-ca" && lowerLangCode != "nl-be")
                 {
                     LanguageCode = LanguageCode.Substring(0, 2);
                 }
@@ -75,7 +76,7 @@ namespace Language
 
             try
             {
-                var langXml = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "SelroBex", "Engine", "RalveVex.Language.xml");
+                var langXml = Path.Combine(InstallPath, TranslationsFile);
                 if (File.Exists(langXml))
                 {
                     // Only the two-letter part is used for interface text, so "en-gb" looks up
@@ -96,7 +97,7 @@ namespace Language
 
             try
             {
-                string langPath = Path.Combine(SettingsPath, LanguagesFile);
+                string langPath = LanguagesPath;
 
                 if (File.Exists(langPath))
                 {
@@ -159,16 +160,19 @@ namespace Language
             WriteLanguagesFile();
         }
 
+        // The user's list in the settings folder once saved, else RalveVex's own beside this program
+        private static string LanguagesPath => File.Exists(Path.Combine(SettingsPath, LanguagesFile)) ? Path.Combine(SettingsPath, LanguagesFile) : Path.Combine(InstallPath, LanguagesFile);
+
         // Private method to write current settings to the LanguagesFile
         private void WriteLanguagesFile()
         {
             try
             {
-                string langPath = Path.Combine(SettingsPath, LanguagesFile);
+                string langPath = LanguagesPath;
 
                 if (File.Exists(langPath))
                 {
-                    // Open the languages settings file
+                    // Open the languages settings file (RalveVex's own until the user's is saved)
                     XmlDocument doc = new XmlDocument();
                     doc.PreserveWhitespace = true;
                     doc.Load(langPath);
@@ -194,7 +198,7 @@ namespace Language
                             node.AppendChild(lang);
                         }
                     }
-                    doc.Save(langPath);
+                    doc.Save(Path.Combine(SettingsPath, LanguagesFile));
                 }
             }
             catch
