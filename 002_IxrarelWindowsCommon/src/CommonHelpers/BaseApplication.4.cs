@@ -104,9 +104,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             Ixrarel.Windows.Common.PredictionCorrection.SpellCheckMode mode = AppComponentContainer.Resolve<ISpellCheckService>().SpellcheckMode;
             AppComponentContainer.Resolve<ISpellCheckService>().SpellCheckFinished();
-            // An empty synchronous Invoke blocks until the UI dispatcher has processed the work
-            // queued ahead of it.
-            Current.Dispatcher.Invoke(() => { });
+            // The suggestions view leaves check mode and raises its finished event on the UI thread.
+            Current.Dispatcher.Invoke(() => { AppComponentContainer.Resolve<SuggestionsViewModel>().SpellCheckDocumentFinished(isInterrupted, !hideMessage, mode); });
         }
 
         public bool GramarCheck(string currentSentence, WordInfo wordInfo, IEnumerable<Spellcheck.IDetectionResult> detectHomophones)
