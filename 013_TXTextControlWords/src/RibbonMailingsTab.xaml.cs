@@ -17,6 +17,7 @@ namespace TX_Text_Control_Words
         public RibbonMailingsTab()
         {
             InitializeComponent();
+            TableItemsSource = _tables;
         }
 
         #region Internally accessible members
