@@ -32,6 +32,7 @@ namespace TX_Text_Control_Words
             _tableLayoutTab.TextControlInstance = _textControl;
             _shapeFormattingTab.TextControlInstance = _textControl;
             _mailingsTab.TextControlInstance = _textControl;
+            _tableLayoutTab.Update(_textControl.Tables.GetItem());
             InitializeMailings();
         }
 
@@ -399,6 +400,7 @@ namespace TX_Text_Control_Words
 
         private void TextControl_SelectionChanged(object sender, RoutedEventArgs e)
         {
+            _tableLayoutTab.Update(_textControl.Tables.GetItem());
             AccessibleCaretEvent?.Invoke(this, EventArgs.Empty);
         }
 

@@ -426,39 +426,33 @@ namespace TX_Text_Control_Words
         }
 
         /// <summary>
-        /// The merge and split buttons follow the table's own flags. A null table leaves their
-        /// state unchanged.
+        /// The merge and split buttons follow the table's own flags. A null table disables them.
         /// </summary>
         private void EnableSplitAndMergeBtns(Table tbl)
         {
-            if (null == tbl)
-                return;
-
-            rbtnMergeCells.IsEnabled = tbl.CanMergeCells;
-            rbtnSplitCells.IsEnabled = tbl.CanSplitCells;
+            rbtnMergeCells.IsEnabled = null != tbl && tbl.CanMergeCells;
+            rbtnSplitCells.IsEnabled = null != tbl && tbl.CanSplitCells;
         }
 
         /// <summary>
         /// Above and below share the rows flag; left and right share the columns flag. A null table
-        /// leaves them unchanged.
+        /// disables them.
         /// </summary>
         private void EnableInsertBtns(Table tbl)
         {
-            if (null == tbl)
-                return;
-
-            rbtnInsertAbove.IsEnabled = rbtnInsertBelow.IsEnabled = tbl.Rows.CanAdd;
-            rbtnInsertRight.IsEnabled = rbtnInsertLeft.IsEnabled = tbl.Columns.CanAdd;
+            rbtnInsertAbove.IsEnabled = rbtnInsertBelow.IsEnabled = null != tbl && tbl.Rows.CanAdd;
+            rbtnInsertRight.IsEnabled = rbtnInsertLeft.IsEnabled = null != tbl && tbl.Columns.CanAdd;
         }
 
         /// <summary>
-        /// Refreshes the tab for the table at the input position. The cell can be null when there
-        /// is no single current cell. The alignment buttons are then disabled, but their checked
-        /// state is left as it was, because CheckTblCellAlignBtns returns early on null.
+        /// Refreshes the tab for the table at the input position (null: the input position is not
+        /// in a table). The cell can be null when there is no single current cell. The alignment
+        /// buttons are then disabled, but their checked state is left as it was, because
+        /// CheckTblCellAlignBtns returns early on null.
         /// </summary>
         internal void Update(Table table)
         {
-            var cell = table.Cells.GetItem();
+            var cell = table?.Cells.GetItem();
 
             EnableSplitAndMergeBtns(table);
             // Enabling comes before checking, so the radio group is usable before one of its
