@@ -17,6 +17,8 @@ namespace TX_Text_Control_Words
             _dataSet = dataSet;
         }
 
+        public DataSet DataSet => _dataSet;
+
         public List<string> TableNames => _dataSet.Tables.Cast<DataTable>().Select(table => table.TableName).ToList();
 
         /// <summary>

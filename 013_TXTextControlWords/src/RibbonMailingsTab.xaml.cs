@@ -701,7 +701,7 @@ namespace TX_Text_Control_Words
         /// <summary>
         /// Passing false enters preview mode: the editing groups collapse and the Navigate group,
         /// collapsed in the XAML, becomes visible. Passing true reverses this. The two states are
-        /// always mutually exclusive.
+        /// always mutually exclusive. The View group stays: its Preview toggle ends the preview.
         /// </summary>
         internal void EnableMergePreviewCriticalButtons(bool bEnable)
         {
@@ -709,7 +709,7 @@ namespace TX_Text_Control_Words
             // groups are collapsed.
             rmbConfigFile.IsEnabled = rsbMergeFinish.IsEnabled = rbtnEditDataRels.IsEnabled = rmbSelectTable.IsEnabled = bEnable;
             Visibility vis = bEnable ? Visibility.Visible : Visibility.Collapsed;
-            rgrpDataSrc.Visibility = rgrpMergeField.Visibility = rgrpMergeBlock.Visibility = rgrpView.Visibility = rgrpFinish.Visibility = vis;
+            rgrpDataSrc.Visibility = rgrpMergeField.Visibility = rgrpMergeBlock.Visibility = rgrpFinish.Visibility = vis;
             rgrpNavigate.Visibility = bEnable ? Visibility.Collapsed : Visibility.Visible;
         }
 

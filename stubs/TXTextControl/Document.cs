@@ -118,6 +118,11 @@ namespace TXTextControl
 
         public System.Drawing.Color HighlightColor { get; set; } = System.Drawing.Color.FromArgb(64, 255, 255, 0);
 
+        /// <summary>
+        /// Whether the engine draws the part in its HighlightColor; the stand-in draws nothing.
+        /// </summary>
+        public bool Highlighted { get; set; }
+
         public void ScrollTo()
         {
             scrollTo?.Invoke(Start);
@@ -142,6 +147,17 @@ namespace TXTextControl
         public int Start { get; set; }
 
         public int Length { get; set; }
+
+        /// <summary>
+        /// Whether the engine draws the field highlighted; the stand-in draws nothing.
+        /// </summary>
+        public bool Highlighted { get; set; }
+
+        /// <summary>
+        /// Whether the engine shows the field's code in place of its text; the stand-in's text
+        /// stays as it is.
+        /// </summary>
+        public bool ShowCode { get; set; }
     }
 
     /// <summary>
@@ -162,7 +178,7 @@ namespace TXTextControl
 
     public class TextCollection<T> : IEnumerable<T>
     {
-        private readonly List<T> items = new List<T>();
+        protected readonly List<T> items = new List<T>();
 
         public int Count => items.Count;
 
@@ -199,7 +215,8 @@ namespace TXTextControl
         public override void Add(SubTextPart item)
         {
             item.scrollTo = scrollTo;
-            base.Add(item);
+            // Listed in document order (by start), as the engine lists them.
+            items.Insert(items.FindLastIndex(part => part.Start <= item.Start) + 1, item);
         }
     }
 
