@@ -1601,8 +1601,8 @@ namespace RalveVex.Views.Windows
             {
                 case RalveVexBuildEnum.ExamToolbar:
                     ShowScanButton = App.Engine.ShowScanButton;
-                    // Each build has a fixed set of buttons. Only the P4E builds take every choice
-                    // from the engine and settings.
+                    // Each build has a fixed set of buttons. Only the P4E builds and those the
+                    // program ini selects take every choice from the engine and settings.
                     ShowPlayButton = true;
                     ShowDictateButton = FeaturesUtils.IsExamBuild;
                     ShowFontButton = false;
@@ -1616,6 +1616,7 @@ namespace RalveVex.Views.Windows
                     break;
                 case RalveVexBuildEnum.P4EHomophonesBeta:
                 case RalveVexBuildEnum.P4EHomophonesCustomer:
+                default:
                     ShowScanButton = App.Engine.ShowScanButton;
                     ShowPlayButton = App.Engine.ShowPlayButton;
                     ShowDictateButton = LanguageIndependentSettings.ShowDictateButtonSetting;
