@@ -73,7 +73,7 @@ namespace RalveVex.Views.Pages.Settings
             set { SetValue(PredictNextWordProperty, value); }
         }
 
-        public static readonly DependencyProperty AddNewWordsProperty = DependencyProperty.Register("AddNewWords", typeof (bool), typeof (PredictionPage));
+        public static readonly DependencyProperty AddNewWordsProperty = DependencyProperty.Register("LearnNewWords", typeof (bool), typeof (PredictionPage));
         public bool LearnNewWords
         {
             get { return (bool) GetValue(AddNewWordsProperty); }
@@ -87,7 +87,7 @@ namespace RalveVex.Views.Pages.Settings
             set { SetValue(LearnWordOrderProperty, value); }
         }
 
-        public static readonly DependencyProperty SortFrequencyProperty = DependencyProperty.Register("SortFrequency", typeof (bool), typeof (PredictionPage));
+        public static readonly DependencyProperty SortFrequencyProperty = DependencyProperty.Register("LearnFrequency", typeof (bool), typeof (PredictionPage));
         public bool LearnFrequency
         {
             get { return (bool) GetValue(SortFrequencyProperty); }
