@@ -1234,6 +1234,11 @@ namespace RalveVex.Views.Windows
                         InvalidateMeasure();
                         break;
                     case LanguageIndependentSettings.ToolbarStatusEnum.toolbar_docked_to_top_of_screen:
+                        // DockHelper_PreviewDocked skips its docked layout while loading.
+                        MainWindowChrome.CaptionHeight = 0;
+                        TitleBarArea.Visibility = Visibility.Collapsed;
+                        SizeToContent = SizeToContent.Height;
+                        btnUndock.Visibility = Visibility.Visible;
                         ScreenDockHelper.Dock(AppBarEdge.Top);
                         break;
                 }
