@@ -1569,7 +1569,7 @@ namespace RalveVex.Views.Windows
             btnFont1.Icon = icons["Icon_Font1"];
             btnFont2.Icon = icons["Icon_Font2"];
             btnFont3.Icon = icons["Icon_Font3"];
-            btnFont.Icon = icons["Icon_FontForeground"];
+            btnFontForeground.Icon = icons["Icon_FontForeground"];
 
             btnSpacing.Icon = icons["Icon_Spacing"];
             btnSpacingCharacters.Icon = icons["Icon_SpacingCharacters"];
