@@ -1,11 +1,13 @@
 // Stand-in for the speech/scan engine (a VB6 COM server, not available here): it holds the settings
-// RalveVex reads and writes and answers its lists; speaking, scanning and the other engine jobs do nothing.
+// RalveVex reads and writes and answers its lists; speaking, scanning and the other engine jobs do nothing,
+// except that a screen scan ends at once with the message the engine posts when its scan ends.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using Jalnetro.Components.Common.WindowTypes;
 using Talsatec.ClsInterface;
 
@@ -169,7 +171,16 @@ namespace Talsatec.Engine
 		public void SaveSettings() { }
 		public void ScanFile() { }
 		public void ScanPaper() { }
-		public void ScanScreen() { }
+		/// <summary>
+		/// As the engine does when its screen scan ends: the toolbar, hidden for the scan, shows again.
+		/// </summary>
+		public void ScanScreen() { PostMessage(ToolbarHandle, WM_USER, (IntPtr)ToolbarMessages.RestoreWindowIfMinimized, IntPtr.Zero); }
+
+		private const int WM_USER = 0x0400;
+
+		[DllImport("user32")]
+		private static extern bool PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
 		public void SetHomophoneListItemChecked(int index, bool isChecked) { }
 		public void SetLanguage(short languageIndex) { UserLanguageIndex = languageIndex; }
 		public void ShowPrediction() { }
