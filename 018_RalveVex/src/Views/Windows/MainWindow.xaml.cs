@@ -1234,6 +1234,11 @@ namespace RalveVex.Views.Windows
                         InvalidateMeasure();
                         break;
                     case LanguageIndependentSettings.ToolbarStatusEnum.toolbar_docked_to_top_of_screen:
+                        // DockHelper_PreviewDocked skips its docked layout while loading.
+                        MainWindowChrome.CaptionHeight = 0;
+                        TitleBarArea.Visibility = Visibility.Collapsed;
+                        SizeToContent = SizeToContent.Height;
+                        btnUndock.Visibility = Visibility.Visible;
                         ScreenDockHelper.Dock(AppBarEdge.Top);
                         break;
                 }
@@ -1564,7 +1569,7 @@ namespace RalveVex.Views.Windows
             btnFont1.Icon = icons["Icon_Font1"];
             btnFont2.Icon = icons["Icon_Font2"];
             btnFont3.Icon = icons["Icon_Font3"];
-            btnFont.Icon = icons["Icon_FontForeground"];
+            btnFontForeground.Icon = icons["Icon_FontForeground"];
 
             btnSpacing.Icon = icons["Icon_Spacing"];
             btnSpacingCharacters.Icon = icons["Icon_SpacingCharacters"];
@@ -1601,8 +1606,8 @@ namespace RalveVex.Views.Windows
             {
                 case RalveVexBuildEnum.ExamToolbar:
                     ShowScanButton = App.Engine.ShowScanButton;
-                    // Each build has a fixed set of buttons. Only the P4E builds take every choice
-                    // from the engine and settings.
+                    // Each build has a fixed set of buttons. Only the P4E builds and those the
+                    // program ini selects take every choice from the engine and settings.
                     ShowPlayButton = true;
                     ShowDictateButton = FeaturesUtils.IsExamBuild;
                     ShowFontButton = false;
@@ -1616,6 +1621,7 @@ namespace RalveVex.Views.Windows
                     break;
                 case RalveVexBuildEnum.P4EHomophonesBeta:
                 case RalveVexBuildEnum.P4EHomophonesCustomer:
+                default:
                     ShowScanButton = App.Engine.ShowScanButton;
                     ShowPlayButton = App.Engine.ShowPlayButton;
                     ShowDictateButton = LanguageIndependentSettings.ShowDictateButtonSetting;
