@@ -103,10 +103,10 @@ namespace Ixrarel.Windows.Common.UI.Helpers
         /// <summary>
         /// Get root tab control object
         /// </summary>
-        protected MetroTabControl GetTabControl()
+        protected TabControl GetTabControl()
         {
-            // The cast throws unless the object found is a MetroTabControl.
-            return (MetroTabControl)TreeHelper.GetParentObject(this.Parent);
+            // The settings window's MetroTabControl, or the plain TabControl of the word-list tab.
+            return (TabControl)TreeHelper.GetParentObject(this.Parent);
         }
     }
 }

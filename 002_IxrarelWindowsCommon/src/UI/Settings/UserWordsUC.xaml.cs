@@ -79,13 +79,14 @@ namespace Ixrarel.Windows.Common.UI.Settings
       }
 
       /// <summary>
-      /// Filters rules by the clicked word, then switches to tab index 2, which must stay the rules
-      /// tab.
+      /// Filters rules by the clicked word, then shows the tab of the same tab control that holds
+      /// the rules.
       /// </summary>
       private void NavigateToRoles_OnClick(object sender, RoutedEventArgs e)
       {
          ((WordlistEditorPartialRulesViewModel)DataContext).SearchTextBoxChanged(false, ((Button)sender).Tag.ToString());
-         GetTabControl().SelectedIndex = 2;
+         var tabControl = GetTabControl();
+         tabControl.SelectedItem = tabControl.Items.OfType<TabItem>().First(tab => tab.Content is UserRulesUC);
       }
 
       private void UIElement_OnMouseDown(object sender, MouseButtonEventArgs e)
