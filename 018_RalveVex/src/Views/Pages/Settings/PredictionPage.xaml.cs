@@ -28,11 +28,12 @@ namespace RalveVex.Views.Pages.Settings
             set { SetValue(PredictionStyleListProperty, value); }
         }
 
-        public static readonly DependencyProperty CurrentPredictionStyleProperty = DependencyProperty.Register("CurrentPredictionStyle", typeof (modPrediction.PredictionType), typeof (PredictionPage));
+        // Held as an int, the type of the combo's SelectedIndex bound to it (WPF has no default enum-Int32 conversion)
+        public static readonly DependencyProperty CurrentPredictionStyleProperty = DependencyProperty.Register("CurrentPredictionStyle", typeof (int), typeof (PredictionPage));
         public modPrediction.PredictionType CurrentPredictionStyle
         {
             get { return (modPrediction.PredictionType) GetValue(CurrentPredictionStyleProperty); }
-            set { SetValue(CurrentPredictionStyleProperty, value); }
+            set { SetValue(CurrentPredictionStyleProperty, (int)value); }
         }
 
         public static readonly DependencyProperty PredictionDictionaryListProperty = DependencyProperty.Register("PredictionDictionaryList", typeof (ObservableCollection<string>), typeof (PredictionPage));
