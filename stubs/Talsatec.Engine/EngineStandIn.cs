@@ -105,7 +105,7 @@ namespace Talsatec.Engine
 		public bool UsePrediction { get; set; }
 		public short UserLanguageIndex { get; set; }
 		public VOICE_TYPE UsingVoiceType { get; set; } = VOICE_TYPE.VOICE_TYPE_SAPI5;
-		public int VoiceSpeed { get; set; } = 50;
+		public int VoiceSpeed { get; set; } = 0;
 		public int VoiceVolume { get; set; } = 100;
 
 		public void CancelSaveToAudio() { }
