@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using Microsoft.Win32;
 using NETWORKLIST;
@@ -45,7 +46,8 @@ namespace RalveVex
             splash.Show();
 
             UpdateAppTheme();
-            Engine = new EngineStandIn();
+            // the engine lists the languages I18N lists (the native one, then those to show for it)
+            Engine = new EngineStandIn(() => RalveVex.Resources.I18N.Languages.Select(l => l.LanguageCode));
             WindowMonitor.Init();
 
             Toolbar = new MainWindow();

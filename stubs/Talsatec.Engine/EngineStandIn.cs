@@ -1,12 +1,14 @@
 // Stand-in for the speech/scan engine (a VB6 COM server, not available here): it holds the settings
-// RalveVex reads and writes and answers its lists; speaking, scanning and the other engine jobs do nothing,
-// except that a screen scan ends at once with the message the engine posts when its scan ends.
+// RalveVex reads and writes and answers its lists (its languages: those RalveVex lists, handed in at its start);
+// speaking, scanning and the other engine jobs do nothing, except that a screen scan ends at once with the
+// message the engine posts when its scan ends.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Jalnetro.Components.Common.WindowTypes;
 using Talsatec.ClsInterface;
@@ -16,6 +18,10 @@ namespace Talsatec.Engine
 	public class EngineStandIn : IEngine
 	{
 		private ObservableCollection<ClassPronunciation> mPronunciations = new ObservableCollection<ClassPronunciation>();
+		private readonly Func<IEnumerable<string>> mLanguageCodes;
+
+		/// <param name="languageCodes">The codes of the languages RalveVex lists, in its order (asked at each GetLanguages).</param>
+		public EngineStandIn(Func<IEnumerable<string>> languageCodes) { mLanguageCodes = languageCodes; }
 
 		public bool AdvancedSaveOptions { get; set; }
 		public KEYECHOSTATES AutoSpeak { get; set; }
@@ -131,11 +137,11 @@ namespace Talsatec.Engine
 		}
 
 		/// <summary>
-		/// One language profile: the user's UI culture.
+		/// The language profiles: the languages RalveVex lists, in its order, so a profile's index is RalveVex's.
 		/// </summary>
 		public IEnumerable GetLanguages()
 		{
-			return new List<ClsLanguage> { new ClsLanguage { LanguageCode = CultureInfo.CurrentUICulture.Name.ToLowerInvariant() } };
+			return mLanguageCodes().Select(code => new ClsLanguage { LanguageCode = code }).ToList();
 		}
 
 		public IEnumerable GetPredictionDictionaries() { return new List<ClsPredictionDictionaryFile>(); }

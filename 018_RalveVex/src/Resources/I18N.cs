@@ -237,6 +237,18 @@ namespace RalveVex.Resources
         }
 
         /// <summary>
+        /// The languages listed: the native one first, then those shown for it (the engine's language profiles).
+        /// </summary>
+        public static IEnumerable<Language> Languages
+        {
+            get
+            {
+                Init();
+                return mLanguages;
+            }
+        }
+
+        /// <summary>
         /// This is at least 1 after Init, because the native language is always present.
         /// </summary>
         public static int LanguageCount
