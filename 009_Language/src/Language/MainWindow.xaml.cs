@@ -66,11 +66,12 @@ namespace Language
             else
             {
                 var lowerLangCode = LanguageCode.ToLowerInvariant();
-                // These three regional codes are kept in full (RalveVex's Languages.xml lists them);
-                // any other code is cut to its language part, for example "en-gb" becomes "en".
-                if (lowerLangCode != "en-us" && lowerLangCode != "en-ca" && lowerLangCode != "nl-be")
+                // RalveVex's I18N forms the id under which it reads the ticks (from its Languages.xml
+                // beside this program): the full code if listed, else the language part ("en-gb" is
+                // "en", "ca-es" is "es"), else "en-us" ("nb-no"); that id is used where it differs.
+                if (lowerLangCode != RalveVex.Resources.I18N.NativeLanguage.LanguageCode)
                 {
-                    LanguageCode = LanguageCode.Substring(0, 2);
+                    LanguageCode = RalveVex.Resources.I18N.NativeLanguage.LanguageCode;
                 }
             }
 
@@ -180,8 +181,9 @@ namespace Language
                     XmlNode root = doc.DocumentElement;
                     // Get the list of languages currently enabled in Talsatec Read
                     var nodes = root.SelectNodes("//language/languagesToShow/systemLanguage[@id='" + LanguageCode + "']");
-                    // If no node has the current language id, node is null and the exception is
-                    // swallowed below, so nothing is saved.
+                    // RalveVex's default list has a node for every id I18N forms; if a saved list has
+                    // none for the current id, node is null and the exception is swallowed below, so
+                    // nothing is saved.
                     XmlNode node = nodes[0];
                     // Delete the current list of language settings...
                     for (int i = node.ChildNodes.Count - 1; i >= 0; i--)
