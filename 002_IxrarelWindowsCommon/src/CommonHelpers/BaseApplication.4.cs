@@ -214,13 +214,14 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         }
 
         /// <summary>
-        /// Moves the suggestions window to the word on the UI thread; for an edit control the
-        /// word's bottom is its top plus the measured height.
+        /// Moves the suggestions window to the word on the UI thread and shows it there (toolbar
+        /// mode or follow-caret); for an edit control the word's bottom is its top plus the
+        /// measured height.
         /// </summary>
         private void UpdateSuggestionsWindow(WordInfo wordInfo, bool bottomFromHeight = false)
         {
             int bottom = bottomFromHeight ? wordInfo.Top + (int)wordInfo.Height : wordInfo.Bottom;
-            Current.Dispatcher.Invoke(() => UpdateSuggestionsWindowPosition(wordInfo.Left, wordInfo.Top, bottom));
+            Current.Dispatcher.Invoke(() => { UpdateSuggestionsWindowPosition(wordInfo.Left, wordInfo.Top, bottom); ActivateSuggestionsForCommunicationApp(); });
         }
 
         private void ActivateSuggestionsForCommunicationApp()
