@@ -6,6 +6,7 @@ namespace mshtml
     [ComImport]
     [Guid("626FC520-A41E-11CF-A731-00A0C9082637")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLDocument
     {
     }

@@ -8,11 +8,13 @@ namespace mshtml
 {
     /// <summary>
     /// Local type-equivalent declaration (TypeIdentifier) matched to MSHTML by Guid. Keep each Guid
-    /// unchanged, or the runtime cannot match the interface. It lists only a few members.
+    /// unchanged, or the runtime cannot match the interface. It lists only a few members, so each
+    /// interface is dispatch-only: a call goes through IDispatch by its DispId, not by vtable slot.
     /// </summary>
     [ComImport]
     [Guid("332C4425-26CB-11D0-B483-00C04FD90119")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLDocument2 : IHTMLDocument
     {
         [DispId(1004)]
@@ -49,6 +51,7 @@ namespace mshtml
     [ComImport]
     [Guid("3050F485-98B5-11CF-BB82-00AA00BDCE0B")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLDocument3
     {
         [DispId(1087)]
@@ -63,6 +66,7 @@ namespace mshtml
     [ComImport]
     [Guid("332C4426-26CB-11D0-B483-00C04FD90119")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("item")]
     public interface IHTMLFramesCollection2
     {
@@ -75,6 +79,7 @@ namespace mshtml
     [ComImport]
     [Guid("3050F1FF-98B5-11CF-BB82-00AA00BDCE0B")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLElement
     {
         /// <summary>
@@ -103,6 +108,7 @@ namespace mshtml
     [ComImport]
     [Guid("3050F434-98B5-11CF-BB82-00AA00BDCE0B")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLElement2
     {
         /// <summary>
@@ -120,6 +126,7 @@ namespace mshtml
     [ComImport]
     [Guid("3050F21F-98B5-11CF-BB82-00AA00BDCE0B")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("item")]
     public interface IHTMLElementCollection : IEnumerable
     {
@@ -135,6 +142,7 @@ namespace mshtml
     [ComImport]
     [Guid("3050F25A-98B5-11CF-BB82-00AA00BDCE0B")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLSelectionObject
     {
         /// <summary>
@@ -150,6 +158,7 @@ namespace mshtml
     [ComImport]
     [Guid("3050F220-98B5-11CF-BB82-00AA00BDCE0B")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLTxtRange
     {
         /// <summary>
@@ -173,12 +182,13 @@ namespace mshtml
     [ComImport]
     [Guid("332C4427-26CB-11D0-B483-00C04FD90119")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("item")]
     public interface IHTMLWindow2 : IHTMLFramesCollection2
     {
         /// <summary>
         /// COM interop does not carry base-interface members into a derived interface, so item is
-        /// redeclared with new to keep its slot.
+        /// redeclared with new.
         /// </summary>
         [DispId(0)]
         [MethodImpl(MethodImplOptions.InternalCall)]
