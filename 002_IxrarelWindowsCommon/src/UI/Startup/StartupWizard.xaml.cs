@@ -235,8 +235,11 @@ namespace Ixrarel.Windows.Common.UI.Startup
                     {
                         Logger.Debug($"WA-1009-DBG: ProcessLoginResult started");
                         SplashScreenHelper.Instance.ShowWindow(true);
-                        ProcessLoginResult(t.Result);
+                        var activationResult = ProcessLoginResult(t.Result);
                         SplashScreenHelper.Instance.ShowWindow(false);
+                        // A refused activation says why; a failed login has shown its own message.
+                        if (activationResult != LicenseActivationResult.Success && !t.Result.IsError)
+                            MessageDialogWithCheckbox.Show(LicenseManager.MapActivationResultToMessage(activationResult, _ixrarelProductConfig), _ixrarelProductConfig, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                     catch (Exception e)
                     {
