@@ -18,6 +18,13 @@ namespace Ixrarel.LingX.Settings.Views
         protected override void InitializeControl()
         {
             InitializeComponent();
+
+            // The UI-language list and the toolbar sizes stand on the appearance view model; the
+            // selections they get while first filled are not the user's.
+            var viewModel = (AdministrationSystemViewModel)DataContext;
+            viewModel.IsInitViewModes = true;
+            UserInterfaceLanguageComboBox.DataContext = toolbarSizeComboBox.DataContext = SettingsWindow.AppComponentContainer.Resolve<AppearanceViewModel>();
+            viewModel.IsInitViewModes = false;
         }
 
         private void UserInterfaceLanguageComboBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
