@@ -876,7 +876,7 @@ namespace Ixrarel.LingX.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Textpilot Dokument (*.txp;*.txpz)|*.txp;*.txpz|All files (*.*)|*.*.
+        ///   Looks up a localized string similar to Lingdys export file (*.exp)|*.exp.
         /// </summary>
         internal static string TextpilotExportFilter {
             get {
