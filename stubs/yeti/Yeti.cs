@@ -123,7 +123,7 @@ namespace yeti.mp3
 
     /// <summary>
     /// Writes MP3 through the LAME encoder DLL, which this stand-in does not have: creating a
-    /// writer fails with NotSupportedException, and the caller reports the failed save.
+    /// writer fails with NotSupportedException, which the caller logs.
     /// </summary>
     public class Mp3Writer : IDisposable
     {
