@@ -508,7 +508,7 @@ namespace Ixrarel.Textpilot
             {
                 case DocumentSupportMode.SupportedWithFullFeatureSet:
                 case DocumentSupportMode.SupportedWithWordPredictionOnly:
-                    if (!IsMouseInSuggestionWindow(mouseEventArgs)) return;
+                    if (IsMouseInSuggestionWindow(mouseEventArgs)) return;
 
                     if (mouseEventArgs.Button == MouseButtons.Left)
                     {

@@ -650,6 +650,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
             {
                 Left = point != null ? point.Value.X : 0,
                 Top = point != null ? point.Value.Y - ret : 0,
+                Height = ret,
                 Right = point2 != null ? point2.Value.X : 0,
                 Bottom = point != null ? point.Value.Y : 0,
                 Text = activeWord,
@@ -960,6 +961,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
             {
                 Left = point != null ? point.Value.X : 0,
                 Top = point != null ? point.Value.Y - ret : 0,
+                Height = ret,
                 Right = point2 != null ? point2.Value.X : 0,
                 Bottom = point != null ? point.Value.Y : 0,
                 Text = s,
@@ -1063,6 +1065,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
             {
                 Left = point != null ? point.Value.X : 0,
                 Top = point != null ? point.Value.Y - ret : 0,
+                Height = ret,
                 Right = point2 != null ? point2.Value.X : 0,
                 Bottom = point2 != null ? point2.Value.Y : 0,
                 Text = originalWord,
@@ -1121,6 +1124,7 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
             {
                 Left = point != null ? point.Value.X : 0,
                 Top = point.Value.Y - ret,
+                Height = ret,
                 Right = point2 != null ? point2.Value.X : 0,
                 Bottom = point2 != null ? point2.Value.Y : 0,
                 Text = originalWord,
