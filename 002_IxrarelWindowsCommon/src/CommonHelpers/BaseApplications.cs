@@ -200,7 +200,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // The config and the manager are each registered once and shared by every service type
             // they are exposed as.
             cb.RegisterInstance(config).As<IIxrarelProductConfig>().SingleInstance();
-            cb.Register(c => manager).As<IClaimsManager>().As<IIxrarelClaimsManager>().As<ClaimsManager>().SingleInstance();
+            cb.Register(c => (ClaimsManager)manager).As<IClaimsManager>().As<IIxrarelClaimsManager>().As<ClaimsManager>().SingleInstance();
         }
 
 
@@ -331,18 +331,31 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             var result = NativeMethods.SystemParametersInfo(NativeMethods.SPI_GETFOREGROUNDLOCKTIMEOUT, 0, ref oldForeGroundLockTimeOut, 0);
             AttachThread(result, "SPI_GETFOREGROUNDLOCKTIMEOUT");
             if (!result) //if failed return 
+            {
+                if (currentThreadId != activeThreadId)
+                    AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
                 return 0;
+            }
 
             // Setting the timeout to 0 lets this process take the foreground without waiting.
             result = NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, ref uRet, SPIF_UPDATE_AND_SENDCHANGE);
             AttachThread(result, "SPI_SETFOREGROUNDLOCKTIMEOUT");
             if (!result) //if failed return
+            {
+                if (currentThreadId != activeThreadId)
+                    AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
                 return 0;
+            }
 
             result = NativeMethods.LockSetForegroundWindow(NativeMethods.LSFW_UNLOCK);
             AttachThread(result, "LockSetForegroundWindow");
             if (!result)  //if failed return
+            {
+                AttachThread(NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, new IntPtr(oldForeGroundLockTimeOut), SPIF_UPDATE_AND_SENDCHANGE), "SPI_SETFOREGROUNDLOCKTIMEOUT");
+                if (currentThreadId != activeThreadId)
+                    AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
                 return 0;
+            }
             AttachThread(NativeMethods.AllowSetForegroundWindow(ASFW_ANY), "AllowSetForegroundWindow");
 
             int setResult = NativeMethods.SetForegroundWindow(hWnd);
