@@ -80,8 +80,18 @@ public sealed class ConcurrentQueueProcessor : IDisposable
                     this.IsRunning = true;
                     // Each handler gets the number of items still waiting, so it can tell whether
                     // later events follow.
-                    data.Handler.DynamicInvoke(queue.Count, data.EventArgs);
-                    this.IsRunning = false;
+                    try
+                    {
+                        data.Handler.DynamicInvoke(queue.Count, data.EventArgs);
+                    }
+                    catch (Exception)
+                    {
+                        // A failing handler does not stop the worker; later events still run.
+                    }
+                    finally
+                    {
+                        this.IsRunning = false;
+                    }
                 }
 
                 if (cancellationToken.IsCancellationRequested)
