@@ -685,7 +685,10 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
         string originalWord;
         int activeWordStart, activeWordEnd, lineStart;
         char nextChar;
-        GetActiveDocumentCurrentLine(out originalWord, out activeWordStart, out activeWordEnd, out lineStart, out nextChar, SeparatorSymbols);
+        if (GetActiveDocumentCurrentLine(out originalWord, out activeWordStart, out activeWordEnd, out lineStart, out nextChar, SeparatorSymbols) == null)
+        {
+            return;
+        }
         _editorWindow?.Replace(replacement, activeWordStart, activeWordEnd);
     }
 
@@ -1006,6 +1009,10 @@ public class TXTextControlDocument : BaseDocumentHandler, IDocumentOperations
         char nextChar;
         // The word is found at the character under the point, not at the caret.
         currentLineText = GetActiveDocumentCurrentLine(out _, out activeWordStart, out activeWordEnd, out lineStart, out nextChar, SeparatorSymbols, charIndex);
+        if (currentLineText == null)
+        {
+            return;
+        }
         _editorWindow?.Replace(replacement, activeWordStart, activeWordEnd);
     }
 
