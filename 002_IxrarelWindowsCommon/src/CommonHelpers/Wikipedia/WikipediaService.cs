@@ -90,7 +90,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers.Wikipedia
             {
                 Log.InfoFormat("Search: {0}", query);
                 var twoLetterLanguage = TwoLetterLanguage;
-                var url = string.Format(BaseUrl, twoLetterLanguage, Format, query);
+                var url = string.Format(BaseUrl, twoLetterLanguage, Format, Uri.EscapeDataString(query));
                 Log.InfoFormat("Url: {0}", url);
                 var stringResult = _wc.DownloadString(url);
                 Log.InfoFormat("Response: {0}", stringResult);
