@@ -147,7 +147,7 @@ namespace Ixrarel.Windows.Common.Dialogs
             if (Thread.CurrentThread.GetApartmentState() != ApartmentState.STA)
             {
                 // Not on an STA thread: show the dialog through the application dispatcher.
-                AppDispatcher.Invoke(() => result = Show(message, ixrarelProductConfig, MessageBoxButton.OK, null, ref notShow, MessageBoxImage.Asterisk));
+                AppDispatcher.Invoke(() => result = Show(message, ixrarelProductConfig, buttons, null, ref notShow, image));
                 return result;
             }
             return Show(message, ixrarelProductConfig, buttons, null, ref notShow, image);
