@@ -31,9 +31,9 @@ namespace Ixrarel.Windows.Common.Dictionary
         {
             unchecked
             {
-                // Uses the collection's reference hash, so equal instances with different
-                // collection objects can hash differently.
-                return ((ProfileCulture != null ? ProfileCulture.GetHashCode() : 0) * 397) ^ (DictionaryDescriptions != null ? DictionaryDescriptions.GetHashCode() : 0);
+                // Combines the hashes of the distinct items with XOR, so order and duplicates
+                // do not change the result, matching Equals.
+                return ((ProfileCulture != null ? ProfileCulture.GetHashCode() : 0) * 397) ^ (DictionaryDescriptions != null ? DictionaryDescriptions.Distinct().Aggregate(0, (h, d) => h ^ (d != null ? d.GetHashCode() : 0)) : 0);
             }
 
         }
