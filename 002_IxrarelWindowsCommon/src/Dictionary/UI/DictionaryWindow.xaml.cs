@@ -288,7 +288,7 @@ namespace Ixrarel.Windows.Common.Dictionary.UI
         {
             // Stores a plain-text copy with tags stripped, used by ArticleText when nothing is
             // selected.
-            _articleItemContent = String.Format("{0} {1}", word, Regex.Replace(html, @"<(.|\n)*?>", ""));
+            _articleItemContent = String.Format("{0} {1}", word, Regex.Replace(html ?? string.Empty, @"<(.|\n)*?>", ""));
             _appContainer.Invoke(() =>
             {
                 WindowStyle = WindowStyle.ToolWindow;
@@ -322,9 +322,9 @@ namespace Ixrarel.Windows.Common.Dictionary.UI
         private void ListView_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             ListView lv = sender as ListView;
-            if (lv != null)
+            if (lv != null && lv.SelectedItem != null)
             {
-                // SelectedItem is assumed non-null; a click without a selection throws here.
+                // A click without a selection is ignored.
                 _selectedArticle = lv.SelectedItem.ToString();
                 ((DictionaryWindowModel)DataContext).SelectedArticle = _selectedArticle;
                 this.FindWord(_selectedArticle);
