@@ -28,6 +28,11 @@ namespace Ixrarel.Windows.Common.Helpers
                 // cancelled, TaskCanceledException is thrown. In both cases no new operation
                 // starts.
                 await restartTask;
+                while (!restartTask.IsCompleted)
+                {
+                    this.TokenSource?.Cancel();
+                    await restartTask;
+                }
                 TokenSource = new CancellationTokenSource();
             }
 
