@@ -81,6 +81,9 @@ namespace Ixrarel.Windows.Common.Helpers
             if (string.IsNullOrEmpty(word) && char.IsLetter(lastPressedChar))
                 return lastPressedChar.ToString();
 
+            if (char.IsLetter(lastPressedChar))
+                return word + lastPressedChar;
+
             // Navigation and deletion keys keep the existing word, but never create one from an
             // empty word.
             if (IsNavigateButtons(lastPressedKey) && !string.IsNullOrEmpty(word))
