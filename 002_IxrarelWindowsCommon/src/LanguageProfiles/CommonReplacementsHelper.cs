@@ -45,17 +45,20 @@ namespace Ixrarel.Windows.Common.LanguageProfiles
                     this._ixrarelProductConfig,
                     MessageBoxButton.YesNoCancel,
                     MessageBoxImage.Asterisk);
-                // Both No and Cancel abort the whole operation, so no rule is created either. Only
-                // Yes goes on to add the word and then the rule.
-                if (result == MessageBoxResult.Cancel || result == MessageBoxResult.No)
+                // Cancel aborts the whole operation, so no rule is created either. Yes adds the word
+                // and then the rule; No adds only the rule.
+                if (result == MessageBoxResult.Cancel)
                 {
                     return result;
                 }
                 // Adding the word to the stored wordlist and to the live speller, then rechecking,
                 // clears existing error marks for the replacement before the rule exists.
-                _appWordlistService.CreateWord(cultureInfo.Name, replacement, wordListIdToUse, 0);
-                _appSpellerService.ActiveSpellCheckProvider.AddUserWord(replacement);
-                _containersBridge.RecheckDocument();
+                if (result == MessageBoxResult.Yes)
+                {
+                    _appWordlistService.CreateWord(cultureInfo.Name, replacement, wordListIdToUse, 0);
+                    _appSpellerService.ActiveSpellCheckProvider.AddUserWord(replacement);
+                    _containersBridge.RecheckDocument();
+                }
             }
 
             // The rule reaches the live speller and the stored wordlist every time, even when the
