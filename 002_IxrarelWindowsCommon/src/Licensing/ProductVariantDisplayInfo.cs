@@ -256,10 +256,9 @@ namespace Ixrarel.Windows.Common.Licensing
                         string downloadedUpdatesFile = Path.Combine(productDataPath, DownloadedUpdatesFileName);
                         if (File.Exists(downloadedUpdatesFile))
                         {
-                            // This is a substring match, and an empty package key matches any
-                            // file. An unmapped variant therefore shows as downloaded whenever the
-                            // file exists.
-                            return File.ReadAllText(downloadedUpdatesFile)
+                            // This is a substring match, so an item without a package key never
+                            // shows as downloaded.
+                            return GetClaimToPackageId().Length > 0 && File.ReadAllText(downloadedUpdatesFile)
                                 .Contains(GetClaimToPackageId());
                         }
                     }
@@ -284,7 +283,7 @@ namespace Ixrarel.Windows.Common.Licensing
                         string installedUpdates = Path.Combine(productDataPath, InstalledUpdatesFileName);
                         if (File.Exists(installedUpdates))
                         {
-                            return File.ReadAllText(installedUpdates)
+                            return GetClaimToPackageId().Length > 0 && File.ReadAllText(installedUpdates)
                                 .Contains(GetClaimToPackageId());
                         }
                     }
