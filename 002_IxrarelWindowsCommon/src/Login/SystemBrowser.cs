@@ -109,7 +109,14 @@ namespace Ixrarel.Windows.Common.Login
             // Cleared so that a later call cannot answer the same request twice.
             _context = null;
 
-            var rresult = await WaitForCallback();
+            var callbackTask = WaitForCallback();
+            var completedTask = await Task.WhenAny(callbackTask, Task.Delay(global::System.Threading.Timeout.Infinite, cancellationToken));
+            if (completedTask != callbackTask)
+            {
+                _httpListener.Stop();
+                return new BrowserResult { ResultType = BrowserResultType.UserCancel };
+            }
+            var rresult = await callbackTask;
 
             log.Debug("WA-1009-DBG: InvokeAsync finished");
             // Runs only after the callback POST has arrived.
@@ -275,6 +282,8 @@ namespace Ixrarel.Windows.Common.Login
 
             listener.Prefixes.Add(loopback);
             listener.Start();
+            try
+            {
 
             // The wait is queued before the browser opens, so the redirect cannot arrive before
             // the listener is waiting.
@@ -290,6 +299,11 @@ namespace Ixrarel.Windows.Common.Login
 
             context.Response.Close(new byte[0], true);
             return true;
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         void Redirect(HttpListenerResponse response, string redirectAddress)
