@@ -72,9 +72,15 @@ namespace Ixrarel.Windows.Common.Login
             webBrowser.Source = new Uri(browserOptions.StartUrl);
             webBrowser.LoadCompleted += WebBrowser_LoadCompleted;
             
-            // No cancellation token is passed, so this waits until one of the matching navigations
-            // releases the signal.
-            await signal.WaitAsync();
+            // Waits until one of the matching navigations releases the signal or the token is
+            // cancelled, in which case the result stays UserCancel.
+            try
+            {
+                await signal.WaitAsync(cancellationToken);
+            }
+            catch (OperationCanceledException)
+            {
+            }
 
             webBrowser.Navigating -= WebBrowser_Navigating;
             webBrowser.LoadCompleted -= WebBrowser_LoadCompleted;
@@ -243,9 +249,9 @@ namespace Ixrarel.Windows.Common.Login
         {
             try
             {
-                // Only addresses starting with these prefixes are opened in the default handler.
+                // Only https addresses on these hosts are opened in the default handler.
                 // Anything else is ignored without a log entry.
-                if (uri.StartsWith("https://vendor.example") || uri.StartsWith("https://account.vendor.example") || uri.StartsWith("https://developaccount.vendor.example"))
+                if (Uri.TryCreate(uri, UriKind.Absolute, out Uri parsed) && parsed.Scheme == Uri.UriSchemeHttps && (parsed.Host == "vendor.example" || parsed.Host == "account.vendor.example" || parsed.Host == "developaccount.vendor.example"))
                 {
                     Process.Start(new ProcessStartInfo(uri));
                 }
