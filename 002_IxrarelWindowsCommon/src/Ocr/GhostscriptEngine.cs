@@ -14,7 +14,7 @@ namespace Ixrarel.Windows.Common.Ocr
     {
         ILogger logger = Ixrarel.Windows.Logger.Logger.Current.Get(typeof(GhostscriptEngine));
         string textArguments = "-dSAFER -dBATCH -dNOPAUSE -sDEVICE=txtwrite -o ";
-        string imageArguments = "-dSAFER -dBATCH -dNOPAUSE -sDEVICE=jpeg -r150 -dTextAlphaBits=4 -dGraphicsAlphaBits=4 -dMaxStripSize=8192 -sOutputFile={0}image_%d.jpg ";
+        string imageArguments = "-dSAFER -dBATCH -dNOPAUSE -sDEVICE=jpeg -r150 -dTextAlphaBits=4 -dGraphicsAlphaBits=4 -dMaxStripSize=8192 \"-sOutputFile={0}image_%d.jpg\" ";
 
         public string GetTemporaryDirectory()
         {
@@ -67,7 +67,7 @@ namespace Ixrarel.Windows.Common.Ocr
                     UseShellExecute = false,
                     FileName = GetExecutablePath(),
                     CreateNoWindow = true,
-                    Arguments = $"{textArguments} {outputPath} \"{pdfPath}\""
+                    Arguments = $"{textArguments} \"{outputPath}\" \"{pdfPath}\""
                 };
                 var process = Process.Start(startInfo);
 
