@@ -97,6 +97,7 @@ namespace Ixrarel.Windows.Common.Ocr
         /// </summary>
         internal string ProcessPdf(string pdfPath, CultureInfo detectionCulture, string ghostscriptFolder, string tesseractFolder)
         {
+            isCancelled = false;
             string text = string.Empty;
             try
             {
@@ -110,9 +111,12 @@ namespace Ixrarel.Windows.Common.Ocr
                 // Relies on ParseText having set TempImageFolder; if rendering could not create
                 // the folder this throws and is rethrown as OcrException.
                 var imageFolder = new DirectoryInfo(ghostscript.TempImageFolder);
-                // Pages come back in file system order, not page order, so "image_10.jpg" can come
-                // before "image_2.jpg".
+                // Pages come back in file system order, so they are sorted by name length and then
+                // name to keep "image_2.jpg" before "image_10.jpg".
                 FileInfo[] images = imageFolder.GetFiles("*.jpg");
+                Array.Sort(images, (a, b) => a.Name.Length != b.Name.Length
+                    ? a.Name.Length.CompareTo(b.Name.Length)
+                    : string.Compare(a.Name, b.Name, StringComparison.OrdinalIgnoreCase));
                 string language = GetTesseractLanguage(detectionCulture);
                 var tesseract = new TesseractEngine(tesseractFolder);
                 var result = new StringBuilder(500);
