@@ -151,6 +151,7 @@ namespace Ixrarel.Windows.Common.Reading
                 // before it is reached.
                 if (string.IsNullOrEmpty(textToSpeak))
                 {
+                    speakSignal.Set();
                     return;
                 }
                 // Handlers are attached again before every Speak, because ReadSelectedText and
@@ -164,6 +165,7 @@ namespace Ixrarel.Windows.Common.Reading
             catch (Exception ex)
             {
                 log.Error($"Failed to read '{textToSpeak}' with {appVoiceService.ActiveVoice} voice ", ex);
+                speakSignal.Set();
             }
         }
 
@@ -292,9 +294,10 @@ namespace Ixrarel.Windows.Common.Reading
 
                 }
 
-                // Sentences are not read from clipboard documents. This line dereferences
-                // ActiveDocumentHandler without a null check.
+                // Sentences are not read from clipboard documents, nor when no document handler
+                // is active.
                 if (settings.ReadSentences && autofacContainersBridge.EndSentenceSymbols.Contains(charPressed) &&
+                    autofacContainersBridge.ActiveDocumentHandler != null &&
                     autofacContainersBridge.ActiveDocumentHandler.DocumentType != DocumentHandlerType.Clipboard)
                 {
                     var sentence = autofacContainersBridge.GetSentenceAtCursorWrapper();
@@ -435,10 +438,9 @@ namespace Ixrarel.Windows.Common.Reading
                         return;
                     }                   
                 }
-                // Past this point metadatatoSpeek is still empty when no document handler exists,
-                // so the letter check below fails and Stopped is reported.
-                metadatatoSpeek = textData;
             }
+            // Anything not read element by element is spoken as one plain string.
+            metadatatoSpeek = textData;
             
             // there are letters
             if (metadatatoSpeek.Any(char.IsLetter))
@@ -767,7 +769,15 @@ namespace Ixrarel.Windows.Common.Reading
             {
                 log.Error("Failed to Speak to file", ex);
                 // When speaking fails, the finally block that closes the progress dialog has not
-                // been entered yet, so the dialog stays open on this path.
+                // been entered yet, so the dialog is closed and the temporary file removed here.
+                progress.CloseDialog();
+                try
+                {
+                    File.Delete(tempWavFileName);
+                }
+                catch
+                {
+                }
                 return;
             }
 
@@ -840,7 +850,8 @@ namespace Ixrarel.Windows.Common.Reading
 
 
         /// <summary>
-        /// Blocks the calling thread until SpeakCompleted sets speakSignal. When called on the
+        /// Blocks the calling thread until speakSignal is set, by SpeakCompleted or when nothing
+        /// could be spoken. When called on the
         /// thread that raises that event, it would never return.
         /// </summary>
         public void Read(string line, Rectangle rect, Rectangle mainWindowArea, bool trueCoordinates = false)
