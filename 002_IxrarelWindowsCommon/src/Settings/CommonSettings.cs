@@ -245,6 +245,10 @@ using Ixrarel.Voices;
 			{
 				this.Style = FontStyles.Italic;
 			}
+			else
+			{
+				this.Style = FontStyles.Normal;
+			}
 			this.IsUnderline = logFont.lfUnderline;
 			this.IsStrikethrough = logFont.lfStrikeOut;
 		}
