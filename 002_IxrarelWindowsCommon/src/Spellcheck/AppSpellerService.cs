@@ -238,9 +238,14 @@ namespace Ixrarel.Windows.Common.Spellcheck
 
 		private void UpdateSpellcheckProviderGroups(ISpellCheckProvider spellCheckProvider, CultureInfo profileCulture)
 		{
-			// A culture with no matching profile gives null here, which the overload below
-			// dereferences.
+			// A culture with no matching profile gets only the extended support groups.
 			var profile = _languageProfileService.LanguageProfiles.FirstOrDefault(lpa => lpa.MainCulture.Equals(profileCulture));
+			if (profile == null)
+			{
+				spellCheckProvider.DeactivateAllGroups();
+				UpdateExtendedSupportGroups(spellCheckProvider);
+				return;
+			}
 			UpdateSpellcheckProviderGroups(spellCheckProvider, profile);
 		}
 
