@@ -210,6 +210,7 @@ namespace Ixrarel.Windows.Common.Spellcheck
                             if (curWordInfo.IsInterrupt)
                             {
                                 app.SpellCheckDocumentFinished(true, false);
+                                return false;
                             }
                             // In grammar mode, a plain word followed by an end-of-sentence symbol
                             // closes the sentence, so the whole sentence at the cursor is read
