@@ -52,12 +52,24 @@ namespace Ixrarel.Windows.Common.UI.Controls
         }
 
         /// <summary>
-        /// These plain properties are separate from the dependency properties above; bindings and
-        /// SetValue go through the registered properties, not these.
+        /// These properties wrap the dependency properties above; bindings and SetValue go through
+        /// the registered properties as well.
         /// </summary>
-        public string QuestionToolTip { get; set; }
-        public Brush QuestionBackground { get; set; }
-        public Brush QuestionForeground { get; set; }
+        public string QuestionToolTip
+        {
+            get => (string)GetValue(QuestionToolTipProperty);
+            set => SetValue(QuestionToolTipProperty, value);
+        }
+        public Brush QuestionBackground
+        {
+            get => (Brush)GetValue(QuestionBackgroundProperty);
+            set => SetValue(QuestionBackgroundProperty, value);
+        }
+        public Brush QuestionForeground
+        {
+            get => (Brush)GetValue(QuestionForegroundProperty);
+            set => SetValue(QuestionForegroundProperty, value);
+        }
 
         /// <summary>
         /// Runs only when the stored value really changes, so setting the same string again raises
@@ -74,13 +86,11 @@ namespace Ixrarel.Windows.Common.UI.Controls
 
        
         /// <summary>
-        /// The args are built before the plain property is updated, so handlers see the old and new
-        /// brush of the dependency property.
+        /// The args carry the old and new brush of the dependency property.
         /// </summary>
         private void OnQuestionForegroundChanged(Brush oldValue, Brush newValue)
         {
             var args = new RoutedPropertyChangedEventArgs<Brush>(oldValue, newValue) { RoutedEvent = QuestionForegroundChangedEvent };
-            this.QuestionForeground = newValue;
             RaiseEvent(args);
 
 
@@ -93,7 +103,6 @@ namespace Ixrarel.Windows.Common.UI.Controls
         private void OnQuestionBackgroundChanged(Brush oldValue, Brush newValue)
         {
             var args = new RoutedPropertyChangedEventArgs<Brush>(oldValue, newValue) { RoutedEvent = QuestionBackgroundChangedEvent };
-            this.QuestionBackground = newValue;
             RaiseEvent(args);
         }
 
