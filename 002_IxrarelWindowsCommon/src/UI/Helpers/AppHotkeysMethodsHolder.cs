@@ -785,10 +785,13 @@ namespace Ixrarel.Windows.Common.UI.Helpers
 
         async void PerformOpenDictionary(object sender)
         {
-            // ActiveDocumentHandler is used here before the null check below. The 500 ms sleep
+            // Focus moves to the active document, if there is one. The 500 ms sleep
             // blocks the calling thread while focus moves.
-            NativeMethods.SetForegroundWindow(_containersBridge.ActiveDocumentHandler.Hwnd);
-            NativeMethods.SetFocus(_containersBridge.ActiveDocumentHandler.Hwnd);
+            if (_containersBridge.ActiveDocumentHandler != null)
+            {
+                NativeMethods.SetForegroundWindow(_containersBridge.ActiveDocumentHandler.Hwnd);
+                NativeMethods.SetFocus(_containersBridge.ActiveDocumentHandler.Hwnd);
+            }
             Thread.Sleep(500);
 
             try
