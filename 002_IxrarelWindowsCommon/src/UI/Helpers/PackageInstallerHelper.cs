@@ -86,6 +86,8 @@ namespace Ixrarel.Windows.Common.UI.Helpers
 
             bool result = false;
             PackageInstallationInProgress = true;
+            try
+            {
             var activeProductVariants = _claimsManager.GetIxrarelClaims("ixrarel.productvariant");
             // Read once before the loop, so packages installed during this run are not added. Two
             // claims that map to the same package ID each call InstallPackage.
@@ -111,7 +113,11 @@ namespace Ixrarel.Windows.Common.UI.Helpers
                 }
             }
 
-            PackageInstallationInProgress = false;
+            }
+            finally
+            {
+                PackageInstallationInProgress = false;
+            }
             return result;
         }
 
