@@ -21,7 +21,7 @@ namespace Ixrarel.Windows.Common.UI.Helpers.ValueConverters
           
             // A parameter must be a type name Type.GetType can resolve; an unresolved name gives
             // an empty key.
-            var resultResouceKey = GetNameInResouurce(value.ToString(), parameter != null ? Type.GetType(parameter.ToString()): targetType);
+            var resultResouceKey = GetNameInResouurce(value.ToString(), parameter != null ? Type.GetType(parameter.ToString()): (value is Enum ? value.GetType() : targetType));
 
             return Localization.TranslationSource.Instance[resultResouceKey];
         }
