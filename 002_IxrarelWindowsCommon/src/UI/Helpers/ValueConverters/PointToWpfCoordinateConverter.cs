@@ -127,7 +127,7 @@ namespace Ixrarel.Windows.Common.UI.Helpers.ValueConverters
             }
             // Below bottom if the height fits on the screen, else above top. Example at 144 DPI:
             // top 600 -> 400; height 450 gives -50, so 5 is returned.
-            if (bottom + height < totalHeight)
+            if (bottom + height * (dpi / Dpi100PercentValue) < totalHeight)
             {
                 return bottom / dpi * Dpi100PercentValue;
             }
