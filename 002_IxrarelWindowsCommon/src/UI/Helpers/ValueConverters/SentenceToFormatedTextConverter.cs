@@ -31,6 +31,7 @@ namespace Ixrarel.Windows.Common.UI.Helpers.ValueConverters
             var wordInfoList = value[2] as List<WordPositionInfo>;
 
             var mode = VisibilityMode.Gramar;
+            tb.Inlines.Clear();
             // Any mode but grammar, or no word list, shows values[1] as a single run.
             if (!VisibilityMode.TryParse<VisibilityMode>(value[4].ToString(), out mode)
                 || mode != VisibilityMode.Gramar || wordInfoList == null)
