@@ -355,6 +355,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
                 newValue.Weight = old.Weight;
                 newValue.FontSize = value;
                 newValue.Color = old.Color;
+                newValue.TextDecorations = old.TextDecorations;
                 CorrectionAndPredictionSettings.Font = newValue;
             }
         }
