@@ -35,14 +35,14 @@ namespace Ixrarel.Windows.Common.UI.Settings
             // Items of any other type fall through to the base selector.
             if (ItemType.IsInstanceOfType(item))
             {
-                // The getter is compiled once, from the first matching item's runtime type, and
-                // cached. A later item of a different derived type still goes through the same
-                // delegate, and DynamicInvoke needs the item to match that parameter type.
+                // The getter is compiled once, from ItemType, and cached. Every matching item,
+                // whatever its derived type, goes through the same delegate, which accepts any
+                // instance of ItemType.
                 if (this.getPropertyValue == null)
                 {
                     // PropertyOrField throws if PropertyName names no property or field on the
                     // type.
-                    var itemParameter = Expression.Parameter(item.GetType(), "p");
+                    var itemParameter = Expression.Parameter(this.ItemType, "p");
                     var getPropertyValueExpression =
                         Expression.PropertyOrField(itemParameter, this.PropertyName);
 
