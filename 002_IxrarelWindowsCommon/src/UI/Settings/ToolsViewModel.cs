@@ -360,8 +360,8 @@ namespace Ixrarel.Windows.Common.UI.Settings
             switch (mode)
             {
                 case SpellerSchoolMode.Primary:
-                    // These setters raise no change notification, so the bound controls show the
-                    // new values only when they are read again.
+                    // These setters raise no change notification themselves; the changes are
+                    // raised after the preset is applied.
                     ActiveSpellerVocabularySize = SpellerVocabularySize.Small;
                     ActiveSpellerSuggestionMode = SpellerSuggestionMode.Normal;
                     ActiveSpellerCompoundsMode = SpellerCompoundsMode.Ignore;
@@ -378,6 +378,9 @@ namespace Ixrarel.Windows.Common.UI.Settings
                     break;
             }
 
+            OnPropertyChanged(nameof(ActiveSpellerVocabularySize));
+            OnPropertyChanged(nameof(ActiveSpellerSuggestionMode));
+            OnPropertyChanged(nameof(ActiveSpellerCompoundsMode));
             UpdateAllProvidersSpellerOptions();
         }
 
