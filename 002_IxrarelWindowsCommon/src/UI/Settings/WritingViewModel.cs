@@ -177,8 +177,8 @@ namespace Ixrarel.Windows.Common.UI.Settings
             switch (mode)
             {
                 case SpellerSchoolMode.Primary:
-                    // The preset setters raise no change notification, so bound views of these
-                    // three settings can stay stale after a school-level change.
+                    // The preset setters raise no change notification, so the three names are
+                    // raised after the switch for bound views to refresh.
                     this.ActiveSpellerVocabularySize = SpellerVocabularySize.Small;
                     this.ActiveSpellerSuggestionMode = SpellerSuggestionMode.Normal;
                     this.ActiveSpellerCompoundsMode = SpellerCompoundsMode.Ignore;
@@ -194,6 +194,10 @@ namespace Ixrarel.Windows.Common.UI.Settings
                     this.ActiveSpellerCompoundsMode = SpellerCompoundsMode.SuggestNew;
                     break;
             }
+
+            OnPropertyChanged("ActiveSpellerVocabularySize");
+            OnPropertyChanged("ActiveSpellerSuggestionMode");
+            OnPropertyChanged("ActiveSpellerCompoundsMode");
 
             // Providers are refreshed once after all three values are set, not once per value.
             this.UpdateAllProvidersSpellerOptions();
