@@ -219,9 +219,9 @@ namespace Ixrarel.Windows.Common.UI.Toolbar
                 : matrix.Transform(
                     new Vector(appbarWindow.ActualWidth, appbarWindow.ActualHeight));
 
-            // The work area already excludes the taskbar and other appbars, so the strip spans
-            // only free space.
-            Vector monitor = matrix.Transform(new Vector(SystemParameters.WorkArea.Width, SystemParameters.WorkArea.Height));
+            // The strip is requested against the whole primary screen, and QUERYPOS below then
+            // moves it clear of the taskbar and other appbars.
+            Vector monitor = matrix.Transform(new Vector(SystemParameters.PrimaryScreenWidth, SystemParameters.PrimaryScreenHeight));
 
             if (abd.uEdge == (int)ToolbarEdge.Left || abd.uEdge == (int)ToolbarEdge.Right)
             {
