@@ -70,14 +70,12 @@ namespace Ixrarel.Windows.Common.Voices
                 {
                     voiceOnSystem = new VoiceOnSystem(voiceOnSystem.Name, voiceOnSystem.DisplayName, voiceCulture);
                 }
-                // Skips the add when an entry with the same engine name and language exists, so
-                // the lookup below may return null.
-                if (!SapiVoices.Any(f => (f.Key.Name == voiceOnSystem.Name)
+                // When an entry with the same engine name and language exists, its voice is reused
+                // under this key so the lookup below finds it.
+                var cachedVoice = SapiVoices.FirstOrDefault(f => (f.Key.Name == voiceOnSystem.Name)
                                          &&
-                                         (f.Key.CultureInfo.ThreeLetterISOLanguageName == voiceOnSystem.CultureInfo.ThreeLetterISOLanguageName)))
-                {
-                    SapiVoices.TryAdd(voiceOnSystem, newSapiVoice);
-                }
+                                         (f.Key.CultureInfo.ThreeLetterISOLanguageName == voiceOnSystem.CultureInfo.ThreeLetterISOLanguageName));
+                SapiVoices.TryAdd(voiceOnSystem, cachedVoice.Key != null ? cachedVoice.Value : newSapiVoice);
             }
 
             // For English only the display name is matched, so a voice cached under another
