@@ -73,7 +73,7 @@ namespace Ixrarel.Windows.Common.Wordlists
 			if (Word != tCompare.Word) return false;
 			if (Boost != tCompare.Boost) return false;
 			if (LeftSideContext != tCompare.LeftSideContext) return false;
-			if (WordLists.Except(tCompare.WordLists).Any()) return false;
+			if (WordLists.Except(tCompare.WordLists).Any() || tCompare.WordLists.Except(WordLists).Any()) return false;
 
 			return true;
 		}
