@@ -126,6 +126,8 @@ namespace Ixrarel.Windows.Common.Wordlists
             // window holds.
             PopupHighlighting.Children.Add(_suggestionView);
             suggestionView.HotkeyButtonsPosition = HorizontalAlignment.Left;
+            SuggestionsDataContext.PropertyChanged -= SuggestionsDataContextOnPropertyChanged;
+            SuggestionsDataContext.PropertyChanged += SuggestionsDataContextOnPropertyChanged;
         }
 
         private void IgnoreWordHandler(string word)
@@ -283,7 +285,8 @@ namespace Ixrarel.Windows.Common.Wordlists
             var height = Math.Max(ActualHeight, this.Height);
             Top = PointToWpfCoordinateConverter.CalculateTop(top, left, bottom, height, false);
             var rect = new Rectangle((int)Left, (int)Top, (int)Width, (int)Height);
-            // This stores WPF units without device conversion, unlike UpdateArea.
+            // This stores device pixels, as UpdateArea does.
+            PointToWpfCoordinateConverter.TransformToDevice(ref rect);
             LastActualDeviceWindowRect = rect;
         }
         
