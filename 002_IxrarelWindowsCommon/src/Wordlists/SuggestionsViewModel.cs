@@ -1014,6 +1014,7 @@ namespace Ixrarel.Windows.Common.Wordlists
             {
                 log.Debug(
                     $"IsCheckDocumentMode command {command} Word {word}{(LastSymbol == Keys.Space ? (char)LastSymbol.Value : ' ')}'");
+                word = System.Web.HttpUtility.JavaScriptStringEncode(word);
                 if (CurrentVisibilityMode == VisibilityMode.Gramar)
                     broadcaster.Broadcast("{command:'" + command + "', sentence:'" + word + "'}", BroadcasterMessegeType.Command);
                 else
