@@ -69,6 +69,8 @@ namespace Ixrarel.Windows.Common.Wordlists
 				// non-numeric entry makes int.Parse throw.
 				WordLists = wordLists.Split(',').Select(int.Parse).ToList();
 			}
+
+			reader.Skip();
 		}
 
 		public static bool operator ==(UserRuleExt par1, UserRuleExt par2)
@@ -109,9 +111,8 @@ namespace Ixrarel.Windows.Common.Wordlists
 				return false;
 			}
 
-			// Only checks that this rule's lists are a subset of the other's, so Equals can differ
-			// depending on argument order.
-			return !WordLists.Except(rule.WordLists).Any();
+			// Checks that both rules belong to the same set of lists.
+			return !WordLists.Except(rule.WordLists).Any() && !rule.WordLists.Except(WordLists).Any();
 		}
 
 		public override int GetHashCode()
@@ -137,9 +138,11 @@ namespace Ixrarel.Windows.Common.Wordlists
 			}
 
 			var userRule = userRules.FirstOrDefault(a => a.Id == itemId);
-			// Adds the list id even if already present, so the rule's WordLists can hold
-			// duplicates.
-			userRule.WordLists.Add(wordlistToId);
+			// Adds the list id only if not already present.
+			if (!userRule.WordLists.Contains(wordlistToId))
+			{
+				userRule.WordLists.Add(wordlistToId);
+			}
 		}
 
 		public static void Remove(ILanguageData source, int id, int wordlistId)
