@@ -232,7 +232,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                     return currentResult;
                 }
 
-                var wordLists = this.Wordlists;
+                var wordLists = data.Wordlists;
 
                 BoostedWordEx.Copy(currentResult.Id, wordListId, ref wordLists, ref userWords);
 
@@ -244,7 +244,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                 currentResult = new BoostedWordEx(userWords.Any() ? userWords.Select(a => a.Id).Max() + 1 : 1, word, boost, wordListId);
                 userWords.Add(currentResult);
             
-                var wordLists = this.Wordlists;
+                var wordLists = data.Wordlists;
                 var currentWordlist = wordLists.FirstOrDefault(a => a.Id == wordListId);
 
                 // The list also records the word id, so membership is kept on both sides. The
@@ -281,7 +281,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                     return currentResult;
                 }
 
-                var wordLists = this.Wordlists;
+                var wordLists = data.Wordlists;
 
                 UserRuleExt.Copy(currentResult.Id, wordListId ?? DefaultWordListId, ref wordLists, ref userRules);
             }
@@ -290,7 +290,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                 currentResult = new UserRuleExt(userRules.Any() ? userRules.Select(a => a.Id).Max() + 1 : 1, attribute, value, wordListId ?? DefaultWordListId);
                 userRules.Add(currentResult);
 
-                var wordLists = this.Wordlists;
+                var wordLists = data.Wordlists;
                 var currentWordlist = wordLists.FirstOrDefault(a => a.Id == (wordListId ?? DefaultWordListId));
 
                 if (currentWordlist != null && !currentWordlist.UserRules.Contains(currentResult.Id))
@@ -340,8 +340,8 @@ namespace Ixrarel.Windows.Common.Wordlists
 
         public void CopyWord(string languageTag, int itemId, int wordlistToId)
         {
-            var wordLists = this.Wordlists;
             var data = this.ILanguageData(languageTag);
+            var wordLists = data.Wordlists;
             var userWords = data.UserWords;
 
             BoostedWordEx.Copy(itemId, wordlistToId, ref wordLists, ref userWords);
@@ -352,8 +352,8 @@ namespace Ixrarel.Windows.Common.Wordlists
 
         public void CopyRule(string languageTag, int itemId, int wordlistToId)
         {
-            var wordLists = this.Wordlists;
             var data = this.ILanguageData(languageTag);
+            var wordLists = data.Wordlists;
             var userRules = data.UserRules;
 
             UserRuleExt.Copy(itemId, wordlistToId, ref wordLists, ref userRules);
@@ -421,14 +421,32 @@ namespace Ixrarel.Windows.Common.Wordlists
                     {
                         anotherWord.WordLists.Add(itemWordlistId);
 
+                        var targetLists = data.Wordlists;
+                        var targetList = targetLists.FirstOrDefault(a => a.Id == itemWordlistId);
+                        if (targetList != null && !targetList.UserWords.Contains(anotherWord.Id))
+                        {
+                            targetList.UserWords.Add(anotherWord.Id);
+                        }
+
+                        data.Wordlists = targetLists;
+
                         this.RemoveWord(languageTag, item.Id, itemWordlistId);
                     }
                 }
 
-                var wordLists = this.Wordlists;
+                var wordLists = data.Wordlists;
 
                 data.Wordlists = wordLists;
                 currentResult.Word = item.Word;
+
+                var storedWords = data.UserWords;
+                var storedWord = storedWords.FirstOrDefault(b => b.Id == item.Id);
+                if (storedWord != null)
+                {
+                    storedWord.Word = item.Word;
+                }
+
+                data.UserWords = storedWords;
             }
         }
 
@@ -572,6 +590,8 @@ namespace Ixrarel.Windows.Common.Wordlists
                     File.Delete(filePath + ".bak");
                 }
             }
+
+            this.languageData.Clear();
         }
 
         public void InitializeSpellCheckProvider(ISpellCheckProvider provider)
