@@ -115,9 +115,11 @@ namespace Ixrarel.Updater
                 if (!GetSessionUserToken(ref hUserTokenDup))
                     throw new Exception("StartProcessAsCurrentUserAndWait: GetSessionUserToken failed.");
 
-                // The process is started with the linked token, while the environment block comes
-                // from the session token.
+                // The process is started with the linked token when one exists, else with the
+                // session token, while the environment block comes from the session token.
                 var linkedToken = GetLinkedToken(hUserTokenDup);
+                if (linkedToken == IntPtr.Zero)
+                    linkedToken = hUserTokenDup;
                 if (!CreateEnvironmentBlock(ref hEnv, hUserTokenDup, false))
                     throw new Exception("StartProcessAsCurrentUserAndWait: CreateEnvironmentBlock failed.");
 
