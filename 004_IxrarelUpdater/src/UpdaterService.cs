@@ -229,9 +229,12 @@ namespace Ixrarel.Updater
         {
             try
             {
-                var mut = Mutex.OpenExisting(@"Global\_MSIExecute", System.Security.AccessControl.MutexRights.Synchronize);
+                var mut = Mutex.OpenExisting(@"Global\_MSIExecute", System.Security.AccessControl.MutexRights.Synchronize | System.Security.AccessControl.MutexRights.Modify);
                 var running = mut.WaitOne(msWaitTime, false);
-                mut.ReleaseMutex();
+                if (running)
+                {
+                    mut.ReleaseMutex();
+                }
                 return running;
             }
             catch (WaitHandleCannotBeOpenedException)
@@ -338,6 +341,10 @@ namespace Ixrarel.Updater
             _numAttemptsInCycle = 0;
 
             _updaterResetTime = DateTime.Parse(ConfigurationManager.AppSettings["TimeToRun"]);
+            if (_updaterResetTime <= DateTime.Now)
+            {
+                _updaterResetTime = _updaterResetTime.AddDays(1);
+            }
             Logger.Debug("Updater time initialized: " + _updaterResetTime);
         }
 
@@ -358,6 +365,7 @@ namespace Ixrarel.Updater
                 }
                 else if (!_hasUpdaterRunToday || _packagesToInstallForClient.Any())
                 {
+                    var cycleSucceeded = false;
                     try
                     {
                         var packages = DownloadPackagesList();
@@ -412,6 +420,10 @@ namespace Ixrarel.Updater
                                 PatchRegistryHelper.ResetFailedRunsCounter();
                             }
                         }
+
+                        _numAttemptsInCycle = 0;
+                        _hasUpdaterRunToday = true;
+                        cycleSucceeded = true;
                     }
                     catch (Exception ex)
                     {
@@ -423,7 +435,7 @@ namespace Ixrarel.Updater
                         _installResetEvent.Set();
 
                         //increase finished attempts and check max attempts
-                        if (_numAttemptsInCycle++ < RetriesCount)
+                        if (cycleSucceeded || _numAttemptsInCycle++ < RetriesCount)
                         {
                             Logger.DebugFormat("Tried to fetch packages list or downloading packages {0} times - wait for {1} seconds.", _numAttemptsInCycle, RetriesDelay / 1000);
                             bool autoresResult = _autoRes.WaitOne(RetriesDelay);
