@@ -18,7 +18,7 @@ namespace Ixrarel.SpellCheckProvider.Options.Values
         protected override float GetOptionValueFromString(string value)
         {
             var floatValue = 0f;
-            if (float.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out floatValue))
+            if (float.TryParse(value, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatValue))
             {
                 return floatValue;
             }
