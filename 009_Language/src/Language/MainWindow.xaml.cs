@@ -91,10 +91,10 @@ namespace Language
 
             InitializeComponent();
 
-            // If the translations file was missing or failed to load, I18N is still null and this
-            // line throws.
-            SystemLanguageOption.Content = I18N["SystemLanguageOption"];
-            CustomLanguageOption.Content = I18N["CustomLanguageOption"];
+            // If the translations file was missing or failed to load, I18N is still null and the
+            // options are left without text.
+            SystemLanguageOption.Content = I18N?["SystemLanguageOption"];
+            CustomLanguageOption.Content = I18N?["CustomLanguageOption"];
 
             try
             {
