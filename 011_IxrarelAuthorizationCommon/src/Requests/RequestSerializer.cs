@@ -9,7 +9,7 @@ namespace Ixrarel.Authorization.Common.Requests
     {
         public static string ToJson(Request aRequest)
         {
-            var ser = new DataContractJsonSerializer(typeof(ActivateDesktopRequest));
+            var ser = new DataContractJsonSerializer(aRequest == null ? typeof(Request) : aRequest.GetType());
 
             using (var ms = new MemoryStream())
             {
