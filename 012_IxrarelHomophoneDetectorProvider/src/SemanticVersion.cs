@@ -233,14 +233,16 @@ namespace Ixrarel.HomophoneDetectorProvider.API
 		}
 
 		/// <summary>
-		/// An empty tag splits into one empty part, so "" against "rc" compares "" with "rc" as
-		/// strings. The empty tag sorts first, which puts a release before its prerelease.
+		/// An empty tag marks a release, which sorts after any prerelease with the same
+		/// major, minor and patch numbers.
 		/// </summary>
 		private static int ComparePreReleaseStrings(String lhs, String rhs)
 		{
 			// this handles identical strings and also handles two empty strings
 			if (lhs != rhs)
 			{
+				if (lhs.Length == 0) return 1;
+				if (rhs.Length == 0) return -1;
 				char[] splitChars = new char[] { '.' };
 				// Dotted identifiers compare left to right. Example: "rc.2" < "rc.10" because 2 <
 				// 10 numerically.
