@@ -153,6 +153,7 @@ namespace TX_Text_Control_Words
                     subTextParts.Add(part);
             }
 
+            subTextParts.Sort((a, b) => a.Start != b.Start ? a.Start - b.Start : b.Length - a.Length);
             var i = 0;
             while (i < subTextParts.Count)
             {
