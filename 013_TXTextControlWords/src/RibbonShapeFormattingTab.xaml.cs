@@ -65,6 +65,10 @@ namespace TX_Text_Control_Words
 			{
 				return;
 			}
+			catch (NullReferenceException)
+			{
+				return;
+			}
 
 			SetShapeFillColors(color);
 
@@ -100,6 +104,10 @@ namespace TX_Text_Control_Words
 				color = (Color)e.Parameter;
 			}
 			catch (InvalidCastException)
+			{
+				return;
+			}
+			catch (NullReferenceException)
 			{
 				return;
 			}
