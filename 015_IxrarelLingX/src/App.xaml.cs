@@ -321,8 +321,8 @@ namespace Ixrarel.LingX
 
                 // ToArray takes a snapshot of the unknown entries first, because the collection
                 // cannot be changed while it is being enumerated. Only names listed in
-                // HotKeyOrders survive.
-                foreach (var item in group.Where(i => !HotKeyOrders.ContainsKey(i.Name)).ToArray())
+                // HotKeyOrders, and the MP3 name that shares the editor slot, survive.
+                foreach (var item in group.Where(i => !HotKeyOrders.ContainsKey(i.Name) && i.Name != "HotKeyUC_SaveToMp3").ToArray())
                 {
                     group.Remove(item);
                 }
