@@ -352,7 +352,7 @@ namespace Ixrarel.LingX
                 {
                     // _suggestionWindow can be null here in the Office case when the popup has not
                     // been created.
-                    _suggestionWindow.ShowProgressOnly();
+                    _suggestionWindow?.ShowProgressOnly();
                 }));
             }
         }
