@@ -82,7 +82,7 @@ namespace Talsatec.Scanning.Access2Text
                     return mLanguages[language];
 
                 // try falling back to continental langauge
-                foreach (var item in mLanguageInfo)
+                foreach (var item in mLanguageInfo ?? new LanguageInfo[0])
                     if (item.LanguageCode == language && item.FallbackLanguage != null)
                         return this[item.FallbackLanguage];
 
