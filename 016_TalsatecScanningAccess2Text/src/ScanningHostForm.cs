@@ -282,7 +282,8 @@ namespace Talsatec.Scanning.Access2Text
 
                                 // The queue is shared with JobThread, which takes jobs in order,
                                 // one at a time.
-                                this.mJobQueue.Enqueue(si);
+                                lock (this.mJobQueue)
+                                    this.mJobQueue.Enqueue(si);
                             }
                             catch (Exception ex)
                             {
@@ -325,7 +326,9 @@ namespace Talsatec.Scanning.Access2Text
                     if (!ScanningHostForm.IsListening)
                         break;
 
-                    var job = this.mJobQueue.Dequeue();
+                    ScanInstruction job;
+                    lock (this.mJobQueue)
+                        job = this.mJobQueue.Dequeue();
                     ProcessJob(job);
                 }
             }
@@ -393,6 +396,8 @@ namespace Talsatec.Scanning.Access2Text
                         this.ProcessMouseJob(job, ref doc);
                         break;
                 }
+
+                this.RemoveDocument(doc);
             }
             catch (Exception ex)
             {
@@ -538,19 +543,29 @@ namespace Talsatec.Scanning.Access2Text
             Point mouse = Cursor.Position;
 
 			var scrSize = new Size(0, 0);
+			var scrOrigin = new Point(0, 0);
 
 			foreach (var screen in Screen.AllScreens)
 			{
-				// Sizes the grab from the origin to the furthest right and bottom screen edge.
-				// Screens left of or above the primary (negative coordinates) add nothing to the
-				// size and are not copied. For example, a 1920x1080 screen at 0,0 plus one at
+				// Sizes the grab from the furthest left and top screen edge to the furthest right
+				// and bottom screen edge. Screens left of or above the primary (negative
+				// coordinates) move the grab origin. For example, a 1920x1080 screen at 0,0 plus one at
 				// 1920,0 gives 3840x1080.
+				if (screen.Bounds.Left < scrOrigin.X)
+					scrOrigin.X = screen.Bounds.Left;
+
+				if (screen.Bounds.Top < scrOrigin.Y)
+					scrOrigin.Y = screen.Bounds.Top;
+
 				if (screen.Bounds.Left + screen.Bounds.Width > scrSize.Width)
 					scrSize.Width = screen.Bounds.Left + screen.Bounds.Width;
 
 				if (screen.Bounds.Top + screen.Bounds.Height > scrSize.Height)
 					scrSize.Height = screen.Bounds.Top + screen.Bounds.Height;
 			}
+
+			scrSize.Width -= scrOrigin.X;
+			scrSize.Height -= scrOrigin.Y;
 
 			// The cursor is moved off screen so it is not captured. It is put back after the grab
 			// succeeds.
@@ -561,7 +576,7 @@ namespace Talsatec.Scanning.Access2Text
 				try
 				{
 					using (var graph = Graphics.FromImage(screengrab))
-						graph.CopyFromScreen(0, 0, 0, 0, scrSize);
+						graph.CopyFromScreen(scrOrigin.X, scrOrigin.Y, 0, 0, scrSize);
 				}
 				catch
 				{
@@ -577,7 +592,7 @@ namespace Talsatec.Scanning.Access2Text
 
                 // A 250x80 box centred on the cursor, so the cursor at 1000,500 gives 875,460 to
                 // 1125,540. Near an edge, the part outside the grab stays empty in the result.
-                var srcRect = new Rectangle(mouse.X - (MOUSE_CAPTURE_RECT_WIDTH / 2), mouse.Y - (MOUSE_CAPTURE_RECT_HEIGHT / 2), MOUSE_CAPTURE_RECT_WIDTH, MOUSE_CAPTURE_RECT_HEIGHT);
+                var srcRect = new Rectangle(mouse.X - scrOrigin.X - (MOUSE_CAPTURE_RECT_WIDTH / 2), mouse.Y - scrOrigin.Y - (MOUSE_CAPTURE_RECT_HEIGHT / 2), MOUSE_CAPTURE_RECT_WIDTH, MOUSE_CAPTURE_RECT_HEIGHT);
 
 				using (var resultGraph = Graphics.FromImage(result))
 					resultGraph.DrawImage(screengrab, 0, 0, srcRect, GraphicsUnit.Pixel); // we can use this override of DrawImage rather than the pixel by pixel copy because the srcRect will be of equal size to the target rect
@@ -632,12 +647,13 @@ namespace Talsatec.Scanning.Access2Text
 					    form.GrabResult.Save(resultFile, System.Drawing.Imaging.ImageFormat.Bmp);
 
                     // Set even when nothing was saved, so the wait below ends. If the form throws,
-                    // the flag is never set and the wait does not end.
+                    // the flag is set in the catch below, so the wait still ends.
                     hasResult = true;
                 }
                 catch (Exception ex)
                 {
                     Program.LogError(ex, (int)Errors.InitializeError1002, EventLogEntryType.Error);
+                    hasResult = true;
                 }
 			}));
 
