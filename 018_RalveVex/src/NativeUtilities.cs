@@ -181,7 +181,7 @@ namespace RalveVex
         // Only MDT_Effective_DPI is actually useful.
         Angular = 1,
         Raw = 2,
-        Default = 3
+        Default = 0
     }
 
     /// <summary>
@@ -242,7 +242,7 @@ namespace RalveVex
     }
 
     /// <summary>
-    /// Several names share one bit: TabStop with MaximizeBox, and Minimize with MinimizeBox. So a
+    /// Several names share one bit: TabStop with MaximizeBox, and Group with MinimizeBox. So a
     /// value cannot be mapped back to a single name, and ToString may print either name.
     /// </summary>
     [Flags]
@@ -269,7 +269,7 @@ namespace RalveVex
         Disabled = 0x08000000,
         Visible = 0x10000000,
         Minimize = 0x20000000,
-        MinimizeBox = 0x20000000,
+        MinimizeBox = 0x00020000,
         Child = 0x40000000,
         /// <summary>
         /// This is the top bit, which is why the enum is based on uint. With int it would be
