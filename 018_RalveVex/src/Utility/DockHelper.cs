@@ -81,9 +81,9 @@ namespace RalveVex.Utility
 						pabd.Rect.Left = ScreenSize.Left;
 						pabd.Rect.Top = ScreenSize.Top;
 						pabd.Rect.Right = ScreenSize.Right;
-						// The window height is divided by the DPI scale, e.g. 60 at 1.5 scale
-						// gives a 40-pixel strip. Edges other than Top leave the rectangle unset.
-						pabd.Rect.Bottom = ScreenSize.Top + (int)((rect.Height / DPI.DpiScaleY));
+						// The window height is multiplied by the DPI scale, e.g. 60 at 1.5 scale
+						// gives a 90-pixel strip. Edges other than Top leave the rectangle unset.
+						pabd.Rect.Bottom = ScreenSize.Top + (int)((rect.Height * DPI.DpiScaleY));
 					}
 
 					// Resize the appbar to that dimension
