@@ -54,7 +54,8 @@ namespace RalveVex.Utility
             {
                 using (XmlReader xmlReader = XmlReader.Create(fileReader, settings))
                 {
-                    while (xmlReader.Read())
+                    xmlReader.Read();
+                    while (!xmlReader.EOF)
                     {
                         XNode node = null;
 
@@ -73,6 +74,9 @@ namespace RalveVex.Utility
                                 // children come only from the expansion below, not from the
                                 // reader.
                                 node = XNode.ReadFrom(xmlReader);
+                                break;
+                            default:
+                                xmlReader.Read();
                                 break;
                         }
 
@@ -108,7 +112,8 @@ namespace RalveVex.Utility
             {
                 using (XmlReader xmlReader = XmlReader.Create(fileReader, settings))
                 {
-                    while (xmlReader.Read())
+                    xmlReader.Read();
+                    while (!xmlReader.EOF)
                     {
                         XNode node = null;
 
@@ -122,6 +127,9 @@ namespace RalveVex.Utility
                             case XmlNodeType.Document:
                             case XmlNodeType.DocumentType:
                                 node = XNode.ReadFrom(xmlReader);
+                                break;
+                            default:
+                                xmlReader.Read();
                                 break;
                         }
 
