@@ -210,6 +210,8 @@ namespace RalveVex.Views.Components
 
             if (weight == Wpf.FontWeights.Bold)
                 _style = _style | Drawing.FontStyle.Bold;
+            else if (weight == Wpf.FontWeights.Normal)
+                _style = _style & ~Drawing.FontStyle.Bold;
 
             //
             // Assign font
@@ -237,6 +239,8 @@ namespace RalveVex.Views.Components
 
             if (style == Wpf.FontStyles.Italic)
                 _style = _style | Drawing.FontStyle.Italic;
+            else if (style == Wpf.FontStyles.Normal)
+                _style = _style & ~Drawing.FontStyle.Italic;
 
             //
             // Assign font
@@ -262,11 +266,17 @@ namespace RalveVex.Views.Components
             // Alter properties
             //
 
-            if (decorations == Wpf.TextDecorations.Underline)
-                _style = _style | Drawing.FontStyle.Underline;
+            _style = _style & ~(Drawing.FontStyle.Underline | Drawing.FontStyle.Strikeout);
 
-            if (decorations == Wpf.TextDecorations.Strikethrough)
-                _style = _style | Drawing.FontStyle.Strikeout;
+            if (decorations != null)
+                foreach (var decoration in decorations)
+                {
+                    if (decoration.Location == Wpf.TextDecorationLocation.Underline)
+                        _style = _style | Drawing.FontStyle.Underline;
+
+                    if (decoration.Location == Wpf.TextDecorationLocation.Strikethrough)
+                        _style = _style | Drawing.FontStyle.Strikeout;
+                }
 
             //
             // Assign font
