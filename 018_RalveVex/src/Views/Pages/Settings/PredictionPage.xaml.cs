@@ -307,6 +307,8 @@ namespace RalveVex.Views.Pages.Settings
 
                 PredictionFontFamily = new FontFamily(App.Engine.PredictionFontName);
                 PredictionFontSize = App.Engine.PredictionFontSize;
+                PredictionFontWeight = App.Engine.PredictionFontBold ? FontWeights.Bold : FontWeights.Normal;
+                PredictionFontStyle = App.Engine.PredictionFontItalic ? FontStyles.Italic : FontStyles.Normal;
                 // FromRgb drops the stored alpha, so the preview always loads opaque. A stored
                 // colour of A=128, R=255, G=0, B=0 previews as A=255 red. The colour handlers
                 // below keep the chosen alpha when saving.
