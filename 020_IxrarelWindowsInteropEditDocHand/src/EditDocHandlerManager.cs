@@ -59,6 +59,9 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             _editDocHandlerWinapiMethods.GetGUIThreadInfo((int)threadId, out lpgui);
             return lpgui.hwndFocus;
         }
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr hObject);
+
         private static bool IsRichEditClass(string className)
         {
             return className == "TChatRichEdit" ||
@@ -157,7 +160,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         {
             secondClarificationCallRequired = false;
             IntPtr zero = IntPtr.Zero;
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder stringBuilder = new StringBuilder(100);
             _editDocHandlerWinapiMethods.GetClassName(hwnd, stringBuilder, 100);
             // Only the plain edit class is hit-tested by point. Every other class returns the
             // caret position when the point is inside the client area, and the out flag tells the
@@ -370,6 +373,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                 {
                     Marshal.FreeCoTaskMem(dest);
                     NativeMethods.VirtualFreeEx(intPtr, intPtr2, dwSize, FreeType.Release);
+                    CloseHandle(intPtr);
                 }
             }
             _editDocHandlerWinapiMethods.SendMessage(hwnd, 176u, ref result, ref end);
@@ -473,7 +477,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         {
             // EM_GETLINE expects the buffer's first character to hold its capacity. A length of 0
             // still gets a 1-character buffer.
-            var lBuffer = new StringBuilder(" ", length == 0 ? 1 : length - 1);
+            var lBuffer = new StringBuilder(" ", length == 0 ? 1 : length);
             lBuffer[0] = (char)length;
             var _lineContent = _editDocHandlerWinapiMethods.SendMessage(hwnd, 196u, line, lBuffer);
             int tryCount = 4;
@@ -669,12 +673,14 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             }
             else if (startPos == -1 && lineNum == 0)
                 startPos = satrtCharIndexLine;
+            else if (startPos != -1)
+                startPos = GetFirstCharIndexFromPosition(line, startPos, line.Length) + satrtCharIndexLine;
 
             // When no end symbol lies to the right, endPos is -1, so the selection ends at the
             // caret.
             endPos = posInLine + endPos + satrtCharIndexLine + 1;
           
-            while ((--lineNum) >= 0)
+            while (startPos == -1 && (--lineNum) >= 0)
             {
                 var prevLine = GetLine(hwnd, lineNum);
                 int prevLineStart = GetLineStartIndex(hwnd, lineNum, out int _);
@@ -1010,8 +1016,8 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         public int replaceFromDLL(string lpLeft, int iOldLenLeft, int iNewLenLeft, string lpRight, int iOldLenRight, int iNewLenRight)
         {
             // Check input values are they really valid
-            if (string.IsNullOrEmpty(lpLeft) || iOldLenLeft < 0 || iNewLenLeft < 0 ||
-                string.IsNullOrEmpty(lpRight) || iOldLenRight < 0 || iNewLenRight < 0)
+            if (lpLeft == null || iOldLenLeft < 0 || iNewLenLeft < 0 ||
+                lpRight == null || iOldLenRight < 0 || iNewLenRight < 0)
                 return -1; // Invalid input
 
             int end;
