@@ -130,7 +130,7 @@ namespace Talsatec
 			}
 			else
 			{
-				mAssemblyInfo = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location);
+				mAssemblyInfo = FileVersionInfo.GetVersionInfo((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location);
 			}
 			
 
