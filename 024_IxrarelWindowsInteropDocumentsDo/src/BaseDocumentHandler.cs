@@ -63,6 +63,7 @@ namespace Ixrarel.Windows.Interop.Documents
         public static void FixIssueWithFocus(IntPtr hWnd, int timeDelay = 200)
         {
             Window wnd = null;
+            var wndCreated = new ManualResetEventSlim(false);
 
             // Show a transparent topmost window on its own STA thread with a running dispatcher,
             // so it can take keyboard focus from the current foreground window.
@@ -93,14 +94,16 @@ namespace Ixrarel.Windows.Interop.Documents
                 wnd.Activate();
                 textBox.Focus();
                 Keyboard.Focus(textBox);
+                wndCreated.Set();
                 Dispatcher.Run();
             });
 
             wndThread.SetApartmentState(ApartmentState.STA);
             wndThread.Start();
-            // The helper window holds focus for timeDelay milliseconds; wnd stays null if the
-            // thread has not created it by then, and the shutdown is skipped.
+            // The helper window holds focus for timeDelay milliseconds; if the thread has not
+            // created it by then, the shutdown waits until it has.
             Thread.Sleep(timeDelay);
+            wndCreated.Wait();
             wnd?.Dispatcher.Invoke(() =>
             {
                 // This runs on the helper thread, so it stops that thread's dispatcher and lets
