@@ -27,6 +27,7 @@ namespace Ixrarel.Textpilot.Views
     public sealed partial class MainWindow : MetroWindow
     {
         private RoundToolbarControl _toolbar;
+        private SuggestionsViewModel _suggestionsViewModel;
 
         internal MainViewModel MainViewModel => (MainViewModel)DataContext;
 
@@ -34,13 +35,16 @@ namespace Ixrarel.Textpilot.Views
         {
             InitializeComponent();
 
-            // The toolbar is built in the constructor and replaced on each Update, so handlers
-            // hooked to an older toolbar instance stay on that instance.
+            // The toolbar is built in the constructor and replaced on each Update; the spell-check
+            // handler is moved to the new toolbar instance.
             ReCreateToolbar();
         }
 
         private void ReCreateToolbar()
         {
+            if (_suggestionsViewModel != null)
+                _suggestionsViewModel.SpellCheckDocumentFinishedEvent -= _toolbar.OnSpellCheckDocumentFinished;
+
             // Starts collapsed and is shown only from its Loaded handler, after the splash screen
             // closes and the toolbar is docked.
             _toolbar = new RoundToolbarControl
@@ -52,6 +56,9 @@ namespace Ixrarel.Textpilot.Views
             Content = _toolbar;
 
             _toolbar.Loaded += ToolbarOnLoaded;
+
+            if (_suggestionsViewModel != null)
+                _suggestionsViewModel.SpellCheckDocumentFinishedEvent += _toolbar.OnSpellCheckDocumentFinished;
         }
 
         private void ToolbarOnLoaded(object sender, RoutedEventArgs routedEventArgs)
@@ -180,7 +187,8 @@ namespace Ixrarel.Textpilot.Views
             // handle.
             app.InitializeDocManager();
 
-            BaseApplication.AppComponentContainer.Resolve<SuggestionsViewModel>().SpellCheckDocumentFinishedEvent += _toolbar.OnSpellCheckDocumentFinished;
+            _suggestionsViewModel = BaseApplication.AppComponentContainer.Resolve<SuggestionsViewModel>();
+            _suggestionsViewModel.SpellCheckDocumentFinishedEvent += _toolbar.OnSpellCheckDocumentFinished;
         }
     }
 }
