@@ -354,7 +354,7 @@ namespace HunSpellC2
 
             if (spellEngine.Spell(Word))
             {
-                NHunspell.ThesResult res = this.thes.Lookup(Word);
+                NHunspell.ThesResult res = this.thes.Lookup(Word, spellEngine);
                 if (res == null)
                 {
                     return NONE;
