@@ -138,6 +138,10 @@ namespace Parts.Tests.WindowsCommonServices
                 var home = service.CreateWordList("en-GB", "Home");
                 Assert.Equal(new[] { 1, 2, 3 }, service.Wordlists.Select(a => a.Id));
 
+                // A word of another language goes to that language's lists only.
+                service.CreateWord("nb-NO", "hei", WordListService.DefaultWordListId);
+                Assert.Equal(2, service.CreateWordList("nb-NO", "Skole").Id);
+
                 var word = service.CreateWord("en-GB", "Ixrarel", school.Id);
                 service.CopyWord("en-GB", word.Id, home.Id);
                 Assert.Equal("Ixrarel", service.GetUserWordsEx("en-GB", home.Id).Single().Word);
