@@ -47,7 +47,7 @@ namespace TX_Text_Control_Words
 			}
 			SetShapeStyle(style);
 
-			// b73966/ The RibbonGallery won't clear the selection if the same item remains selected, 
+			// The RibbonGallery won't clear the selection if the same item remains selected, 
 			// the only way to clear the selection is to explicitely set SelectedItem to null.
 			_rgShapeStyles.SelectedItem = null;
 		}
@@ -72,7 +72,7 @@ namespace TX_Text_Control_Words
 
 			SetShapeFillColors(color);
 
-			// b73965-remove the selection highlight/border.
+			// Remove the selection highlight/border.
 			_rgShapeFillCols.SelectedItem = null;
 		}
 
@@ -113,7 +113,7 @@ namespace TX_Text_Control_Words
 			}
 			SetShapeOutlineColors(color);
 
-			// b73966/ The RibbonGallery won't clear the selection if the same item remains selected, 
+			// The RibbonGallery won't clear the selection if the same item remains selected, 
 			// the only way to clear the selection is to explicitely set SelectedItem to null.
 			_rgShapeOutlCols.SelectedItem = null;
 		}
@@ -135,7 +135,7 @@ namespace TX_Text_Control_Words
             }
 		}
 
-		// b73967/ ShapeOutline width.
+		// ShapeOutline width.
 		void ShapeStylesOutlineWeightHandler(object sender, ExecutedRoutedEventArgs e)
 		{
 			string sWidth = e.Parameter as string;
@@ -307,7 +307,7 @@ namespace TX_Text_Control_Words
 			DrawingFrame.Refresh();
 		}
 
-		// b73965/ Only show the active color border when both DCs are the same.
+		// Only show the active color border when both DCs are the same.
 		Color GetShapeFillColors()
 		{
 			Color? color = null;
@@ -349,7 +349,7 @@ namespace TX_Text_Control_Words
 			return color.HasValue ? color.Value : Colors.Black;
 		}
 
-		// b73965/ Only show the active color border when both DCs are the same.
+		// Only show the active color border when both DCs are the same.
 		Color GetShapeOutlineColors()
 		{
 			Color? color = null;

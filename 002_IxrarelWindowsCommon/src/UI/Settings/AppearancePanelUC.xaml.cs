@@ -82,7 +82,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
       }
 
       /// <summary>
-      /// PMG-286 Allow changing UI locale while app is running
+      /// Allow changing UI locale while app is running
       /// </summary>
       private void UserInterfaceLanguageComboBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
       {

@@ -98,7 +98,7 @@ namespace Ixrarel.Windows.Common.UI.Settings
 
       private void WordsGrid_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
       {
-         // PMG-371: Selected item is not always scrolled into view, since there are no direct bindings for that.
+         // Selected item is not always scrolled into view, since there are no direct bindings for that.
          if (this.WordsGrid.SelectedItem != null)
          {
             this.WordsGrid.ScrollIntoView(this.WordsGrid.SelectedItem);
