@@ -51,9 +51,9 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
 
         public nint getFocusedWindow()
         {
-            IntPtr intPtr = _editDocHandlerWinapiMethods.GetForegroundWindow();
+            IntPtr foregroundWindow = _editDocHandlerWinapiMethods.GetForegroundWindow();
             int lpdwProcessId = 0;
-            var threadId = _editDocHandlerWinapiMethods.GetWindowThreadProcessId(intPtr, out lpdwProcessId);
+            var threadId = _editDocHandlerWinapiMethods.GetWindowThreadProcessId(foregroundWindow, out lpdwProcessId);
             GuiThreadInfo lpgui = default;
             lpgui.cbSize = Marshal.SizeOf(lpgui);
             _editDocHandlerWinapiMethods.GetGUIThreadInfo((int)threadId, out lpgui);
@@ -89,56 +89,56 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
 
         public static string GetPreviousWord(string text, int currentWordPosition, int wordLength, string separatorSymbols, int currentPosition)
         {
-            string text2 = null;
+            string previousWord = null;
             // Only looks back when a space sits just before the word position. A word ending in a
             // non-space separator gives null.
             if (text.Length > currentWordPosition - 1 && currentWordPosition >= 2 && text[currentWordPosition - 1] == ' ')
             {
-                string text3 = text.Substring(0, currentWordPosition);
-                GroupCollection groups = System.Text.RegularExpressions.Regex.Match(text3, "(\\w*)\\s*$").Groups;
+                string textBefore = text.Substring(0, currentWordPosition);
+                GroupCollection groups = System.Text.RegularExpressions.Regex.Match(textBefore, "(\\w*)\\s*$").Groups;
                 if (groups.Count > 0)
                 {
-                    text2 = groups[1].Value;
-                    if (groups[1].Index + groups[1].Value.Length < text3.Length && text3[groups[1].Index + text2.Length] != ' ' && separatorSymbols.Contains(text3[groups[1].Index + text2.Length]))
+                    previousWord = groups[1].Value;
+                    if (groups[1].Index + groups[1].Value.Length < textBefore.Length && textBefore[groups[1].Index + previousWord.Length] != ' ' && separatorSymbols.Contains(textBefore[groups[1].Index + previousWord.Length]))
                     {
-                        text2 = null;
+                        previousWord = null;
                     }
                 }
             }
-            if (string.IsNullOrEmpty(text2))
+            if (string.IsNullOrEmpty(previousWord))
             {
                 return null;
             }
-            return text2;
+            return previousWord;
         }
 
 
         public static string GetPreviousText(string text, int currentWordPosition, string separatorSymbols, bool isCursorOnWord)
         {
-            string text2 = string.Empty;
+            string previousText = string.Empty;
             if (text.Length > currentWordPosition - 1 && currentWordPosition >= 2)
             {
-                string text3 = text.Substring(0, currentWordPosition);
+                string textBefore = text.Substring(0, currentWordPosition);
                 // A position right after a line break has no preceding text, so null is returned.
-                if ("\n\r".Contains(text3.Last()))
+                if ("\n\r".Contains(textBefore.Last()))
                 {
                     return null;
                 }
-                string text4 = text3.TrimEnd(Array.Empty<char>());
+                string trimmedText = textBefore.TrimEnd(Array.Empty<char>());
                 if (!isCursorOnWord)
                 {
                     // Without a word at the caret, only text from the last sentence end onward is
                     // kept. A match at index 0 is treated the same as no match.
-                    int num2 = text4.LastIndexOfAny(EndSentenceSymbols);
-                    num2 = ((num2 > 0) ? num2 : 0);
-                    text2 = text4.Substring(num2);
+                    int sentenceEnd = trimmedText.LastIndexOfAny(EndSentenceSymbols);
+                    sentenceEnd = ((sentenceEnd > 0) ? sentenceEnd : 0);
+                    previousText = trimmedText.Substring(sentenceEnd);
                 }
                 else
                 {
-                    text2 = text4;
+                    previousText = trimmedText;
                 }
             }
-            return text2.TrimStart(separatorSymbols.ToCharArray());
+            return previousText.TrimStart(separatorSymbols.ToCharArray());
         }
         public System.Drawing.Point GetPointFromWordPosition(IntPtr hwnd, int start)
         {
@@ -273,32 +273,32 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                 start = end = 0;
                 return secondClarificationCallRequired;
             }
-            int num2 = GetCurrentPosition(hwnd, out int currentEnd);
+            int caretPosition = GetCurrentPosition(hwnd, out int currentEnd);
             // The position is cut to 16 bits, so a packed result with -1 in the low word is
             // treated as no character here.
-            short num3 = (short)positionFromPoint;
-            if (num3 == -1)
+            short pointPosition = (short)positionFromPoint;
+            if (pointPosition == -1)
             {
                 word = string.Empty;
-                start = end = num2;
+                start = end = caretPosition;
                 return secondClarificationCallRequired;
             }
-            int num5 = _editDocHandlerWinapiMethods.SendMessage(hwnd, 201u, num3, 0);
-            var charIndex = _editDocHandlerWinapiMethods.SendMessage(hwnd, 193u, num3, 0);
-            var satrtCharIndexLine = WindowsAPI.NativeMethods.SendMessage(hwnd, 187u, num5, 0);
+            int pointLine = _editDocHandlerWinapiMethods.SendMessage(hwnd, 201u, pointPosition, 0);
+            var charIndex = _editDocHandlerWinapiMethods.SendMessage(hwnd, 193u, pointPosition, 0);
+            var satrtCharIndexLine = WindowsAPI.NativeMethods.SendMessage(hwnd, 187u, pointLine, 0);
             // When the point maps past the end of its line's text, no word is taken and both
             // offsets fall back to the current caret.
-            if (charIndex <= num3 - satrtCharIndexLine)
+            if (charIndex <= pointPosition - satrtCharIndexLine)
             {
                 word = string.Empty;
-                start = end = num2;
+                start = end = caretPosition;
                 return secondClarificationCallRequired;
             }
             // Moves the caret temporarily so GetWordAtCursor reads the word under the mouse, then
-            // restores the caret and selection saved in num2 and currentEnd.
-            SetCurrentPosition(hwnd, (int)num3, (int)num3);
+            // restores the caret and selection saved in caretPosition and currentEnd.
+            SetCurrentPosition(hwnd, pointPosition, pointPosition);
             GetWordAtCursor(hwnd, '\0', out word, out start, out end, out int _, out charAfterWord, exitSymbols);
-            SetCurrentPosition(hwnd, num2, currentEnd);
+            SetCurrentPosition(hwnd, caretPosition, currentEnd);
             return secondClarificationCallRequired;
         }
 
@@ -306,11 +306,11 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
         {
             // Current selection start from EM_GETSEL, taken from the low word and sign-extended
             // through short.
-            int num = (short)(int)_editDocHandlerWinapiMethods.SendMessage(hwnd, 176u, IntPtr.Zero, IntPtr.Zero);
+            int caretPosition = (short)(int)_editDocHandlerWinapiMethods.SendMessage(hwnd, 176u, IntPtr.Zero, IntPtr.Zero);
             // Distance from the old selection end back to the caret position read above. It is
             // applied after the replacement so the caret keeps the same offset relative to the new
             // text.
-            int? num2 = (!end.HasValue) ? ((int?)null) : new int?(num - end.Value);
+            int? caretOffset = (!end.HasValue) ? ((int?)null) : new int?(caretPosition - end.Value);
             if (start.HasValue && end.HasValue)
             {
                 _editDocHandlerWinapiMethods.EditControl_SetSel(hwnd, 177u, start.Value, end.Value);
@@ -318,9 +318,9 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             _editDocHandlerWinapiMethods.EditControl_ReplaceSel(hwnd, 194u, true, word);
             // The caret is moved only when it was past the replaced range; otherwise it stays
             // where ReplaceSel left it.
-            if (num2.HasValue && start.HasValue && num2 > 0)
+            if (caretOffset.HasValue && start.HasValue && caretOffset > 0)
             {
-                int value = start.Value + word.Length + num2.Value;
+                int value = start.Value + word.Length + caretOffset.Value;
                 _editDocHandlerWinapiMethods.EditControl_SetSel(hwnd, 177u, value, value);
             }
         }
@@ -345,17 +345,17 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                 IntPtr dest = Marshal.AllocCoTaskMem(dwSize);
                 Marshal.StructureToPtr(lpBuffer, dest, fDeleteOld: true);
                 NativeMethods.GetWindowThreadProcessId(hwnd, out int lpdwProcessId);
-                IntPtr intPtr = NativeMethods.OpenProcess(ProcessAccessFlags.QueryInformation | ProcessAccessFlags.VMOperation | ProcessAccessFlags.VMWrite | ProcessAccessFlags.VMRead, false, lpdwProcessId);
-                IntPtr intPtr2 = NativeMethods.VirtualAllocEx(intPtr, IntPtr.Zero, dwSize, AllocationType.Commit, MemoryProtection.ExecuteReadWrite);
-                _editDocHandlerWinapiMethods.SendMessage(hwnd, 1076u, IntPtr.Zero, intPtr2);
-                byte[] array = new byte[dwSize];
-                NativeMethods.ReadProcessMemory(intPtr, intPtr2, array, dwSize, out _);
+                IntPtr processHandle = NativeMethods.OpenProcess(ProcessAccessFlags.QueryInformation | ProcessAccessFlags.VMOperation | ProcessAccessFlags.VMWrite | ProcessAccessFlags.VMRead, false, lpdwProcessId);
+                IntPtr remoteRange = NativeMethods.VirtualAllocEx(processHandle, IntPtr.Zero, dwSize, AllocationType.Commit, MemoryProtection.ExecuteReadWrite);
+                _editDocHandlerWinapiMethods.SendMessage(hwnd, 1076u, IntPtr.Zero, remoteRange);
+                byte[] rangeBytes = new byte[dwSize];
+                NativeMethods.ReadProcessMemory(processHandle, remoteRange, rangeBytes, dwSize, out _);
                 try
                 {
-                    IntPtr intPtr3 = Marshal.AllocHGlobal(array.Length);
-                    Marshal.Copy(array, 0, intPtr3, array.Length);
-                    var data = (CHARRANGE)Marshal.PtrToStructure(intPtr3, typeof(CHARRANGE));
-                    Marshal.FreeHGlobal(intPtr3);
+                    IntPtr localRange = Marshal.AllocHGlobal(rangeBytes.Length);
+                    Marshal.Copy(rangeBytes, 0, localRange, rangeBytes.Length);
+                    var data = (CHARRANGE)Marshal.PtrToStructure(localRange, typeof(CHARRANGE));
+                    Marshal.FreeHGlobal(localRange);
                     // A 0..0 range is treated as unread, and the code falls through to the
                     // EM_GETSEL query below.
                     if (data.cpMax != 0 || data.cpMin != 0)
@@ -372,8 +372,8 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                 finally
                 {
                     Marshal.FreeCoTaskMem(dest);
-                    NativeMethods.VirtualFreeEx(intPtr, intPtr2, dwSize, FreeType.Release);
-                    CloseHandle(intPtr);
+                    NativeMethods.VirtualFreeEx(processHandle, remoteRange, dwSize, FreeType.Release);
+                    CloseHandle(processHandle);
                 }
             }
             _editDocHandlerWinapiMethods.SendMessage(hwnd, 176u, ref result, ref end);
@@ -394,8 +394,8 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             charIndex = GetCurrentPosition(hwnd, out end);
             line = _editDocHandlerWinapiMethods.SendMessage(hwnd, 201u, charIndex, 0);
             indexInLine = _editDocHandlerWinapiMethods.SendMessage(hwnd, 187u, line, 0);
-            int num2 = _editDocHandlerWinapiMethods.SendMessage(hwnd, 193u, charIndex, 0);
-            return GetLine(hwnd, line, num2);
+            int lineLength = _editDocHandlerWinapiMethods.SendMessage(hwnd, 193u, charIndex, 0);
+            return GetLine(hwnd, line, lineLength);
         }
 
         public string GetSelectedText(IntPtr hwnd, out int startRange, out int endRange)
@@ -403,46 +403,46 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             string currentLine = GetCurrentLine(hwnd, out int charIndex, out int endCharIndex, out int satrtCharIndexLine, out int line);
             startRange = charIndex;
             endRange = endCharIndex;
-            int num = _editDocHandlerWinapiMethods.SendMessage(hwnd, 201u, endCharIndex, 0);
-            if (num == line)
+            int endLine = _editDocHandlerWinapiMethods.SendMessage(hwnd, 201u, endCharIndex, 0);
+            if (endLine == line)
             {
-                int num2 = charIndex - satrtCharIndexLine;
-                int num4 = endCharIndex - satrtCharIndexLine - num2;
-                if (currentLine.Length < num4 + num2)
+                int startInLine = charIndex - satrtCharIndexLine;
+                int length = endCharIndex - satrtCharIndexLine - startInLine;
+                if (currentLine.Length < length + startInLine)
                 {
-                    num4 = currentLine.Length - num2;
+                    length = currentLine.Length - startInLine;
                 }
-                return currentLine.Substring(num2, num4);
+                return currentLine.Substring(startInLine, length);
             }
-            int num5 = charIndex - satrtCharIndexLine;
-            if (num5 < 0)
+            int firstLineStart = charIndex - satrtCharIndexLine;
+            if (firstLineStart < 0)
             {
-                num5 = 0;
+                firstLineStart = 0;
             }
-            string str = (currentLine.Length < num5) ? string.Empty : currentLine.Substring(num5);
+            string selectedText = (currentLine.Length < firstLineStart) ? string.Empty : currentLine.Substring(firstLineStart);
             line++;
             // The next line is assumed to start 2 characters after this one ends, counting a CR LF
             // pair. Example: start 10 with length 20 gives 32.
-            int num6 = satrtCharIndexLine + currentLine.Length + 2;
-            while (line < num)
+            int nextLineStart = satrtCharIndexLine + currentLine.Length + 2;
+            while (line < endLine)
             {
-                if (endCharIndex <= num6)
+                if (endCharIndex <= nextLineStart)
                 {
                     break;
                 }
-                currentLine = GetLineByCharIndex(hwnd, num6, out int num7, out satrtCharIndexLine, out line);
+                currentLine = GetLineByCharIndex(hwnd, nextLineStart, out int lineLength, out satrtCharIndexLine, out line);
                 if (!string.IsNullOrEmpty(currentLine))
                 {
                     // Lines inside the selection are joined with a single space, not their
                     // original line break.
-                    str = $"{str} {currentLine}";
+                    selectedText = $"{selectedText} {currentLine}";
                 }
-                num6 += num7 + 2;
+                nextLineStart += lineLength + 2;
                 line++;
             }
-            currentLine = GetLineByCharIndex(hwnd, num6, out _, out satrtCharIndexLine, out line);
-            int num8 = (endCharIndex - satrtCharIndexLine > 0) ? (endCharIndex - satrtCharIndexLine) : 0;
-            return str + " " + ((currentLine.Length < num8) ? currentLine : currentLine.Substring(0, num8));
+            currentLine = GetLineByCharIndex(hwnd, nextLineStart, out _, out satrtCharIndexLine, out line);
+            int lastLineLength = (endCharIndex - satrtCharIndexLine > 0) ? (endCharIndex - satrtCharIndexLine) : 0;
+            return selectedText + " " + ((currentLine.Length < lastLineLength) ? currentLine : currentLine.Substring(0, lastLineLength));
         }
 
         public int GetTotalLines(IntPtr hwnd)
@@ -731,8 +731,8 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             // Takes a candidate ending at the next split symbol. A candidate holding a character
             // that is neither a letter nor one of ValidSymbols is skipped, and the search starts
             // again after it.
-            int num = text.IndexOfAny(WordsSplitSymbols, index);
-            if (num == -1)
+            int splitIndex = text.IndexOfAny(WordsSplitSymbols, index);
+            if (splitIndex == -1)
             {
                 next = text.Length;
                 current = index;
@@ -743,24 +743,24 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                 }
                 return null;
             }
-            var start = index + (num - index);
-            // Equals num, so this is the split symbol itself, not a character past the word.
+            var start = index + (splitIndex - index);
+            // Equals splitIndex, so this is the split symbol itself, not a character past the word.
             charAfterWord = (text.Length > start) ? text[start] : '\0';
-            string text2 = text.Substring(index, num - index);
-            if (text2.Any(c => !char.IsLetter(c) && !ValidSymbols.Contains(c)))
+            string candidate = text.Substring(index, splitIndex - index);
+            if (candidate.Any(c => !char.IsLetter(c) && !ValidSymbols.Contains(c)))
             {
-                return FindNextWord(text, index + text2.Length, out current, out next, out charAfterWord);
+                return FindNextWord(text, index + candidate.Length, out current, out next, out charAfterWord);
             }
             // An empty candidate means a split symbol sits right at index, so the search moves on
             // one character.
-            if (string.IsNullOrEmpty(text2))
+            if (string.IsNullOrEmpty(candidate))
             {
                 return FindNextWord(text, index + 1, out current, out next, out charAfterWord);
             }
             // next points past the separator, ready for the following call.
-            next = num + 1;
+            next = splitIndex + 1;
             current = index;
-            return text2;
+            return candidate;
         }
 
         public string FindActiveWord(string text, char charpressed, int charIndex, int sartCharIndexLine, out int startIndex, out int endIndex, string exitSymbols)
@@ -775,8 +775,8 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             // Moves the index back off an exit symbol so a caret just after a word still selects
             // that word.
             current = getCurentIndexOnCursorPosition(text, current, exitSymbols);
-            int num3 = text.IndexOfAny(exitSymbols.ToCharArray(), current);
-            if (num3 == -1)
+            int wordEnd = text.IndexOfAny(exitSymbols.ToCharArray(), current);
+            if (wordEnd == -1)
             {
                 // No exit symbol ahead and the caret on the last character: the word runs from the
                 // last space to the end of the line.
@@ -810,24 +810,24 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                         }
                         i++;
                     }
-                    num3 = i;
+                    wordEnd = i;
                 }
             }
-            int num4 = text.Substring(0, current).LastIndexOfAny(exitSymbols.ToCharArray());
-            if (num4 == -1)
+            int wordStart = text.Substring(0, current).LastIndexOfAny(exitSymbols.ToCharArray());
+            if (wordStart == -1)
             {
-                num4 = 0;
+                wordStart = 0;
             }
             else
             {
-                num4++;
+                wordStart++;
             }
             // When the word start is not before its end, the rest of the line from the start is
             // returned with the end at the line end.
-            if (num4 >= num3)
+            if (wordStart >= wordEnd)
             {
                 endIndex = sartCharIndexLine + text.Length;
-                text = text.Substring(num4);
+                text = text.Substring(wordStart);
             }
             else
             {
@@ -851,10 +851,10 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                         return null;
                     }
                 }
-                text = text.Substring(num4, num3 - num4);
-                endIndex = num3 + sartCharIndexLine;
+                text = text.Substring(wordStart, wordEnd - wordStart);
+                endIndex = wordEnd + sartCharIndexLine;
             }
-            startIndex = num4 + sartCharIndexLine;
+            startIndex = wordStart + sartCharIndexLine;
             // A word that still holds an exit symbol is rejected.
             if (text.Any(x => exitSymbols.ToCharArray().Contains(x)))
             {
@@ -911,18 +911,18 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             if (start == -1)
                 return 0;
 
-            string text2 = GetLineByCharIndex(_hLastEditWnd, start, out int lineLength, out int satrtCharIndexLine, out int line);
+            string lineText = GetLineByCharIndex(_hLastEditWnd, start, out int lineLength, out int satrtCharIndexLine, out int line);
             int posInLine = start - satrtCharIndexLine;
 
             // A caret outside the line it was mapped to returns -1 with both buffers left
             // untouched.
-            if (posInLine > text2.Length)
+            if (posInLine > lineText.Length)
                 return -1;
             if (posInLine < 0)
                 return -1;
 
-            var tmp_lpLeft = text2.Substring(0, posInLine);
-            var tmp_lpRight = text2.Substring(posInLine);
+            var tmp_lpLeft = lineText.Substring(0, posInLine);
+            var tmp_lpRight = lineText.Substring(posInLine);
 
             // The first character index past the caret line; the loop below walks forward from
             // there one line at a time.
