@@ -561,12 +561,12 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 			try
 			{
 				BaseApplication.logger.Debug("Starting WCF");
-				string text = "https://localhost:8036/ixrarel/";
-				string text2 = "https://localhost:8036/lingitstatic/";
+				string serviceAddress = "https://localhost:8036/ixrarel/";
+				string staticContentAddress = "https://localhost:8036/lingitstatic/";
 				System.ServiceModel.WebHttpBinding webHttpBinding = new System.ServiceModel.WebHttpBinding();
 				webHttpBinding.Security.Mode = System.ServiceModel.WebHttpSecurityMode.Transport;
 				this._serviceHost = new System.ServiceModel.ServiceHost(typeof(Ixrarel.Windows.Common.SpellerServer.AppJsonService), new System.Uri[0]);
-				System.ServiceModel.Description.ServiceEndpoint serviceEndpoint = this._serviceHost.AddServiceEndpoint(typeof(Ixrarel.Windows.Common.SpellerServer.IAppJsonService), webHttpBinding, text);
+				System.ServiceModel.Description.ServiceEndpoint serviceEndpoint = this._serviceHost.AddServiceEndpoint(typeof(Ixrarel.Windows.Common.SpellerServer.IAppJsonService), webHttpBinding, serviceAddress);
 				this._serviceHost.AddDependencyInjectionBehavior<Ixrarel.Windows.Common.SpellerServer.IAppJsonService>(BaseApplication.AppComponentContainer);
 				System.ServiceModel.Description.ServiceDebugBehavior serviceDebugBehavior = this._serviceHost.Description.Behaviors.Find<System.ServiceModel.Description.ServiceDebugBehavior>();
 				if (serviceDebugBehavior == null)
@@ -587,7 +587,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 				this._serviceHost.Description.Behaviors.Add(serviceThrottlingBehavior);
 				this._serviceHost.Open();
 				this._staticServiceHost = new System.ServiceModel.ServiceHost(typeof(Ixrarel.Windows.Common.BrowserSupport.StaticContentService), new System.Uri[0]);
-				this._staticServiceHost.AddServiceEndpoint(typeof(Ixrarel.Windows.Common.BrowserSupport.IStaticContentService), webHttpBinding, text2).Behaviors.Add(new System.ServiceModel.Description.WebHttpBehavior());
+				this._staticServiceHost.AddServiceEndpoint(typeof(Ixrarel.Windows.Common.BrowserSupport.IStaticContentService), webHttpBinding, staticContentAddress).Behaviors.Add(new System.ServiceModel.Description.WebHttpBehavior());
 				this._staticServiceHost.Open();
 				BaseApplication.logger.Debug("Started WCF");
 				Ixrarel.Windows.Common.SpellerServer.AppJsonService.OnNotifyProductAdded += new Ixrarel.Windows.Common.SpellerServer.AppJsonService.NotifyProductAddedHandler(this.OnOnNotifyProductAdded);

@@ -320,7 +320,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // Attaching is skipped when both threads are the same, and the matching detach below
             // uses the same condition.
             if (currentThreadId != activeThreadId)
-                AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, true), "attaching currentThread to activeThread");
+                LogIfFailed(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, true), "attaching currentThread to activeThread");
 
             const int ASFW_ANY = -1;
             const uint SPIF_UPDATE_AND_SENDCHANGE = 3;
@@ -329,41 +329,41 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
             // The current lock timeout is read first so it can be written back after the switch.
             var result = NativeMethods.SystemParametersInfo(NativeMethods.SPI_GETFOREGROUNDLOCKTIMEOUT, 0, ref oldForeGroundLockTimeOut, 0);
-            AttachThread(result, "SPI_GETFOREGROUNDLOCKTIMEOUT");
+            LogIfFailed(result, "SPI_GETFOREGROUNDLOCKTIMEOUT");
             if (!result) //if failed return 
             {
                 if (currentThreadId != activeThreadId)
-                    AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
+                    LogIfFailed(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
                 return 0;
             }
 
             // Setting the timeout to 0 lets this process take the foreground without waiting.
             result = NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, ref uRet, SPIF_UPDATE_AND_SENDCHANGE);
-            AttachThread(result, "SPI_SETFOREGROUNDLOCKTIMEOUT");
+            LogIfFailed(result, "SPI_SETFOREGROUNDLOCKTIMEOUT");
             if (!result) //if failed return
             {
                 if (currentThreadId != activeThreadId)
-                    AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
+                    LogIfFailed(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
                 return 0;
             }
 
             result = NativeMethods.LockSetForegroundWindow(NativeMethods.LSFW_UNLOCK);
-            AttachThread(result, "LockSetForegroundWindow");
+            LogIfFailed(result, "LockSetForegroundWindow");
             if (!result)  //if failed return
             {
-                AttachThread(NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, new IntPtr(oldForeGroundLockTimeOut), SPIF_UPDATE_AND_SENDCHANGE), "SPI_SETFOREGROUNDLOCKTIMEOUT");
+                LogIfFailed(NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, new IntPtr(oldForeGroundLockTimeOut), SPIF_UPDATE_AND_SENDCHANGE), "SPI_SETFOREGROUNDLOCKTIMEOUT");
                 if (currentThreadId != activeThreadId)
-                    AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
+                    LogIfFailed(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
                 return 0;
             }
-            AttachThread(NativeMethods.AllowSetForegroundWindow(ASFW_ANY), "AllowSetForegroundWindow");
+            LogIfFailed(NativeMethods.AllowSetForegroundWindow(ASFW_ANY), "AllowSetForegroundWindow");
 
             int setResult = NativeMethods.SetForegroundWindow(hWnd);
             // The saved timeout is restored whatever SetForegroundWindow returned.
-            AttachThread(NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, new IntPtr(oldForeGroundLockTimeOut), SPIF_UPDATE_AND_SENDCHANGE), "SPI_SETFOREGROUNDLOCKTIMEOUT");
+            LogIfFailed(NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, new IntPtr(oldForeGroundLockTimeOut), SPIF_UPDATE_AND_SENDCHANGE), "SPI_SETFOREGROUNDLOCKTIMEOUT");
 
             if (currentThreadId != activeThreadId)
-                AttachThread(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
+                LogIfFailed(NativeMethods.AttachThreadInputWin32(currentThreadId, activeThreadId, false), "Restoring currentThread-> activeThread");
             return setResult;
         }
 
@@ -371,7 +371,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
         /// Only logs the last Win32 error when the call failed; it never throws or changes the
         /// flow.
         /// </summary>
-        private static void AttachThread(bool result, string message)
+        private static void LogIfFailed(bool result, string message)
         {
             if (!result)
             {
