@@ -451,8 +451,8 @@ namespace Ixrarel.Windows.Common.CommonHelpers
             // Converts device pixels to WPF units, which are fixed at 96 per inch. For example, a
             // 300 px high rect at dpiY 144 gives 300 / 144 * 96 = 200 units. The dpi of exactly 96
             // is passed through unchanged.
-            overlay.Height = dpiY == 96 ? rect.Height : ((double)rect.Height / (double)dpiY) * 96;
-            overlay.Width = Math.Abs(dpiX == 96 ? rect.Width : ((double)rect.Width / (double)dpiX) * 96);
+            overlay.Height = dpiY == PointToWpfCoordinateConverter.Dpi100PercentValue ? rect.Height : ((double)rect.Height / dpiY) * PointToWpfCoordinateConverter.Dpi100PercentValue;
+            overlay.Width = Math.Abs(dpiX == PointToWpfCoordinateConverter.Dpi100PercentValue ? rect.Width : ((double)rect.Width / dpiX) * PointToWpfCoordinateConverter.Dpi100PercentValue);
 
 
             if (DocumentManager.ActiveDocumentHandler?.DocumentType == DocumentHandlerType.Word)

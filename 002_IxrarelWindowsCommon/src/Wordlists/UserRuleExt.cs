@@ -127,7 +127,7 @@ namespace Ixrarel.Windows.Common.Wordlists
 			// Ids below 1 are mapped to list 1.
 			if (wordlistToId < 1)
 			{
-				wordlistToId = 1;
+				wordlistToId = WordListService.DefaultWordListId;
 			}
 
 			var wordlist = wordlists.FirstOrDefault(a => a.Id == wordlistToId);
