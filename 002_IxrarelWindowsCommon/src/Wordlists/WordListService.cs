@@ -422,12 +422,7 @@ namespace Ixrarel.Windows.Common.Wordlists
                         anotherWord.WordLists.Add(itemWordlistId);
 
                         var targetLists = data.Wordlists;
-                        var targetList = targetLists.FirstOrDefault(a => a.Id == itemWordlistId);
-                        if (targetList != null && !targetList.UserWords.Contains(anotherWord.Id))
-                        {
-                            targetList.UserWords.Add(anotherWord.Id);
-                        }
-
+                        BoostedWordEx.Copy(anotherWord.Id, itemWordlistId, ref targetLists, ref userWords);
                         data.Wordlists = targetLists;
 
                         this.RemoveWord(languageTag, item.Id, itemWordlistId);
@@ -440,12 +435,6 @@ namespace Ixrarel.Windows.Common.Wordlists
                 currentResult.Word = item.Word;
 
                 var storedWords = data.UserWords;
-                var storedWord = storedWords.FirstOrDefault(b => b.Id == item.Id);
-                if (storedWord != null)
-                {
-                    storedWord.Word = item.Word;
-                }
-
                 data.UserWords = storedWords;
             }
         }
