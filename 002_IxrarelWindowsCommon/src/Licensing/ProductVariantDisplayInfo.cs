@@ -258,8 +258,9 @@ namespace Ixrarel.Windows.Common.Licensing
                         {
                             // This is a substring match, so an item without a package key never
                             // shows as downloaded.
-                            return GetClaimToPackageId().Length > 0 && File.ReadAllText(downloadedUpdatesFile)
-                                .Contains(GetClaimToPackageId());
+                            var packageId = GetClaimToPackageId();
+                            return packageId.Length > 0 && File.ReadAllText(downloadedUpdatesFile)
+                                .Contains(packageId);
                         }
                     }
                 }
@@ -283,8 +284,9 @@ namespace Ixrarel.Windows.Common.Licensing
                         string installedUpdates = Path.Combine(productDataPath, InstalledUpdatesFileName);
                         if (File.Exists(installedUpdates))
                         {
-                            return GetClaimToPackageId().Length > 0 && File.ReadAllText(installedUpdates)
-                                .Contains(GetClaimToPackageId());
+                            var packageId = GetClaimToPackageId();
+                            return packageId.Length > 0 && File.ReadAllText(installedUpdates)
+                                .Contains(packageId);
                         }
                     }
                 }
