@@ -59,9 +59,6 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
             _editDocHandlerWinapiMethods.GetGUIThreadInfo((int)threadId, out lpgui);
             return lpgui.hwndFocus;
         }
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern bool CloseHandle(IntPtr hObject);
-
         private static bool IsRichEditClass(string className)
         {
             return className == "TChatRichEdit" ||
@@ -373,7 +370,7 @@ namespace Ixrarel.Windows.Interop.EditDocHandler
                 {
                     Marshal.FreeCoTaskMem(dest);
                     NativeMethods.VirtualFreeEx(processHandle, remoteRange, dwSize, FreeType.Release);
-                    CloseHandle(processHandle);
+                    NativeMethods.CloseHandle(processHandle);
                 }
             }
             _editDocHandlerWinapiMethods.SendMessage(hwnd, 176u, ref result, ref end);
