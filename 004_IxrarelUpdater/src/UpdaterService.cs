@@ -479,11 +479,12 @@ namespace Ixrarel.Updater
 		}
 
         /// <summary>
-        /// Tell the .Net framework to ignore the fact that our certificate has no known root certificate.
+        /// Accepts only a server certificate that validates on this machine, as LicenseManager's does;
+        /// a server whose root is not known needs that root installed in the machine's trusted store.
         /// </summary>
         public static void IgnoreMissingRootCertificate()
         {
-            ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, policyErrors) => true;
+            ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, policyErrors) => policyErrors == SslPolicyErrors.None;
         }
 
         private PackagesList DownloadPackagesList()

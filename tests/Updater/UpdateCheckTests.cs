@@ -78,6 +78,8 @@ namespace Parts.Tests.Updater
                 var packages = (PackagesList)Call(service, "DownloadPackagesList");
                 Assert.Contains("\"BoxId\"", request);
                 Assert.Contains("\"Products\":[", request);
+                // the service accepts only a server certificate that validates
+                Assert.False(ServicePointManager.ServerCertificateValidationCallback(null, null, null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
 
                 var package = packages.Packages.Single();
                 Assert.Equal("UpdTestPkg", package.Id);
