@@ -430,9 +430,7 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 
         public static void CloseSpellerService()
         {
-            // FromVisual is called before the null check on the window, so the null check cannot
-            // guard it.
-            var source = PresentationSource.FromVisual(spellerCommunicationWindowInstance);
+            var source = spellerCommunicationWindowInstance != null ? PresentationSource.FromVisual(spellerCommunicationWindowInstance) : null;
             if (source != null)
             {
                 if (spellerCommunicationWindowInstance != null && !source.IsDisposed)
