@@ -739,6 +739,11 @@ namespace Ixrarel.Windows.Common.CommonHelpers
 								catch (System.Exception ex)
 								{
 									BaseApplication.logger.Error("While exporting " + name, ex);
+									// The next pass reads on after the failed entry; the end of the file, or a file that cannot be read on (EndOfStream throws again), ends the import.
+									if (reader.EndOfStream)
+									{
+										break;
+									}
 								}
 							}
 						}
