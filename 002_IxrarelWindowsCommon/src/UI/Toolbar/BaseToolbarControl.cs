@@ -73,12 +73,7 @@ namespace Ixrarel.Windows.Common.UI.Toolbar
 
                 ((BaseApplication)Application.Current).DocumentChanged += this.OnDocumentChanged;
 
-                // Without an active voice at construction, the play button is never updated by
-                // reading events, even if a voice is chosen later.
-                if (this._appVoiceService.ActiveVoice != null)
-                {
-                    app.SpeakChanged += this.ActiveVoiceSpeakChanged;
-                }
+                app.SpeakChanged += this.ActiveVoiceSpeakChanged;
 
             }
             catch (Exception ex)
@@ -237,7 +232,8 @@ namespace Ixrarel.Windows.Common.UI.Toolbar
 
             // The slider value is cast directly to Rate, so the slider range has to match the
             // values Rate accepts.
-            this._appVoiceService.ActiveVoice.Rate = (Rate)this._speechsettings.ReadingSpeed;
+            if (this._appVoiceService.ActiveVoice != null)
+                this._appVoiceService.ActiveVoice.Rate = (Rate)this._speechsettings.ReadingSpeed;
 
 
             // Checked because this handler can run before the hotkey holder is registered, e.g.
