@@ -17,18 +17,13 @@ namespace RalveVex.Views.Windows
             set { SetValue(PronunciationsListProperty, value); }
         }
         /// <summary>
-        /// The property is registered under the name "ExceptionsList", so bindings and GetValue
-        /// must use that name, not "PronunciationsList". The default collection instance is shared
-        /// by every window until InitPronunciations replaces it.
+        /// The default collection instance is shared by every window until InitPronunciations
+        /// replaces it.
         /// </summary>
         public static readonly DependencyProperty PronunciationsListProperty =
             DependencyProperty.Register("PronunciationsList", typeof(ObservableCollection<ClassPronunciation>), typeof(PronounceWindow),
                                     new UIPropertyMetadata(new ObservableCollection<ClassPronunciation>()));
 
-        /// <summary>
-        /// Registered as "SelectedException"; the XAML binding goes through the CLR wrapper name,
-        /// which the binding engine resolves to this property.
-        /// </summary>
         public static readonly DependencyProperty SelectedPronunciationProperty =
              DependencyProperty.Register("SelectedPronunciation", typeof(ClassPronunciation), typeof(PronounceWindow));
 
