@@ -167,6 +167,9 @@ namespace Ixrarel.WindowsAPI
         [DllImport("user32.dll")]
         public static extern uint MapVirtualKeyEx(uint uCode, uint uMapType, uint dwhkl);
 
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        public static extern short VkKeyScanEx(char ch, uint dwhkl);
+
         [DllImport("user32.dll")]
         public static extern int ToUnicodeEx(int wVirtKey, uint wScanCode, byte[] lpKeyState, [Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszBuff, int cchBuff, uint wFlags, uint dwhkl);
 

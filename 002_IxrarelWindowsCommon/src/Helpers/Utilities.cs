@@ -331,7 +331,9 @@ namespace Ixrarel.Windows.Common.Helpers
         public static uint GetVirtualKey(char key)
         {
             var hkl = NativeMethods.GetKeyboardLayout(KeyboardNativeMethods.GetActiveKeyboardLayout());
-            uint code = NativeMethods.MapVirtualKeyEx((uint) key, 2, hkl);
+            // The low byte is the key; -1 means no key types the character.
+            short keyScan = NativeMethods.VkKeyScanEx(key, hkl);
+            uint code = keyScan == -1 ? 0 : (uint) (keyScan & 0xFF);
 
             uint returnCode = code;
 
