@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Security.Authentication;
 using System.Security.Claims;
 using System.Xml.Linq;
@@ -131,6 +132,16 @@ namespace Parts.Tests.SpellCheckProvider
                 Assert.Contains("Rules only", description.Labels);
                 Assert.Equal(new[] { "Selected" }, provider.GetOptionDescription("LookupWordFirst").Labels);
             }
+        }
+
+        [Fact]
+        public void UserRuleRoundTripsThroughItsDataContract()
+        {
+            var serializer = new DataContractSerializer(typeof(UserRule));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, new UserRule("colour", "color"));
+            stream.Position = 0;
+            Assert.Equal(new UserRule("colour", "color"), serializer.ReadObject(stream));
         }
 
         [Fact]

@@ -21,12 +21,13 @@ namespace Ixrarel.SpellCheckProvider.API
         }
 
         /// <summary>
-        /// Both data members are getter-only.
+        /// The values travel in the Tuple's own fields; the empty setters only let the data
+        /// contract serializer take the members.
         /// </summary>
         [DataMember]
-        public string Attribute => this.Item1;
+        public string Attribute { get => this.Item1; private set { } }
 
         [DataMember]
-        public string Value => this.Item2;
+        public string Value { get => this.Item2; private set { } }
     }
 }
